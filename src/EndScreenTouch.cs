@@ -1,0 +1,4 @@
+/// <summary>
+/// Like BeginScreenTouch, this passes no position or touch data.
+/// </summary>
+public delegate void EndScreenTouch();

@@ -1,0 +1,9 @@
+/// <summary>
+/// No Top direction exists, and Bottom is the zero default.
+/// </summary>
+public enum HandDirection
+{
+	Bottom,
+	Left,
+	Right
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Exposes the rim renderer to other scripts.
+/// </summary>
+public class RimsProperties : MonoBehaviour {
+
+    public Renderer rimRenderer;
+}
