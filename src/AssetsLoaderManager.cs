@@ -186,7 +186,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
 	/// Three paths: with a parent, a child popup is created; with a popup already open, that one
 	/// closes first and the new one opens in its callback; otherwise a root popup opens directly.
 	/// </summary>
-	public void Load(string popupName, GenericInterfaceController parent){
+	public void Load(string popupName, GenericInterfaceController parent = null){
 		
 			if(parent){
 				currentPopup = Instantiate(Resources.Load ("Popups/" + popupName)) as GameObject;

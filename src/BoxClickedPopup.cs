@@ -278,11 +278,11 @@ public class BoxClickedPopup : GenericPopup
 					}
 				}
 				
-				AssetsLoader.Load(PopupNames.GetBoxPrizePopup.ToString(), null);
+				AssetsLoader.Load(PopupNames.GetBoxPrizePopup.ToString(), (GenericInterfaceController)null);
 			}
 			else
 			{
-				AssetsLoader.Load(PopupNames.CoinsShopPopup.ToString(), null);
+				AssetsLoader.Load(PopupNames.CoinsShopPopup.ToString(), (GenericInterfaceController)null);
 			}
 		}
 	}
@@ -321,7 +321,7 @@ public class BoxClickedPopup : GenericPopup
 		// Until the first timed-open tutorial is seen, closing the popup opens the tutorial popup.
 		if (!GameStatus.TutorialWasSeen(TutorialTypes.TutorialOpenCrateOnTimePopup))
 		{
-			AssetsLoader.Load(PopupNames.TutorialOpenCrateTimePopup.ToString(), null);
+			AssetsLoader.Load(PopupNames.TutorialOpenCrateTimePopup.ToString(), (GenericInterfaceController)null);
 		}
 	}
 

@@ -64,7 +64,7 @@ public class BoxReceivedPopup : GenericPopup
 		boxImage.sprite = boxInfos.closeSprite;
 
 		// These crate types show no name or tier.
-		if (GameStatus.ReceivedBox == (int)BoxType.Dismantler || GameStatus.ReceivedBox == (int)BoxType.Championship) 
+		if (GameStatus.ReceivedBox == (int)BoxType.WeeklySubscription || GameStatus.ReceivedBox == (int)BoxType.MonthlySubscription) 
 		{
 			boxName.text = string.Empty;
 			boxTierText.text = string.Empty;
@@ -104,11 +104,11 @@ public class BoxReceivedPopup : GenericPopup
 		{
 			SoundLoader.AddFxSound(SoundNames.ButtonGenericTap);
 
-			// Type 0, Dismantler and Championship crates open immediately and are not stored.
+			// Type 0 and the weekly and monthly crates open immediately and are not stored.
 			// ReceivedBox is not reset on this path.
-			if (GameStatus.ReceivedBox == 0 || GameStatus.ReceivedBox == (int)BoxType.Dismantler || GameStatus.ReceivedBox == (int)BoxType.Championship) 
+			if (GameStatus.ReceivedBox == 0 || GameStatus.ReceivedBox == (int)BoxType.WeeklySubscription || GameStatus.ReceivedBox == (int)BoxType.MonthlySubscription) 
 			{
-				AssetsLoader.Load (PopupNames.GetBoxPrizePopup.ToString(), null);
+				AssetsLoader.Load (PopupNames.GetBoxPrizePopup.ToString(), (GenericInterfaceController)null);
 			}
 			else
 			{

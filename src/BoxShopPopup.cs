@@ -151,7 +151,7 @@ public class BoxShopPopup : GenericPopup
         if (button.name == "CloseButton")
         {
             SoundLoader.AddFxSound(SoundNames.ButtonGenericTap);
-            AssetsLoader.Load(PopupNames.ParentPopup.ToString(), null);
+            AssetsLoader.Load(PopupNames.ParentPopup.ToString(), (GenericInterfaceController)null);
         }
         if (button.name == "VideoRewardButton")
         {
@@ -171,7 +171,7 @@ public class BoxShopPopup : GenericPopup
     {
         // Only a restored non-consumable unlocks ad removal; restored consumables are ignored
         // here.
-        if (status == PurchaseStatus.success && shopElement.productType == UnityEngine.Purchasing.ProductType.NonConsumable)
+        if (status == PurchaseStatus.Success && shopElement.productType == UnityEngine.Purchasing.ProductType.NonConsumable)
         {
             GameStatus.AdsFree = true;
             if (TopBar.bannerView != null)
@@ -195,12 +195,12 @@ public class BoxShopPopup : GenericPopup
             GameStatus.ReceivedBox = (int)boxType;
             print("MA-TA   " + GameStatus.ReceivedBox);
             GameStatus.SaveGameStatus(false);
-            AssetsLoader.Load(PopupNames.GetBoxPrizePopup.ToString(), null);
+            AssetsLoader.Load(PopupNames.GetBoxPrizePopup.ToString(), (GenericInterfaceController)null);
             Singleton<GameManager>.Instance.Analytics.NewDesignEvent("Shop Crate:" + boxType.ToString());
         }
         else
         {
-            AssetsLoader.Load(PopupNames.CoinsShopPopup.ToString(), null);
+            AssetsLoader.Load(PopupNames.CoinsShopPopup.ToString(), (GenericInterfaceController)null);
         }
     }
 
@@ -208,7 +208,7 @@ public class BoxShopPopup : GenericPopup
     {
         if (complete)
         {
-            AssetsLoader.Load(PopupNames.GetVideoRewardBoxPrizePopup.ToString(), null);
+            AssetsLoader.Load(PopupNames.GetVideoRewardBoxPrizePopup.ToString(), (GenericInterfaceController)null);
         }
 
         // Passing true starts a new cooldown whether or not the video was completed.

@@ -104,7 +104,7 @@ public class CarSettings : MonoBehaviour {
     {
         // The low-quality shader takes a grey _ReflectColor instead of a float strength; black
         // paint gives about 0.50, white about 0.20.
-        if (Singleton<GameManager>.Instance.SettingsManager.QualityLevel == QualityLevel.Fastest)
+        if (Singleton<GameManager>.Instance.SettingsManager.QualityLevel == QualityLevel.Low)
         {
             Color c = carVisual.bodyRenderer.material.GetColor("_Color");
             float colorAvg = (c.r + c.g + c.b) / 3;
@@ -168,7 +168,7 @@ public class CarSettings : MonoBehaviour {
 
 	private void ChangeShader()
     {
-        if(Singleton<GameManager>.Instance.SettingsManager.QualityLevel == QualityLevel.Fastest)
+        if(Singleton<GameManager>.Instance.SettingsManager.QualityLevel == QualityLevel.Low)
         {
             carVisual.bodyRenderer.material.shader = Shader.Find("Custom/Reflective Specular");
         } else

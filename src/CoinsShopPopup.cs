@@ -61,7 +61,7 @@ public class CoinsShopPopup : GenericPopup
         else
         {
             removeAdsButton.gameObject.SetActive(true);
-            removeAdsPriceText.text = Singleton<GameManager>.Instance.Purchaser.GetItemPriceString((int)ShopProductNames.Ad);
+            removeAdsPriceText.text = Singleton<GameManager>.Instance.Purchaser.GetItemPriceString((int)ShopProductNames.AdsFree);
             removeAdsText.text = TextLoaderManager.GetText(TextIds.RemoveAds.ToString());
         }
     }
@@ -131,7 +131,7 @@ public class CoinsShopPopup : GenericPopup
 
     void PurchaseComplete(PurchaseStatus status, string error, ShopElement shopElement)
     {
-        if (status == PurchaseStatus.success)
+        if (status == PurchaseStatus.Success)
         {
             // The only non-consumable handled here is ad removal; every other product adds its
             // coin value.

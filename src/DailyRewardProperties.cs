@@ -1,5 +1,3 @@
-using ALBEZA.Localization;
-using ALBEZA.Missions;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,7 +43,7 @@ public class DailyRewardProperties : MonoBehaviour {
 
         // Currency prizes get digit grouping, e.g. 12500 shows as "12,500"; other prizes show a
         // count such as "x3".
-        if (_prop.type == PrizeType.Gems || _prop.type == PrizeType.Coins) {
+        if (_prop.type == PrizeType.Dollars || _prop.type == PrizeType.Coins) {
             prizeValueText.text = _prop.value.ToString("N0");
         } else {
             prizeValueText.text = "x" + _prop.value;

@@ -1,5 +1,4 @@
 using System;
-using UI.Button;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
@@ -129,7 +128,7 @@ public class DollarsShopPopup : GenericPopup
     {
         // Only a restored non-consumable product changes state: ads are turned off, the banner is
         // hidden and this is saved.
-        if (status == PurchaseStatus.Ok && shopElement.productType == ProductType.NonConsumable)
+        if (status == PurchaseStatus.Success && shopElement.productType == ProductType.NonConsumable)
         {
             GameStatus.AdsFree = true;
             if (TopBar.bannerView != null)
@@ -198,7 +197,7 @@ public class DollarsShopPopup : GenericPopup
 
     private void PurchaseComplete(PurchaseStatus status, string error, ShopElement shopElement)
     {
-        if (status == PurchaseStatus.Ok)
+        if (status == PurchaseStatus.Success)
         {
             // The product's value is credited and saved at once, before analytics and re-enabling.
             GameStatus.TotalDollars += shopElement.value;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Facebook.Unity;
 using Facebook.MiniJSON;
 using UnityEngine.Events;
-using Stores;
 
 /// <summary>
 /// Facebook wrapper that stores the caller's completion callbacks in fields, so only the most

@@ -29,7 +29,35 @@ public enum TutorialTypes
     TimeTrialSimpleExit,
     AutomaticGearbox,
     MulticarCompleted,
-    Subscribe
+    Subscribe,
+    TutorialAccPedalPopup,
+    TutorialBlueprintsPopup,
+    TutorialBuyCarTier2,
+    TutorialBuyCarsPopup,
+    TutorialBuyNitroFirstUpgradePopup,
+    TutorialBuyNitroSecondUpgradePopup,
+    TutorialClaimDailyRewardPopup,
+    TutorialDailyRewardPopup,
+    TutorialForceShiftGearPopup,
+    TutorialGiveSomeCoinsPopup,
+    TutorialManualShiftInGamePopup,
+    TutorialNitroInGamePopup,
+    TutorialOpenCrateOnTime,
+    TutorialOpenCrateOnTimePopup,
+    TutorialOpenUltimateCrateOnCoins,
+    TutorialOpenUltimateCratePopup,
+    TutorialRaceFirstTime,
+    TutorialRaceSecondTime,
+    TutorialRatePopup,
+    TutorialRememberToOpenBoxFirstPopup,
+    TutorialRememberToOpenBoxSecondPopup,
+    TutorialRememberToOpenBoxOnTimeFirstPopup,
+    TutorialRememberToOpenBoxOnTimeSecondPopup,
+    TutorialSelectFirstRaceMap,
+    TutorialSelectSecondRaceMap,
+    TutorialShiftGearPopup,
+    TutorialUpgradeNitroPopup,
+    TutorialUpgradePopup
 }
 
 public class GameStatusTracker 
@@ -43,7 +71,7 @@ public class GameStatusTracker
     public int showInterstitialNumber = 1;
     public DailyRewardProprty dailyRewardPrize;
 
-    public Operation saveLoadCloudOperation = null;
+    public Operation saveLoadCloudOperation;
 
 
 
@@ -591,7 +619,7 @@ public class GameStatusTracker
     /// With tutorial set and no owned cars, the shared defaultUpgrade list is returned, so changes
     /// to it affect later calls. An unowned car gets a fresh list with every level at 0.
     /// </summary>
-    public List<UpgradeMechanic> GetMyCarUpgrades(string carName, bool tutorial)
+    public List<UpgradeMechanic> GetMyCarUpgrades(string carName, bool tutorial = false)
     {
         if (tutorial && userSavedProperties.myCars.Count < 1)
         {

@@ -143,7 +143,7 @@ public class GetDailyRewardPrizePopup : GenericPopup
     {
         for (int i = 0; i < prizeReceived.Count; i++)
         {
-            if (prizeReceived[i].type == PrizeType.Dollar)
+            if (prizeReceived[i].type == PrizeType.Dollars)
                 GameStatus.TotalDollars += prizeReceived[i].value;
             else if (prizeReceived[i].type == PrizeType.Coins)
                 GameStatus.TotalCoins += prizeReceived[i].value;
@@ -187,7 +187,7 @@ public class GetDailyRewardPrizePopup : GenericPopup
         // Cash and coin prizes use the cash layout, and every other type uses the blueprint
         // layout. Each branch hides the other layout's objects because the same popup is reused
         // for the next prize.
-        if (prizeReceived[0].type == PrizeType.Dollar || prizeReceived[0].type == PrizeType.Coins)
+        if (prizeReceived[0].type == PrizeType.Dollars || prizeReceived[0].type == PrizeType.Coins)
         {
             blueprintsStatsText.text = string.Empty;
             prizeBlueprintHolder.SetActive(false);

@@ -1,9 +1,10 @@
 /// <summary>
-/// No Top direction exists, and Bottom is the zero default.
+/// Bottom is the zero default.
 /// </summary>
 public enum HandDirection
 {
 	Bottom,
 	Left,
-	Right
+	Right,
+	Top
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RestockEngine;
 
 public class LanguageChecker : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MKGlowSystem;
-using RestockEngine;
-using RestockEngine.SerializeLibrary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -88,7 +86,7 @@ public class LoadMultiplayerGame : MonoBehaviour {
         }
 
         LevelNames levelName = (LevelNames)UnityEngine.Random.Range(0, Enum.GetNames(typeof(LevelNames)).Length);
-        GameManager.Instance.AssetsLoader.Load(LevelNames.Level_1_Forest.ToString(), GUIInterfaceNames.InGameInterface.ToString(), loadAsync: true);
+        GameManager.Instance.AssetsLoader.Load(LevelNames.Level_1_Forest.ToString(), GUIInterfaceNames.InGameInterface.ToString(), usePhoton: true);
     }
     [PunRPC]
     void ShowPannel() {

@@ -451,7 +451,7 @@ public class MapPopup : GenericPopup
 
 		for (int i = 0; i < carInfo.Count; i++)
 		{
-			if (carInfo[i].Type == CarType.Regular)
+			if (carInfo[i].Type == CarTypes.Regular)
 			{
 				if (GameStatus.TierCompleteChampionship >= 7)
 				{

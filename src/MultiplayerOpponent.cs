@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RestockEngine;
 using UnityEngine;
 /// <summary>
 /// Opponent car: after base setup, its interior is hidden and nitro and dust effects are turned

@@ -1,6 +1,5 @@
 using ExitGames.Client.Photon;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -6,8 +6,6 @@ using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
 
-public delegate void CloudOperation(Operation operation, ResultOperation result);
-
 public class PlayFabManager : MonoBehaviour
 {
 	public static event CloudOperation onCloudOperation;

@@ -90,10 +90,10 @@ public class PlayerCar : GenericCar {
 	#region Car setup
 	public override void InitializeCar (CarSettings settings,List<UpgradeMechanic> carUpgrade, FineTuning fineTuning, UpgradeVisual upgradeVisual){
 
-		// Mirror challenges force the gear upgrade to level 3 before the base setup reads it.
+		// Mirror challenges force the nitro upgrade to level 3 before the base setup reads it.
 		if (GameStatus.lastRaceType == RaceTypes.MirrorChallenge) {
 			for (int i = 0; i < GameStatus.NumberOfUpgradesTypes; i++) {
-				if(i == (int)UpgradeType.Gears){
+				if(i == (int)UpgradeType.Nitro){
 					carUpgrade[i].UpgradeNumber = 3;
 				}
 			}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using com.rf.client.arcade;
 
 public class PossibleReward : MonoBehaviour
 {

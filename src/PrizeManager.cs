@@ -631,8 +631,8 @@ public class PrizeManager
         {
             if (prizeType == PrizeType.Regular)
             {
-                // Los carros que entran por piezas regular, son los de tipo Normal.
-                if (carInfo[i].Type == CarTypes.Normal)
+                // Los carros que entran por piezas regular, son los de tipo Regular.
+                if (carInfo[i].Type == CarTypes.Regular)
                 {
                     DealerCar playerCar = GameStatus.GetDealerCar(carInfo[i].CarName);
                     if (playerCar == null)

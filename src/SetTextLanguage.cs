@@ -1,4 +1,3 @@
-using ALBEZA.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ALBEZA.Localization;
 
 /// <summary>
 /// Fills a TextMesh with the localized string for textId.

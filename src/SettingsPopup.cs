@@ -203,8 +203,8 @@ public class SettingsPopup : GenericPopup
 
 		currentValue = (Metrics) index;
 		
-		// Any unit other than KMH is labelled MPH.
-		if (currentValue == Metrics.KMH)
+		// Any unit other than Metric is labelled MPH.
+		if (currentValue == Metrics.Metric)
 		{
 			unitsStructure.value.text = "KMH";
 		}

@@ -94,7 +94,7 @@ public class SpecialOfferPopup : GenericPopup
     {
         // Achievements follow car rarity; the collector ones also need every dealer car of that
         // rarity unlocked.
-        if (selectedCar.Type == CarTypes.Common)
+        if (selectedCar.Type == CarTypes.Regular)
             Singleton<GameManager>.Instance.AchievementsManager.SumbitAchievement(AchievementName.achievement_first_of_many);
         else if (selectedCar.Type == CarTypes.Rare)
         {

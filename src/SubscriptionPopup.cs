@@ -36,7 +36,7 @@ public class SubscriptionPopup : GenericPopup
 		monthlyChampionshipText.text = TextLoaderManager.GetText(TextIds.MonthlyChampionship.ToString());
 		rollingRaceText.text = TextLoaderManager.GetText(TextIds.RollingRace.ToString());
 
-		price.text = Singleton<GameManager>.Instance.Purchaser.GetItemPriceString((int)ShopProductNames.Subscription1Month);
+		price.text = Singleton<GameManager>.Instance.Purchaser.GetItemPriceString((int)ShopProductNames.Subscription);
 
         Singleton<GameManager>.Instance.Analytics.NewDesignEvent("Shop Subscription:Initiate");
     }

@@ -38,7 +38,7 @@ public class TuneInterface : GenericInterfaceController {
         nitroSlider.slider.value = originalTuning.nitroTuning;
         tireSlider.slider.value = originalTuning.tireTuning;
 
-        if(Singleton<GameManager>.Instance.SettingsManager.Metric == MetricSystem.Metric)
+        if(Singleton<GameManager>.Instance.SettingsManager.Metric == Metrics.Metric)
         {
             acc0100Text.text = "0-100\nKM/H";
             acc0160Text.text = "0-160\nKM/H";

@@ -17,15 +17,6 @@ public enum MoveTween
 }
 
 /// <summary>
-/// Alpha tweens started by the FadeTween overload of MakeTween.
-/// </summary>
-public enum FadeTween
-{
-    FadeTo,
-    FadeFrom
-}
-
-/// <summary>
 /// Builds iTween argument tables. Every tween ignores time scale, so it still runs while
 /// Time.timeScale is 0.
 /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine;
-using RestockEngine;
 using UnityEngine.UI;
 
 public class UpgradeManager : MonoBehaviour
@@ -76,7 +75,7 @@ public class UpgradeManager : MonoBehaviour
                     {
                         // The timer name is "carName_upgradeType", and UpgradeReadyToInstall
                         // splits it apart again.
-                        TimeManager manager = GameManager.Instance.TimeManagerWrapper.CreateNewTimeManager(myCars[i].carName + "_" + myCars[i].upgradeMechanic[j].upgradeType, timeForNextUpgrade, UpgradeReadyToInstall, forceNoTimer: true);
+                        TimeManager manager = GameManager.Instance.TimeManagerWrapper.CreateNewTimeManager(myCars[i].carName + "_" + myCars[i].upgradeMechanic[j].upgradeType, timeForNextUpgrade, UpgradeReadyToInstall);
                         upgradesInProgress.Add(new UpgradesInProgress(myCars[i].carName, myCars[i].upgradeMechanic[j].upgradeType, manager));
                     }
                 }

@@ -1,3 +1,5 @@
+// Stand-in for Simple Android Notifications' NotificationParams (the Android notification service is not
+// available here): the settings of one notification, taken by the stand-in NotificationManager.
 using UnityEngine;
 
 namespace Assets.SimpleAndroidNotifications

@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// Does Unity's part of starting the game (the tables, the first scene, the frames) and turns the
+// typed commands of a player into touches: tap, down, up, touch, back, wait, show, focus, quit.
+public static class GameHost
+{
+    public static bool Quit { get; private set; }
+
+    // Starts the game as the device would; dataFolder stands for Application.persistentDataPath.
+    public static void Start(string dataFolder = null)
+    {
+        Engine.Reset();
+        if (dataFolder != null)
+        {
+            Engine.DataFolder = dataFolder;
+        }
+        Quit = false;
+        Tables.Register();
+        Engine.LoadFirstScene("MainScene");
+        Engine.Frame();
+    }
+
+    // Runs one typed command; returns what it prints, or null.
+    public static string Run(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+        {
+            return null;
+        }
+        string arg = words.Length > 1 ? words[1].Trim() : "";
+        switch (words[0])
+        {
+            case "tap":
+                Engine.Tap(Target(arg));
+                break;
+            case "down":
+                Engine.PointerDown(Target(arg));
+                break;
+            case "up":
+                Engine.PointerUp(Target(arg));
+                break;
+            case "touch":
+                Engine.Touch();
+                Engine.Frame();
+                break;
+            case "back":
+                Engine.PressKey(KeyCode.Escape);
+                break;
+            case "wait":
+                Engine.Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                return null;
+            case "show":
+                return Show();
+            case "focus":
+                Engine.Focus(arg == "on");
+                break;
+            case "quit":
+                Quit = true;
+                return null;
+            default:
+                return "unknown command: " + words[0] + "\n";
+        }
+        Engine.Frame();
+        return null;
+    }
+
+    // The popups in front of the interface, front-most last: what PopupCanvas holds but the loading curtain.
+    static List<Transform> Popups()
+    {
+        var list = new List<Transform>();
+        GameObject canvas = GameObject.Find("PopupCanvas");
+        if (canvas == null)
+        {
+            return list;
+        }
+        for (int i = 0; i < canvas.transform.childCount; i++)
+        {
+            Transform child = canvas.transform.GetChild(i);
+            if (child.gameObject.activeInHierarchy && !child.name.StartsWith("LoadingPrefab"))
+            {
+                list.Add(child);
+            }
+        }
+        return list;
+    }
+
+    // The screens shown, the innermost (the one the player works in) last.
+    static List<GenericInterfaceController> Screens()
+    {
+        GameObject canvas = GameObject.Find("InterfaceCanvas");
+        if (canvas == null)
+        {
+            return new List<GenericInterfaceController>();
+        }
+        return canvas.GetComponentsInChildren<GenericInterfaceController>(false).ToList();
+    }
+
+    // The object of that name on the front-most popup, else on the interface; a blank button stands in where none is.
+    static GameObject Target(string name)
+    {
+        List<Transform> popups = Popups();
+        Transform holder = popups.Count > 0 ? popups[popups.Count - 1] : null;
+        if (holder != null)
+        {
+            Transform found = FindActive(holder, name);
+            if (found != null)
+            {
+                return found.gameObject;
+            }
+            GenericPopup popup = holder.GetComponentInChildren<GenericPopup>();
+            if (popup != null)
+            {
+                holder = popup.transform;
+            }
+        }
+        else
+        {
+            List<GenericInterfaceController> screens = Screens();
+            for (int i = screens.Count - 1; i >= 0; i--)
+            {
+                Transform found = FindActive(screens[i].transform, name);
+                if (found != null)
+                {
+                    return found.gameObject;
+                }
+            }
+            if (screens.Count > 0)
+            {
+                holder = screens[screens.Count - 1].transform;
+            }
+        }
+        var blank = new GameObject(name);
+        blank.AddComponent<MyButton>();
+        if (holder != null)
+        {
+            blank.transform.SetParent(holder, false);
+        }
+        return blank;
+    }
+
+    static Transform FindActive(Transform root, string name)
+    {
+        foreach (Transform t in root.GetComponentsInChildren<Transform>(false))
+        {
+            if (t.name == name)
+            {
+                return t;
+            }
+        }
+        return null;
+    }
+
+    // The active scene, the interface, the open popups, and their visible texts and buttons.
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        sb.Append("scene: ").Append(SceneManager.GetActiveScene().name).Append('\n');
+        List<GenericInterfaceController> screens = Screens();
+        sb.Append("interface: ").Append(string.Join(" > ", screens.Select(s => s.name))).Append('\n');
+        List<Transform> popups = Popups();
+        sb.Append("popups: ").Append(string.Join(", ", popups.Select(p => p.name))).Append('\n');
+        var shown = new List<Transform>();
+        if (screens.Count > 0)
+        {
+            shown.Add(screens[0].transform);
+        }
+        shown.AddRange(popups);
+        foreach (Transform root in shown)
+        {
+            var texts = root.GetComponentsInChildren<Text>(false).Where(t => !string.IsNullOrEmpty(t.text));
+            sb.Append("  ").Append(root.name).Append(" texts: ")
+                .Append(string.Join(" | ", texts.Select(t => t.name + "=" + t.text.Replace("\n", " ")))).Append('\n');
+            var buttons = root.GetComponentsInChildren<Button>(false);
+            sb.Append("  ").Append(root.name).Append(" buttons: ")
+                .Append(string.Join(", ", buttons.Select(b => b.interactable ? b.name : b.name + "(off)"))).Append('\n');
+        }
+        return sb.ToString();
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Only imported with using static; it declares nothing.
+/// </summary>
+public static class CarGarageMenu
+{
+}

@@ -1,0 +1,7 @@
+public enum CarTypes
+{
+	Regular,
+	Rare,
+	Legendary,
+	Exclusive
+}

@@ -1,0 +1,5 @@
+public enum LoadingDirection
+{
+	TopToBottom,
+	None_UseInterfaceAnimation
+}

@@ -1,0 +1,6 @@
+public enum LoadingType
+{
+	Scene,
+	Interface,
+	Popup
+}

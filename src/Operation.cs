@@ -1,0 +1,6 @@
+public enum Operation
+{
+	Save,
+	Load,
+	Login
+}

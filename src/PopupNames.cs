@@ -1,0 +1,48 @@
+/// <summary>
+/// Each name is also the prefab under Resources/Popups; ParentPopup has no prefab and means going
+/// back to the previous popup.
+/// </summary>
+public enum PopupNames
+{
+	AboutPopup,
+	BoxClickedPopup,
+	BoxReceivedPopup,
+	BoxShopPopup,
+	BuyCarPopup,
+	CloudPopup,
+	CoinsShopPopup,
+	ComeBackTomorrowForPrizePopup,
+	CongratulationsPopup,
+	CrossPromoPopup,
+	DailyRewardPopup,
+	DollarsShopPopup,
+	ExitPopup,
+	GetBoxPrizePopup,
+	GetDailyRewardPrizePopup,
+	GetVideoRewardBoxPrizePopup,
+	InstallGamesPopup,
+	LastChancePopup,
+	LevelCompletePopup,
+	MapPopup,
+	MapSubscriptionPopup,
+	MultiplayerDeniedPopup,
+	MultiplayerErrorPopup,
+	ParentPopup,
+	PrivateRoomErrorPopup,
+	RatePopup,
+	SaveLoadCloudPopup,
+	SettingsPopup,
+	SlotsFullPopup,
+	SpecialOfferPopup,
+	StatsPopup,
+	SubscribePopup,
+	SubscriptionPopup,
+	TutorialBlueprintsPopup,
+	TutorialBuyCarTier2Popup,
+	TutorialGiveSomeCoinsPopup,
+	TutorialManualShiftInGamePopup,
+	TutorialNitroInGamePopup,
+	TutorialOpenCrateTimePopup,
+	TutorialSelectCarPopup,
+	UpgradeClickedPopup
+}

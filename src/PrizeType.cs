@@ -1,0 +1,8 @@
+public enum PrizeType
+{
+	Regular,
+	Rare,
+	Legendary,
+	Coins,
+	Dollars
+}

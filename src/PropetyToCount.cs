@@ -1,0 +1,6 @@
+public enum PropetyToCount
+{
+	WinRaces,
+	PerfectStarts,
+	PerfectShifts
+}

@@ -1,0 +1,5 @@
+public enum PurchaseStatus
+{
+	Success,
+	Fail
+}

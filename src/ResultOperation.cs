@@ -1,0 +1,6 @@
+public enum ResultOperation
+{
+	Success,
+	Fail,
+	Waiting
+}

@@ -1,0 +1,7 @@
+public enum ShiftPerformance
+{
+	Early,
+	Good,
+	Perfect,
+	Late
+}

@@ -1,0 +1,6 @@
+public enum TractionType
+{
+	Front,
+	Rear,
+	Full
+}

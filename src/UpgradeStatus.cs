@@ -1,0 +1,8 @@
+public enum UpgradeStatus
+{
+	Available,
+	InProgress,
+	ReadyToInstall,
+	Installed,
+	Locked
+}

@@ -1,0 +1,66 @@
+// Stand-in for the ads plugin's Advertisements singleton (the ad networks are not available here): a
+// rewarded video and an interstitial are always available and complete at once; the calls are counted.
+using UnityEngine.Events;
+
+public class Advertisements
+{
+    private static Advertisements instance;
+
+    public static Advertisements Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new Advertisements();
+            }
+            return instance;
+        }
+    }
+
+    public bool Initialized { get; private set; }
+
+    public int RewardedVideosShown { get; private set; }
+
+    public int InterstitialsShown { get; private set; }
+
+    public bool BannerHidden { get; private set; }
+
+    public void Initialize()
+    {
+        Initialized = true;
+    }
+
+    public bool IsRewardVideoAvailable()
+    {
+        return true;
+    }
+
+    public void ShowRewardedVideo(UnityAction<bool> CompleteMethod)
+    {
+        RewardedVideosShown++;
+        if (CompleteMethod != null)
+        {
+            CompleteMethod(true);
+        }
+    }
+
+    public bool IsInterstitialAvailable()
+    {
+        return true;
+    }
+
+    public void ShowInterstitial(UnityAction<bool> InterstitialClosed)
+    {
+        InterstitialsShown++;
+        if (InterstitialClosed != null)
+        {
+            InterstitialClosed(true);
+        }
+    }
+
+    public void HideBanner()
+    {
+        BannerHidden = true;
+    }
+}

@@ -1,0 +1,217 @@
+// Stand-in for Unity's Resources and TextAsset (the engine does not run here): prefabs come from
+// the host's Engine.Prefabs table (else a blank template carrying the project's MonoBehaviour of
+// that name), text assets from files under Engine.ResourcesFolder, and art (sprites, textures,
+// clips, materials, ...) is a blank placeholder named after the path.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+
+        public TextAsset() : this("")
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            data = Encoding.UTF8.GetBytes(text);
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            data = bytes;
+        }
+
+        public string text
+        {
+            get
+            {
+                using (var reader = new StreamReader(new MemoryStream(data), Encoding.UTF8, true))
+                    return reader.ReadToEnd();
+            }
+        }
+
+        public byte[] bytes => data;
+
+        public override string ToString() => text;
+    }
+
+    public static class Resources
+    {
+        static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv" };
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static readonly Dictionary<(string, Type), Object> assets = new Dictionary<(string, Type), Object>();
+        static readonly Dictionary<string, Type> scriptTypes = new Dictionary<string, Type>();
+
+        internal static void Clear()
+        {
+            prefabs.Clear();
+            assets.Clear();
+        }
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Type type = systemTypeInstance ?? typeof(Object);
+            if (type == typeof(Object))
+            {
+                if (!Engine.Prefabs.ContainsKey(path))
+                {
+                    TextAsset text = LoadText(path);
+                    if (text != null)
+                        return text;
+                }
+                return Prefab(path);
+            }
+            if (type == typeof(GameObject))
+                return Prefab(path);
+            if (typeof(Component).IsAssignableFrom(type))
+                return Prefab(path).GetComponent(type);
+            if (type == typeof(TextAsset))
+                return LoadText(path);
+            if (type.IsAbstract)
+                return null;
+            if (!assets.TryGetValue((path, type), out Object asset))
+            {
+                asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = LastPart(path);
+                assets[(path, type)] = asset;
+            }
+            return asset;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var list = new List<T>();
+            foreach (Object o in LoadAll(path, typeof(T)))
+                list.Add((T)o);
+            return list.ToArray();
+        }
+
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(GameObject));
+
+        // Every prefab of the host's table under that folder, in the table's order; for TextAsset
+        // every text file under it.
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            string folder = path.Trim('/');
+            string prefix = folder.Length > 0 ? folder + "/" : "";
+            var list = new List<Object>();
+            if (systemTypeInstance == typeof(TextAsset))
+            {
+                string dir = Path.Combine(Engine.ResourcesFolder, folder);
+                if (Directory.Exists(dir))
+                    foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+                    {
+                        if (Array.IndexOf(textExtensions, Path.GetExtension(file).ToLowerInvariant()) < 0)
+                            continue;
+                        string rel = Path.GetRelativePath(Engine.ResourcesFolder, file).Replace('\\', '/');
+                        list.Add(LoadText(rel.Substring(0, rel.Length - Path.GetExtension(rel).Length)));
+                    }
+                return list.ToArray();
+            }
+            if (systemTypeInstance != typeof(GameObject) && !typeof(Component).IsAssignableFrom(systemTypeInstance))
+                return list.ToArray();
+            foreach (string key in new List<string>(Engine.Prefabs.Keys))
+            {
+                if (!key.StartsWith(prefix, StringComparison.Ordinal))
+                    continue;
+                GameObject go = Prefab(key);
+                Object o = systemTypeInstance == typeof(GameObject) ? go : go.GetComponent(systemTypeInstance);
+                if (o != null)
+                    list.Add(o);
+            }
+            return list.ToArray();
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+        }
+
+        static TextAsset LoadText(string path)
+        {
+            if (assets.TryGetValue((path, typeof(TextAsset)), out Object cached))
+                return (TextAsset)cached;
+            foreach (string ext in textExtensions)
+            {
+                string file = Path.Combine(Engine.ResourcesFolder, path + ext);
+                if (!File.Exists(file))
+                    continue;
+                var asset = new TextAsset(File.ReadAllBytes(file)) { name = LastPart(path) };
+                assets[(path, typeof(TextAsset))] = asset;
+                return asset;
+            }
+            return null;
+        }
+
+        // The prefab template of that path: built once from the host's table, else a blank object
+        // named after the path carrying the project's MonoBehaviour of that name when there is one.
+        static GameObject Prefab(string path)
+        {
+            if (prefabs.TryGetValue(path, out GameObject cached) && !cached.destroyed)
+                return cached;
+            GameObject go;
+            Engine.templateDepth++;
+            try
+            {
+                if (Engine.Prefabs.TryGetValue(path, out Func<GameObject> build))
+                    go = build();
+                else
+                {
+                    string name = LastPart(path);
+                    go = new GameObject(name);
+                    Type script = ScriptType(name);
+                    if (script != null)
+                        go.AddComponent(script);
+                }
+                Engine.FillHierarchy(go);
+            }
+            finally
+            {
+                Engine.templateDepth--;
+            }
+            prefabs[path] = go;
+            return go;
+        }
+
+        static string LastPart(string path)
+        {
+            int slash = path.LastIndexOf('/');
+            return slash >= 0 ? path.Substring(slash + 1) : path;
+        }
+
+        static Type ScriptType(string name)
+        {
+            lock (scriptTypes)
+            {
+                if (scriptTypes.TryGetValue(name, out Type found))
+                    return found;
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    if (asm.IsDynamic)
+                        continue;
+                    Type t = asm.GetType(name, false);
+                    if (t != null && t.Namespace == null && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                    {
+                        found = t;
+                        if (asm != typeof(Object).Assembly)
+                            break;
+                    }
+                }
+                if (found != null)
+                    scriptTypes[name] = found;
+                return found;
+            }
+        }
+    }
+}
