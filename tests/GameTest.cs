@@ -22,6 +22,19 @@ public abstract class GameTest : IDisposable
         GameHost.Start(DataFolder);
     }
 
+    // A player past the first-run tutorials: the garage comes up at start.
+    protected void StartInGarage()
+    {
+        StartGame();
+        foreach (TutorialTypes tutorial in Enum.GetValues(typeof(TutorialTypes)))
+        {
+            Status.AddTutorialSequence(tutorial);
+        }
+        Status.SaveGameStatus(true);
+        StartGame();
+        Type("wait 3");
+    }
+
     // Types the lines in turn; returns what they printed.
     protected string Type(params string[] lines)
     {
