@@ -6,6 +6,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine.Purchasing
@@ -258,6 +259,9 @@ namespace UnityEngine.Purchasing
         {
             internal static readonly Dictionary<string, string> ownedReceipts = new Dictionary<string, string>();
 
+            // Quotes inside the nested JSON strings are written as \" rather than \u0022.
+            private static readonly JsonSerializerOptions plainEscaping = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
             internal readonly List<Product> all = new List<Product>();
             private readonly IStoreListener listener;
 
@@ -307,18 +311,18 @@ namespace UnityEngine.Purchasing
                     { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() },
                     { "purchaseState", 0 },
                     { "purchaseToken", token }
-                });
+                }, plainEscaping);
                 string payload = JsonSerializer.Serialize(new Dictionary<string, string>
                 {
                     { "json", purchase },
                     { "signature", string.Empty }
-                });
+                }, plainEscaping);
                 return JsonSerializer.Serialize(new Dictionary<string, string>
                 {
                     { "Store", GooglePlay.Name },
                     { "TransactionID", token },
                     { "Payload", payload }
-                });
+                }, plainEscaping);
             }
         }
     }

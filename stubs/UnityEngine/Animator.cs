@@ -17,43 +17,11 @@ namespace UnityEngine
 
         public Dictionary<string, string> triggers = new Dictionary<string, string>();
         public Dictionary<string, AnimatorState> states = new Dictionary<string, AnimatorState>();
-
-        public AnimationClip[] animationClips
-        {
-            get
-            {
-                var list = new List<AnimationClip>();
-                foreach (AnimatorState s in states.Values)
-                    list.Add(new AnimationClip { name = s.name, length = s.length });
-                return list.ToArray();
-            }
-        }
-    }
-
-    public class AnimationClip : Object
-    {
-        public float length { get; internal set; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
     }
@@ -64,29 +32,10 @@ namespace UnityEngine
 
         public AnimatorStateInfo(string name)
         {
-            m_name = name ?? "";
-            length = 0;
-            normalizedTime = 0;
+            m_name = name;
         }
 
-        public AnimatorStateInfo(string name, float length, float normalizedTime)
-        {
-            m_name = name ?? "";
-            this.length = length;
-            this.normalizedTime = normalizedTime;
-        }
-
-        public float length { get; }
-        public float normalizedTime { get; }
-        public float speed => 1;
-        public bool loop => false;
-        public int shortNameHash => Animator.StringToHash(m_name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + (m_name ?? ""));
-        public int nameHash => fullPathHash;
-
-        public bool IsName(string name) => name == m_name || name == "Base Layer." + m_name;
-
-        public bool IsTag(string tag) => false;
+        public bool IsName(string name) => name == m_name;
     }
 
     public enum AvatarIKGoal
@@ -97,84 +46,39 @@ namespace UnityEngine
         RightHand
     }
 
-    public enum AnimatorUpdateMode
-    {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
-    }
-
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1;
-        public bool applyRootMotion;
-        public AnimatorUpdateMode updateMode;
 
         [NonSerialized] RuntimeAnimatorController.AnimatorState current;
         [NonSerialized] float elapsed;
         [NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
-        [NonSerialized] Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 
-        public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
-        public int layerCount => 1;
-
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int h = 17;
-                foreach (char c in name)
-                    h = h * 31 + c;
-                return h;
-            }
-        }
-
-        Dictionary<string, object> Parameters => parameters ?? (parameters = new Dictionary<string, object>());
-
-        // Enters the state the trigger leads to, on an enabled animator of an active object.
+        // Enters the state the trigger leads to, on an enabled animator of an active object; a
+        // state left early ends as well.
         public void SetTrigger(string name)
         {
             if (!isActiveAndEnabled || runtimeAnimatorController == null)
                 return;
-            if (runtimeAnimatorController.triggers.TryGetValue(name, out string state))
-                Play(state);
-        }
-
-        public void ResetTrigger(string name)
-        {
-        }
-
-        public void Play(string stateName) => Play(stateName, -1, 0);
-
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0);
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            if (!isActiveAndEnabled || runtimeAnimatorController == null)
-                return;
-            if (!runtimeAnimatorController.states.TryGetValue(stateName, out var next))
+            if (!runtimeAnimatorController.triggers.TryGetValue(name, out string stateName)
+                || !runtimeAnimatorController.states.TryGetValue(stateName, out var next))
                 return;
             ExitCurrent();
             current = next;
             elapsed = 0;
-            foreach (StateMachineBehaviour b in next.behaviours.ToArray())
-                Run(() => b.OnStateEnter(this, new AnimatorStateInfo(next.name, next.length, 0), 0));
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            current == null ? new AnimatorStateInfo("") : new AnimatorStateInfo(current.name, current.length, current.length > 0 ? elapsed / current.length : 1);
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
 
-        public void SetBool(string name, bool value) => Parameters[name] = value;
-        public bool GetBool(string name) => Parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetFloat(string name, float value) => Parameters[name] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => Parameters[name] = value;
-        public float GetFloat(string name) => Parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
-        public void SetInteger(string name, int value) => Parameters[name] = value;
-        public int GetInteger(string name) => Parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-
-        public void SetLayerWeight(int layerIndex, float weight) => (layerWeights ?? (layerWeights = new Dictionary<int, float>()))[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => layerWeights != null && layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1 : 0;
+        // Layers and IK are taken and not used: nothing is animated.
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+        }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition)
         {
@@ -192,39 +96,9 @@ namespace UnityEngine
         {
         }
 
-        public void SetLookAtPosition(Vector3 lookAtPosition)
-        {
-        }
-
         public void SetLookAtWeight(float weight)
         {
         }
-
-        public void SetLookAtWeight(float weight, float bodyWeight)
-        {
-        }
-
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight)
-        {
-        }
-
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight)
-        {
-        }
-
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight)
-        {
-        }
-
-        public Transform GetBoneTransform(int humanBoneId) => null;
-
-        public void Rebind()
-        {
-            current = null;
-            elapsed = 0;
-        }
-
-        public void Update(float deltaTime) => Advance(deltaTime);
 
         // A disabled or deactivated animator starts over from no state.
         internal override void OnEngineDisable()
@@ -237,7 +111,7 @@ namespace UnityEngine
         {
             if (current == null)
                 return;
-            elapsed += deltaTime * speed;
+            elapsed += deltaTime;
             if (elapsed >= current.length)
                 ExitCurrent();
         }
@@ -249,20 +123,16 @@ namespace UnityEngine
             elapsed = 0;
             if (state == null)
                 return;
-            var info = new AnimatorStateInfo(state.name, state.length, 1);
             foreach (StateMachineBehaviour b in state.behaviours.ToArray())
-                Run(() => b.OnStateExit(this, info, 0));
-        }
-
-        static void Run(Action a)
-        {
-            try
             {
-                a();
-            }
-            catch (Exception ex)
-            {
-                Engine.LogException(ex);
+                try
+                {
+                    b.OnStateExit(this, new AnimatorStateInfo(state.name), 0);
+                }
+                catch (Exception ex)
+                {
+                    Engine.LogException(ex);
+                }
             }
         }
     }

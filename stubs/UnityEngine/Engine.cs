@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -18,6 +17,10 @@ namespace UnityEngine
         public static string DataFolder = Environment.GetEnvironmentVariable("GAME_DATA_DIR")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".dragrace");
         public static bool QuitRequested;
+
+        // "Class.field" names of serialized fields the filling of scenes and prefabs leaves as they
+        // are (fields a saved scene would hold empty because the code assigns them at run time).
+        public static readonly HashSet<string> LeaveAsIs = new HashSet<string>();
 
         // Exceptions thrown by the game's code inside engine calls (logged and swallowed, as Unity does).
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -79,11 +82,6 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type))
                 return go.m_transform;
-            if (activate)
-                foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                    foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                        if (t != null && go.GetComponent(t) == null)
-                            AddComponent(go, t, activate);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = go;
             go.components.Add(c);
@@ -100,8 +98,6 @@ namespace UnityEngine
             }
             return c;
         }
-
-        internal static bool IsLive(GameObject go) => !go.isTemplate && !go.destroyed;
 
         // Awake (once, when first active), then OnEnable if enabled; Start is queued.
         internal static void Activate(Behaviour b)
@@ -184,10 +180,6 @@ namespace UnityEngine
                 if (c.m_gameObject.m_activeSelf)
                     foreach (GameObject g in SubtreeOfActiveSelf(c.m_gameObject))
                         yield return g;
-        }
-
-        internal static void ParentChanged(Transform t)
-        {
         }
 
         internal static int RootIndex(GameObject go)
@@ -299,10 +291,10 @@ namespace UnityEngine
                     g.destroyed = true;
                     foreach (Component c in g.components)
                         c.destroyed = true;
-                    objects.Remove(g);
+                    RemoveRef(objects, g);
                 }
                 if (!ReferenceEquals(go.m_transform.m_parent, null))
-                    go.m_transform.m_parent.children.Remove(go.m_transform);
+                    RemoveRef(go.m_transform.m_parent.children, go.m_transform);
             }
             else if (obj is Transform t)
             {
@@ -312,7 +304,8 @@ namespace UnityEngine
             {
                 EndComponent(c);
                 c.destroyed = true;
-                c.m_gameObject?.components.Remove(c);
+                if (c.m_gameObject != null)
+                    RemoveRef(c.m_gameObject.components, c);
             }
             else
                 obj.destroyed = true;
@@ -333,12 +326,20 @@ namespace UnityEngine
                     CancelInvoke(mb, null);
                     if (mb.awoken)
                         CallMessage(mb, "OnDestroy");
-                    behaviours.Remove(mb);
-                    pendingStart.Remove(mb);
+                    RemoveRef(behaviours, mb);
+                    RemoveRef(pendingStart, mb);
                 }
                 if (b is Animator a)
-                    animators.Remove(a);
+                    RemoveRef(animators, a);
             }
+        }
+
+        // Removes that very object (a destroyed object equals every other destroyed one).
+        static void RemoveRef<T>(List<T> list, T item) where T : class
+        {
+            int i = list.FindIndex(x => ReferenceEquals(x, item));
+            if (i >= 0)
+                list.RemoveAt(i);
         }
 
         internal static void DontDestroyOnLoad(Object target)
@@ -413,7 +414,7 @@ namespace UnityEngine
                 }
                 object result = m.Invoke(target, args);
                 if (result is System.Collections.IEnumerator e && target is MonoBehaviour mb && m.Name != "GetEnumerator")
-                    return StartCoroutine(mb, e, m.Name);
+                    return StartCoroutine(mb, e);
                 return result;
             }
             catch (TargetInvocationException ex)
@@ -469,12 +470,6 @@ namespace UnityEngine
                     CallMessage(mb, "Start");
                 }
             }
-        }
-
-        internal static void QueueStart(MonoBehaviour mb)
-        {
-            if (!mb.started && !pendingStart.Contains(mb))
-                pendingStart.Add(mb);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject (the engine does not run here): a named object with
-// components, a transform, a layer, a tag and an active state; GameObject.Find, SendMessage.
+// components, a transform, a layer and an active state; GameObject.Find, SendMessage.
 using System;
 using System.Collections.Generic;
 
@@ -14,23 +14,18 @@ namespace UnityEngine
         [NonSerialized] internal string sceneName = "";
 
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object")
         {
         }
 
-        public GameObject(string name) : this(name, true)
-        {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name, params Type[] components) : this(name)
         {
             foreach (Type t in components)
                 AddComponent(t);
         }
 
-        internal GameObject(string name, bool register)
+        public GameObject(string name)
         {
             m_name = name;
             m_transform = new RectTransform();
@@ -54,8 +49,6 @@ namespace UnityEngine
             }
         }
 
-        public SceneManagement.Scene scene => new SceneManagement.Scene(m_transform.root.gameObject.sceneName);
-
         public void SetActive(bool value)
         {
             if (m_activeSelf == value)
@@ -65,8 +58,6 @@ namespace UnityEngine
             if (was != activeInHierarchy)
                 Engine.ActiveChanged(this);
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -88,35 +79,12 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type && !c.destroyed)
-                    return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (Component c in components)
                 if (c is T t && !c.destroyed)
                     list.Add(t);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                    list.Add(c);
             return list.ToArray();
         }
 
@@ -133,19 +101,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (GameObject go in m_transform.Walk(includeInactive))
-            {
-                Component c = go.GetComponent(type);
-                if (c != null)
-                    return c;
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -156,69 +111,12 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            foreach (GameObject go in m_transform.Walk(includeInactive))
-                list.AddRange(go.GetComponents(type));
-            return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
-            {
-                if (!includeInactive && !t.m_gameObject.activeInHierarchy)
-                    continue;
-                T c = t.m_gameObject.GetComponent<T>();
-                if (c != null)
-                    return c;
-            }
-            return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
-                if (includeInactive || t.m_gameObject.activeInHierarchy)
-                    list.AddRange(t.m_gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
-
         public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, false, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.SendMessage(this, methodName, value, true, options);
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject go in m_transform.Walk(false))
-                Engine.SendMessage(go, methodName, parameter, parameter != null, SendMessageOptions.DontRequireReceiver);
-        }
-
         // The first active object of that name (a path "a/b" walks down from an object named "a").
         public static GameObject Find(string name) => Engine.Find(name);
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.ActiveObjects())
-                if (go.tag == tag)
-                    return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in Engine.ActiveObjects())
-                if (go.tag == tag)
-                    list.Add(go);
-            return list.ToArray();
-        }
     }
 }

@@ -12,13 +12,10 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int lastFrame = -1;
         internal float waitUntil = -1;
-        internal float waitUntilReal = -1;
-        internal bool waitEndOfFrame;
         internal Coroutine waitFor;
     }
 
@@ -26,7 +23,6 @@ namespace UnityEngine
     {
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<InvokeCall> invokes = new List<InvokeCall>();
-        static bool inFrame;
 
         internal sealed class InvokeCall
         {
@@ -39,40 +35,32 @@ namespace UnityEngine
         // Runs one frame; Time advances by the real time since the last frame.
         public static void Frame()
         {
-            inFrame = true;
-            try
-            {
-                Time.BeginFrame();
-                Input.BeginFrame();
-                if (pendingScene != null)
-                    DoLoadScene();
-                RunStarts();
+            Time.BeginFrame();
+            Input.BeginFrame();
+            if (pendingScene != null)
+                DoLoadScene();
+            RunStarts();
 
-                int steps = 0;
-                while (Time.fixedTime + Time.fixedDeltaTime <= Time.time && steps < 50)
-                {
-                    Time.BeginFixedStep();
-                    ForEachRunning("FixedUpdate");
-                    Time.EndFixedStep();
-                    steps++;
-                }
-                if (steps == 50)
-                    Time.SkipFixedSteps();
-
-                ForEachRunning("Update");
-                StepCoroutines(false);
-                RunInvokes();
-                UpdateAnimators();
-                ForEachRunning("LateUpdate");
-                StepCoroutines(true);
-                FlushDestroyQueue();
-                if (pendingScene != null)
-                    DoLoadScene();
-            }
-            finally
+            // Fixed steps catch up with game time (at most 50 a frame).
+            int steps = 0;
+            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time && steps < 50)
             {
-                inFrame = false;
+                Time.BeginFixedStep();
+                ForEachRunning("FixedUpdate");
+                Time.EndFixedStep();
+                steps++;
             }
+            if (steps == 50)
+                Time.SkipFixedSteps();
+
+            ForEachRunning("Update");
+            StepCoroutines();
+            RunInvokes();
+            UpdateAnimators();
+            ForEachRunning("LateUpdate");
+            FlushDestroyQueue();
+            if (pendingScene != null)
+                DoLoadScene();
         }
 
         // Runs frames (~30 fps, sleeping between) for `seconds` of real time.
@@ -118,16 +106,16 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
                 return null;
             if (owner.m_gameObject.isTemplate || !owner.m_gameObject.activeInHierarchy || owner.destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, root = routine };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -137,24 +125,22 @@ namespace UnityEngine
         internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
         {
             foreach (Coroutine co in coroutines.ToArray())
-                if (co.owner == owner && !co.done && match(co))
+                if (ReferenceEquals(co.owner, owner) && !co.done && match(co))
                 {
                     co.done = true;
                     coroutines.Remove(co);
                 }
         }
 
-        static void StepCoroutines(bool endOfFrame)
+        static void StepCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.done || co.lastFrame == Time.frameCount || co.waitEndOfFrame != endOfFrame)
+                if (co.done || co.lastFrame == Time.frameCount)
                     continue;
                 if (co.waitFor != null && !co.waitFor.done)
                     continue;
                 if (co.waitUntil >= 0 && Time.time < co.waitUntil)
-                    continue;
-                if (co.waitUntilReal >= 0 && Time.realtimeSinceStartup < co.waitUntilReal)
                     continue;
                 Step(co);
             }
@@ -166,8 +152,6 @@ namespace UnityEngine
             co.lastFrame = Time.frameCount;
             co.waitFor = null;
             co.waitUntil = -1;
-            co.waitUntilReal = -1;
-            co.waitEndOfFrame = false;
             while (!co.done)
             {
                 if (co.stack.Count == 0)
@@ -200,13 +184,6 @@ namespace UnityEngine
                     case WaitForSeconds w:
                         co.waitUntil = Time.time + w.seconds;
                         return;
-                    case WaitForSecondsRealtime wr:
-                        co.waitUntilReal = Time.realtimeSinceStartup + wr.waitTime;
-                        return;
-                    case WaitForEndOfFrame _:
-                        co.waitEndOfFrame = true;
-                        co.lastFrame = -1;
-                        return;
                     case Coroutine c:
                         if (!c.done)
                         {
@@ -238,11 +215,8 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string name)
         {
-            invokes.RemoveAll(i => i.owner == owner && (name == null || i.name == name));
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
         }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name) =>
-            invokes.Exists(i => i.owner == owner && (name == null || i.name == name));
 
         static void RunInvokes()
         {

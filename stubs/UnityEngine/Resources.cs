@@ -13,15 +13,6 @@ namespace UnityEngine
     {
         readonly byte[] data;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             data = bytes;
@@ -35,8 +26,6 @@ namespace UnityEngine
                     return reader.ReadToEnd();
             }
         }
-
-        public byte[] bytes => data;
 
         public override string ToString() => text;
     }
@@ -96,8 +85,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(GameObject));
-
         // Every prefab of the host's table under that folder, in the table's order; for TextAsset
         // every text file under it.
         public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -133,10 +120,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
 
         static TextAsset LoadText(string path)
         {

@@ -19,20 +19,20 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (Object.IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go)
-                return CloneHierarchy(go, parent, worldSpace, position, rotation, null);
+                return CloneHierarchy(go, position, rotation, null);
             if (original is Component c)
-                return CloneHierarchy(c.m_gameObject, parent, worldSpace, position, rotation, c);
+                return CloneHierarchy(c.m_gameObject, position, rotation, c);
             Object copy = original.CloneAsset();
             copy.name = original.name + "(Clone)";
             return copy;
         }
 
-        static Object CloneHierarchy(GameObject source, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation, Component wanted)
+        static Object CloneHierarchy(GameObject source, Vector3? position, Quaternion? rotation, Component wanted)
         {
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
@@ -41,13 +41,10 @@ namespace UnityEngine
             foreach (var p in pairs)
                 CopyFields(p.Key, p.Value, map, 0);
 
-            Transform t = copy.m_transform;
-            if (parent != null)
-                t.SetParent(parent, worldSpace && !position.HasValue);
             if (position.HasValue)
             {
-                t.position = position.Value;
-                t.rotation = rotation.Value;
+                copy.m_transform.position = position.Value;
+                copy.m_transform.rotation = rotation.Value;
             }
 
             if (!copy.isTemplate)
@@ -63,9 +60,8 @@ namespace UnityEngine
 
         static GameObject CopyObjects(GameObject source, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var copy = new GameObject(source.name, true);
+            var copy = new GameObject(source.name);
             copy.layer = source.layer;
-            copy.tag = source.tag;
             copy.m_activeSelf = source.m_activeSelf;
             copy.hideFlags = source.hideFlags;
             map[source] = copy;
@@ -242,7 +238,7 @@ namespace UnityEngine
                 return;
             foreach (FieldInfo f in CopiedFields(target.GetType()))
             {
-                if (f.DeclaringType.Assembly == engineAssembly)
+                if (f.DeclaringType.Assembly == engineAssembly || LeaveAsIs.Contains(f.DeclaringType.Name + "." + f.Name))
                     continue;
                 object v = f.GetValue(target);
                 Type t = f.FieldType;

@@ -17,17 +17,11 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float deltaTime => inFixedStep ? fixedDeltaTime : m_deltaTime;
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => m_deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; private set; }
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float maximumDeltaTime { get; set; } = 1f / 3;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-
-        static float levelLoadTime;
 
         internal static void Reset()
         {
@@ -38,7 +32,6 @@ namespace UnityEngine
             fixedDeltaTime = 0.02f;
             timeScale = 1;
             frameCount = 0;
-            levelLoadTime = 0;
             inFixedStep = false;
         }
 
@@ -70,9 +63,10 @@ namespace UnityEngine
             fixedTime = time;
         }
 
+        // The time a scene took to build is not a frame's time: the next frame starts from here.
         internal static void LevelLoaded()
         {
-            levelLoadTime = time;
+            lastReal = clock.Elapsed.TotalSeconds;
         }
     }
 
@@ -84,36 +78,6 @@ namespace UnityEngine
         {
             this.seconds = seconds;
         }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until = -1;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0)
-                    until = Time.realtimeSinceStartup + waitTime;
-                return Time.realtimeSinceStartup < until;
-            }
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -129,42 +93,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
     // Operations here finish at once (scene loads, unloading assets).
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone => true;
-        public float progress => 1;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add { value?.Invoke(this); }
-            remove { }
-        }
     }
 }

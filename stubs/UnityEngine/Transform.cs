@@ -22,24 +22,22 @@ namespace UnityEngine
         Quaternion m_localRotation = Quaternion.identity;
         Vector3 m_localScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
         public Vector3 localPosition
         {
             get { return m_localPosition; }
-            set { m_localPosition = value; hasChanged = true; }
+            set { m_localPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return m_localRotation; }
-            set { m_localRotation = value.normalized; hasChanged = true; }
+            set { m_localRotation = value.normalized; }
         }
 
         public Vector3 localScale
         {
             get { return m_localScale; }
-            set { m_localScale = value; hasChanged = true; }
+            set { m_localScale = value; }
         }
 
         public Vector3 localEulerAngles
@@ -66,25 +64,10 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
+        internal Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
+        public Vector3 right => rotation * new Vector3(1, 0, 0);
+        public Vector3 up => rotation * Vector3.up;
 
         public Transform parent
         {
@@ -122,11 +105,10 @@ namespace UnityEngine
             Quaternion rot = rotation;
             bool wasActive = m_gameObject.activeInHierarchy;
             if (!ReferenceEquals(m_parent, null))
-                m_parent.children.Remove(this);
+                m_parent.children.RemoveAll(c => ReferenceEquals(c, this));
             m_parent = p;
             if (!ReferenceEquals(p, null))
                 p.children.Add(this);
-            Engine.ParentChanged(this);
             if (worldPositionStays)
             {
                 position = pos;
@@ -150,13 +132,9 @@ namespace UnityEngine
             if (ReferenceEquals(m_parent, null))
                 return;
             List<Transform> list = m_parent.children;
-            list.Remove(this);
+            list.RemoveAll(c => ReferenceEquals(c, this));
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         // A child by name, or a path of names separated by '/'; inactive children included.
         public Transform Find(string n)
@@ -180,56 +158,14 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n) => Find(n);
+        internal Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; !ReferenceEquals(t, null); t = t.m_parent)
-                if (ReferenceEquals(t, p))
-                    return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray())
-                c.SetParent(null, true);
-        }
-
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale;
             Vector3 v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x != 0 ? v.x / s.x : v.x, s.y != 0 ? v.y / s.y : v.y, s.z != 0 ? v.z / s.z : v.z);
         }
-
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -244,34 +180,13 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-                localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
-            else
-                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
+        public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 1e-12f)
-                rotation = Quaternion.LookRotation(d, worldUp);
         }
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -295,78 +210,10 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
-
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition;
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z); }
-            set { anchoredPosition = value; }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-            set
-            {
-                Vector2 d = value - offsetMin;
-                sizeDelta -= d;
-                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set
-            {
-                Vector2 d = value - offsetMax;
-                sizeDelta += d;
-                anchoredPosition += Vector2.Scale(d, pivot);
-            }
-        }
-
-        // The size is sizeDelta plus the parent's size times the anchors' spread.
-        public Rect rect
-        {
-            get
-            {
-                Vector2 parentSize = m_parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
-                Vector2 size = sizeDelta + Vector2.Scale(parentSize, anchorMax - anchorMin);
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 parentSize = m_parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
-            int i = (int)axis;
-            Vector2 sd = sizeDelta;
-            sd[i] = size - parentSize[i] * (anchorMax[i] - anchorMin[i]);
-            sizeDelta = sd;
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
+        // Centred on the pivot, sized by sizeDelta (anchors are not modelled).
+        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
     public class UnityException : Exception

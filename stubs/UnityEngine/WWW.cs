@@ -2,14 +2,13 @@
 // the background; a coroutine yielding it resumes when it is done. On failure `error` holds the
 // message; on success `texture` is a blank texture (the size read from a PNG's header).
 using System;
-using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
@@ -38,17 +37,10 @@ namespace UnityEngine
             });
         }
 
-        public WWW(string url, WWWForm form) : this(url)
-        {
-        }
-
         public string url { get; }
         public bool isDone => task.IsCompleted;
-        public float progress => isDone ? 1 : 0;
         public string error => isDone ? m_error : null;
-        public byte[] bytes => isDone ? data : new byte[0];
         public string text => isDone ? Encoding.UTF8.GetString(data) : "";
-        public Dictionary<string, string> responseHeaders => new Dictionary<string, string>();
 
         public Texture2D texture
         {
@@ -62,22 +54,5 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !isDone;
-
-        public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
-
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-
-        public void Dispose()
-        {
-        }
-    }
-
-    public class WWWForm
-    {
-        readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-
-        public void AddField(string fieldName, string value) => fields[fieldName] = value;
-
-        public void AddField(string fieldName, int i) => fields[fieldName] = i.ToString();
     }
 }
