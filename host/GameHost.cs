@@ -92,36 +92,34 @@ public static class GameHost
         return list;
     }
 
-    // The screens shown, the innermost (the one the player works in) last.
-    static List<GenericInterfaceController> Screens()
+    // The screens loaded (hidden ones too, with includeHidden), the innermost (the one the player works in) last.
+    static List<GenericInterfaceController> Screens(bool includeHidden = false)
     {
         GameObject canvas = GameObject.Find("InterfaceCanvas");
         if (canvas == null)
         {
             return new List<GenericInterfaceController>();
         }
-        return canvas.GetComponentsInChildren<GenericInterfaceController>(false).ToList();
+        return canvas.GetComponentsInChildren<GenericInterfaceController>(includeHidden).ToList();
     }
 
     // The object of that name on the front-most popup, else on the interface; a blank button stands in where none is.
     static GameObject Target(string name)
     {
         List<Transform> popups = Popups();
-        Transform holder = popups.Count > 0 ? popups[popups.Count - 1] : null;
-        if (holder != null)
+        Transform holder = null;
+        if (popups.Count > 0)
         {
-            Transform found = FindActive(holder, name);
+            Transform front = popups[popups.Count - 1];
+            Transform found = FindActive(front, name);
             if (found != null)
             {
                 return found.gameObject;
             }
-            GenericPopup popup = holder.GetComponentInChildren<GenericPopup>();
-            if (popup != null)
-            {
-                holder = popup.transform;
-            }
+            GenericPopup popup = front.GetComponentInChildren<GenericPopup>();
+            holder = popup != null ? popup.transform : null;
         }
-        else
+        if (holder == null)
         {
             List<GenericInterfaceController> screens = Screens();
             for (int i = screens.Count - 1; i >= 0; i--)
@@ -163,8 +161,8 @@ public static class GameHost
     {
         var sb = new StringBuilder();
         sb.Append("scene: ").Append(SceneManager.GetActiveScene().name).Append('\n');
-        List<GenericInterfaceController> screens = Screens();
-        sb.Append("interface: ").Append(string.Join(" > ", screens.Select(s => s.name))).Append('\n');
+        List<GenericInterfaceController> screens = Screens(true);
+        sb.Append("interface: ").Append(string.Join(" > ", screens.Select(s => s.gameObject.activeInHierarchy ? s.name : s.name + "(hidden)"))).Append('\n');
         List<Transform> popups = Popups();
         sb.Append("popups: ").Append(string.Join(", ", popups.Select(p => p.name))).Append('\n');
         var shown = new List<Transform>();

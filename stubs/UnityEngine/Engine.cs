@@ -2,6 +2,7 @@
 // Engine class (tables of scenes and prefabs, frames, input) and the object registry behind
 // GameObject/Component lifetimes (Awake, OnEnable, OnDisable, OnDestroy, Destroy at frame end).
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -42,6 +43,9 @@ namespace UnityEngine
         // Scenes and Prefabs tables are kept; the prefabs built from them are forgotten.
         public static void Reset()
         {
+            // The old game's objects end as on quitting: destroyed, so cached references compare null.
+            foreach (GameObject go in RootObjects().ToList())
+                DestroyNow(go);
             objects.Clear();
             behaviours.Clear();
             pendingStart.Clear();

@@ -131,6 +131,11 @@ namespace UnityEngine
             return IsSerializableClass(t);
         }
 
+        // A struct of the game's that Unity stores field by field.
+        static bool IsSerializableStruct(Type t) =>
+            t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Assembly != engineAssembly
+            && t.IsDefined(typeof(SerializableAttribute), false);
+
         static bool IsElementType(Type t) =>
             !t.IsArray && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && IsSerializableType(t);
 
@@ -162,6 +167,12 @@ namespace UnityEngine
                     return Activator.CreateInstance(e.GetType(), true);
             }
             Type t = v.GetType();
+            if (IsSerializableStruct(t) && depth <= MaxValueDepth)
+            {
+                // v is a boxed copy of its own: its references are pointed at the copies in place.
+                CopyFields(v, v, map, depth + 1);
+                return v;
+            }
             if (t.IsValueType || depth > MaxValueDepth)
                 return v;
             if (v is Array a)
@@ -250,6 +261,11 @@ namespace UnityEngine
                 }
                 else if (IsSerializableClass(v.GetType()))
                     FillFields(v, owner, depth, valueDepth + 1, makeObjects);
+                else if (IsSerializableStruct(t))
+                {
+                    FillFields(v, owner, depth, valueDepth + 1, makeObjects);
+                    f.SetValue(target, v);
+                }
                 else if (v is IList list)
                 {
                     Type et = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
