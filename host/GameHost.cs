@@ -11,7 +11,10 @@ using UnityEngine.UI;
 // typed commands of a player into touches: tap, down, up, touch, back, wait, show, focus, quit.
 public static class GameHost
 {
-    public static bool Quit { get; private set; }
+    static bool quitTyped;
+
+    // Typed `quit`, or the game called Application.Quit.
+    public static bool Quit => quitTyped || Engine.QuitRequested;
 
     // Starts the game as the device would; dataFolder stands for Application.persistentDataPath.
     public static void Start(string dataFolder = null)
@@ -21,7 +24,7 @@ public static class GameHost
         {
             Engine.DataFolder = dataFolder;
         }
-        Quit = false;
+        quitTyped = false;
         Tables.Register();
         Engine.LoadFirstScene("MainScene");
         Engine.Frame();
@@ -63,7 +66,7 @@ public static class GameHost
                 Engine.Focus(arg == "on");
                 break;
             case "quit":
-                Quit = true;
+                quitTyped = true;
                 return null;
             default:
                 return "unknown command: " + words[0] + "\n";

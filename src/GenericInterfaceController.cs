@@ -127,9 +127,14 @@ public class GenericInterfaceController : MonoBehaviour
 		BackButtonPresssed();
 	}
 
+	/// <summary>
+	/// Input back on: the back key is taken again (DisableButtons overrides mark it handled while
+	/// buttons are off).
+	/// </summary>
 	public virtual void EnableButtons()
 	{
 		buttonsEnabled = true;
+		backButtonPressed = false;
 		GetComponent<CanvasGroup>().interactable = true;
 	}
 

@@ -22,14 +22,19 @@ public abstract class GameTest : IDisposable
         GameHost.Start(DataFolder);
     }
 
-    // A player past the first-run tutorials: the garage comes up at start.
-    protected void StartInGarage()
+    // A player past the first-run tutorials with one car (what buying the first car leaves):
+    // the garage comes up at start. seed changes the progress further before it is saved.
+    protected void StartInGarage(Action seed = null)
     {
         StartGame();
         foreach (TutorialTypes tutorial in Enum.GetValues(typeof(TutorialTypes)))
         {
             Status.AddTutorialSequence(tutorial);
         }
+        var white = new CustomColor(1, 1, 1, 1);
+        Status.MyCars.Add(new MyCar("VolkswagenGolfGTI", 1, new UpgradeVisual(white, white, white, "Wheel1"), false));
+        Status.SelectedCar = "VolkswagenGolfGTI";
+        seed?.Invoke();
         Status.SaveGameStatus(true);
         StartGame();
         Type("wait 3");

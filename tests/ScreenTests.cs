@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 3 and 22: the garage screens through TopBar, the other popups; touches reach only the
+// screen or popup that holds the button.
+public class ScreenTests : GameTest
+{
+    [Fact]
+    public void EachGarageScreenLoadsInTurnAndBackReturnsHome()
+    {
+        StartInGarage();
+        string home = Type("show");
+        Assert.Contains("interface: TopBar > GarageHomeInterface", home);
+        Assert.Contains("coinsText=" + Status.TotalCoins.ToString("N0"), home);
+        Assert.Contains("dollarsText=" + Status.TotalDollars.ToString("N0"), home);
+        Transform camera = Object.FindObjectOfType<GarageManager>().cameraTransform;
+        Quaternion homeView = camera.rotation;
+
+        foreach (var (button, screen) in new[] { ("MyCars", "MyCarsInterface"), ("BuyCars", "BuyCarsInterface"), ("Upgrades", "UpgradeInterface"), ("Visual", "SelectVisualInterface") })
+        {
+            Assert.Contains("interface: TopBar > " + screen, Type("tap " + button, "wait 2", "show"));
+            Assert.Contains("interface: TopBar > GarageHomeInterface", Type("tap BackButton", "wait 2", "show"));
+        }
+
+        Type("tap MyCars", "wait 2");
+        Assert.NotEqual(homeView, camera.rotation);
+        Assert.Contains("interface: TopBar > GarageHomeInterface", Type("back", "wait 2", "show"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AButtonOfAnotherScreenDoesNothing()
+    {
+        StartInGarage();
+        Type("tap SelectCar", "tap PaintButton", "tap Dyno", "wait 1");
+        Assert.Contains("interface: TopBar > GarageHomeInterface", Type("show"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheOtherPopupsOpenDoWhatTheySayAndClose()
+    {
+        StartInGarage(() => Status.NumberOfEnterInGame = Status.frequencyToShowRatePopup);
+        Assert.Contains("popups: RatePopup", Type("show"));
+        Type("tap Great", "wait 1");
+        Assert.True(Status.RateSeen);
+        Assert.Contains("market://details", Application.OpenedUrls.Last());
+
+        Assert.Contains("popups: AboutPopup", Type("tap AboutButton", "wait 1", "show"));
+        Type("tap FacebookButton", "tap CloseButton", "wait 1");
+        Assert.Contains("fb.com", Application.OpenedUrls.Last());
+
+        Assert.Contains("popups: StatsPopup", Type("tap StatsButton", "wait 1", "show"));
+        Type("tap CloseButton", "wait 1");
+
+        int coins = Status.TotalCoins;
+        Assert.Contains("popups: SubscribePopup", Type("tap SubscribeButton", "wait 1", "show"));
+        Type("tap SubscribeYoutubeButton", "wait 1", "tap SubscribeButton", "wait 1", "tap SubscribeYoutubeButton", "wait 1");
+        Assert.Equal(coins + 10, Status.TotalCoins);
+
+        Assert.Contains("popups: InstallGamesPopup", Type("tap InstallGamesButton", "wait 1", "show"));
+        Type("tap CloseButton", "wait 1");
+
+        Assert.Contains("popups: ExitPopup", Type("tap ExitButton", "wait 1", "show"));
+        Assert.Contains("popups: \n", Type("tap NoButton", "wait 1", "show"));
+        Type("tap ExitButton", "wait 1", "tap YesButton");
+        Assert.True(GameHost.Quit);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
