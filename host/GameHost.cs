@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,6 +21,7 @@ public static class GameHost
     public static void Start(string dataFolder = null)
     {
         Engine.Reset();
+        ResetStatics();
         if (dataFolder != null)
         {
             Engine.DataFolder = dataFolder;
@@ -28,6 +30,34 @@ public static class GameHost
         Tables.Register();
         Engine.LoadFirstScene("MainScene");
         Engine.Frame();
+    }
+
+    static List<KeyValuePair<FieldInfo, object>> initialStatics;
+
+    // The game's static values and empty references as a new process has them (a start after a
+    // quit, in one process); the first start records them.
+    static void ResetStatics()
+    {
+        if (initialStatics != null)
+        {
+            foreach (var field in initialStatics)
+            {
+                field.Key.SetValue(null, field.Value);
+            }
+            return;
+        }
+        initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+        foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                object value = field.IsLiteral || field.IsInitOnly ? "" : field.GetValue(null);
+                if (value == null || value.GetType().IsValueType || (value is string && !field.IsLiteral && !field.IsInitOnly))
+                {
+                    initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, value));
+                }
+            }
+        }
     }
 
     // Runs one typed command; returns what it prints, or null.

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 // Job 1: the game starts from the host.
@@ -11,6 +12,11 @@ public class StartTests : GameTest
         Assert.Contains("scene: Tutorial", shown);
         Assert.Contains("interface: InGameInterface", shown);
         Assert.True(Status.CarInfo.Count > 0);
+        // The outside services are up: Facebook, ads, sign-in and the store with its prices.
+        Assert.True(Facebook.Unity.FB.IsInitialized);
+        Assert.True(Advertisements.Instance.Initialized);
+        Assert.True(Social.localUser.authenticated);
+        Assert.Equal("$0.99", GameManager.Instance.Purchaser.GetItemPriceString((int)ShopProductNames.RookiePackCoins));
 
         Status.AddTutorialSequence(TutorialTypes.TutorialAccPedalPopup);
         Status.SaveGameStatus(true);
@@ -19,5 +25,6 @@ public class StartTests : GameTest
         shown = Type("wait 3", "show");
         Assert.Contains("scene: Garage", shown);
         Assert.Contains("interface: TopBar > GarageHomeInterface", shown);
+        Assert.Contains("myCarsText=MY CARS", shown);
     }
 }
