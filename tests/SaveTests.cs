@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,20 +10,23 @@ public class SaveTests : GameTest
     [Fact]
     public void SettingsAndProgressComeBackAfterARestart()
     {
-        StartInGarage();
-        Type("tap SettingsButton", "wait 1", "tap RightArrowLanguageButton", "tap RightArrowUnitsButton", "wait 1");
+        StartInGarage(() => Status.ReceivedBox = (int)BoxType.Racing);
+        Type("tap ClaimButton", "wait 1", "tap Slot_1", "wait 1", "tap OpenButton", "wait 1");
+        TimeHolder timer = Status.GetTimeHodler().Single(t => t.timeName == BoxType.Racing + "_1");
+        Type("tap SettingsButton", "wait 1", "tap RightArrowLanguageButton", "tap RightArrowUnitsButton", "tap CloseButton", "wait 1", "quit");
         SuportedLanguages language = GameManager.Instance.SettingsManager.Language;
         Metrics units = GameManager.Instance.SettingsManager.Metric;
-        Status.ReceivedBox = (int)BoxType.Racing;
-        Status.SaveGameStatus();
         int starts = Status.NumberOfEnterInGame;
 
         StartGame();
+        Assert.Equal(SuportedLanguages.FR, language);
         Assert.Equal(language, GameManager.Instance.SettingsManager.Language);
         Assert.Equal(units, GameManager.Instance.SettingsManager.Metric);
-        Assert.Equal((int)BoxType.Racing, Status.ReceivedBox);
+        Assert.Equal(Metrics.Imperial, units);
+        Assert.Equal(timer.time, Status.GetTimeHodler().Single(t => t.timeName == timer.timeName).time);
         Assert.Equal(starts + 1, Status.NumberOfEnterInGame);
-        Assert.True(Status.TutorialWasSeen(TutorialTypes.TutorialAccPedalPopup));
+        Assert.Equal("VolkswagenGolfGTI", Status.SelectedCar);
+        Assert.Contains("timeLeft=01:59:", Type("wait 3", "show"));
     }
 
     [Fact]

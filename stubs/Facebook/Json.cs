@@ -1,65 +1,13 @@
 // Stand-in for the Facebook SDK's Facebook.MiniJSON.Json (Facebook is not available here): turns JSON
-// text into Dictionary<string, object>, List<object>, string, long, double, bool or null, as MiniJSON does.
-using System.Collections.Generic;
-using System.Text.Json;
-
+// text into Dictionary<string, object>, List<object>, string, long, double, bool or null, as MiniJSON
+// does; the same parser as the store's MiniJSON stand-in.
 namespace Facebook.MiniJSON
 {
     public static class Json
     {
         public static object Deserialize(string json)
         {
-            if (json == null)
-            {
-                return null;
-            }
-            try
-            {
-                using (JsonDocument document = JsonDocument.Parse(json))
-                {
-                    return ToObject(document.RootElement);
-                }
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
-        }
-
-        private static object ToObject(JsonElement element)
-        {
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> dictionary = new Dictionary<string, object>();
-                    foreach (JsonProperty property in element.EnumerateObject())
-                    {
-                        dictionary[property.Name] = ToObject(property.Value);
-                    }
-                    return dictionary;
-                case JsonValueKind.Array:
-                    List<object> list = new List<object>();
-                    foreach (JsonElement item in element.EnumerateArray())
-                    {
-                        list.Add(ToObject(item));
-                    }
-                    return list;
-                case JsonValueKind.String:
-                    return element.GetString();
-                case JsonValueKind.Number:
-                    long whole;
-                    if (element.TryGetInt64(out whole))
-                    {
-                        return whole;
-                    }
-                    return element.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
+            return UnityEngine.Purchasing.MiniJSON.Json.Deserialize(json);
         }
     }
 }
