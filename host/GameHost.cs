@@ -177,16 +177,23 @@ public static class GameHost
         return blank;
     }
 
+    // Of several objects of that name, the first that takes a touch (the player taps the one that reacts).
     static Transform FindActive(Transform root, string name)
     {
+        Transform first = null;
         foreach (Transform t in root.GetComponentsInChildren<Transform>(false))
         {
             if (t.name == name)
             {
-                return t;
+                Selectable selectable = t.GetComponent<Selectable>();
+                if (selectable == null || selectable.interactable)
+                {
+                    return t;
+                }
+                first = first ?? t;
             }
         }
-        return null;
+        return first;
     }
 
     // The active scene, the interface, the open popups, and their visible texts and buttons.

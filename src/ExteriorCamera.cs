@@ -119,9 +119,9 @@ public class ExteriorCamera : GenericCameraScript{
 
         if (distance <= 0)
         {
-            // x and z are negated because distance is negative here, which turns (front - middle)
-            // back toward front; y is left unnegated, so its height moves the opposite way.
-            posStep = new Vector3(-maxPositionStep.x, maxPositionStep.y, -maxPositionStep.z);
+            // Negated because distance is negative here, which turns (front - middle) back toward
+            // front.
+            posStep = new Vector3(-maxPositionStep.x, -maxPositionStep.y, -maxPositionStep.z);
             rotStep = maxRotationStep;
         }
         else

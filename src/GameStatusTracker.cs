@@ -475,12 +475,11 @@ public class GameStatusTracker
     }
 
     /// <summary>
-    /// The loop starts at index 1, so the first row of the car table is never matched and its name
-    /// returns -1.
+    /// Returns -1 when the car is not in the table.
     /// </summary>
     public int GetCarBlueprintsFromXML(string carName)
     {
-        for (int i = 1; i < CarInfo.Count; i++)
+        for (int i = 0; i < CarInfo.Count; i++)
         {
             if (CarInfo[i].CarName == carName)
             {
@@ -1048,9 +1047,8 @@ public class GameStatusTracker
 
 
     /// <summary>
-    /// Unlocked when the number of dealer cars with no blueprints left equals the number of cars of
-    /// this type. The count includes dealer cars of every type, so cars of other types can change
-    /// the result.
+    /// Unlocked when the number of dealer cars of this type with no blueprints left equals the
+    /// number of cars of this type.
     /// </summary>
     public bool CarTypeDealerUnlocked(CarTypes _carType)
     {
@@ -1061,7 +1059,7 @@ public class GameStatusTracker
 
         for (int i = 0; i < dealerCars.Count; i++)
         {
-            if (dealerCars[i].remainingBlueprints == 0)
+            if (dealerCars[i].remainingBlueprints == 0 && c.Any(car => car.CarName == dealerCars[i].carName))
             {
                 count++;
             }

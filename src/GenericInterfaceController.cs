@@ -80,6 +80,8 @@ public class GenericInterfaceController : MonoBehaviour
 	public void PopupIsActive(GenericPopup popup)
 	{
 		popUpIsActive = true;
+		// Once, however many popups of a chain open on this screen.
+		AssetsLoaderManager.onPopupWasClosed -= PopupWasClosed;
 		AssetsLoaderManager.onPopupWasClosed += PopupWasClosed;
 		DisableButtons();
 	}

@@ -149,9 +149,9 @@ public class GenericPopup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Takes the popup out (no more input), then destroys it, raises the loader's popup-closed
-	/// event, turns the parent screen back on when autoDestroy is true, and last runs the action.
-	/// With false the parent stays off: the action usually opens the next popup over it. A second
+	/// Takes the popup out (no more input), then destroys it; when autoDestroy is true it raises the
+	/// loader's popup-closed event and turns the parent screen back on; last it runs the action.
+	/// With false the parent stays off: the action opens the next popup over it. A second
 	/// call while it is leaving only replaces the arguments (the last call decides); a call after
 	/// it is gone runs the ending again with the new arguments.
 	/// </summary>
@@ -183,7 +183,12 @@ public class GenericPopup : MonoBehaviour
 
 		DestroyPopup();
 
-		AssetsLoaderManager.TriggerPopupWasClosedEvent(name);
+		// A popup that hands over to the next one of a chain (autoDestroy false) keeps the back-stack
+		// and its parent waiting: the chain is closed when its last popup goes.
+		if (autoDestroy)
+		{
+			AssetsLoaderManager.TriggerPopupWasClosedEvent(name);
+		}
 
 		if (autoDestroy && parent != null)
 		{

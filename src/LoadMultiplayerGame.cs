@@ -49,9 +49,9 @@ public class LoadMultiplayerGame : MonoBehaviour {
         print("AAAAAAAAAAAAAAAAAAA");
         MultiplayerInterface.inRoom = false;
 
-        // Prize is indexed by the current tier, so multiplayerMoneyPrize needs an entry for every
-        // tier.
-        GameStatus.levelPrize = GameStatus.multiplayerMoneyPrize[GameStatus.CurrentTier];
+        // Prize is indexed by the current tier; tiers past the table (99) get its last entry, as
+        // on the map.
+        GameStatus.levelPrize = GameStatus.multiplayerMoneyPrize[Mathf.Min(GameStatus.CurrentTier, GameStatus.multiplayerMoneyPrize.Length - 1)];
         GameStatus.lastRaceType = RaceTypes.Multiplayer;
         GameStatus.lastRaceTier = GameStatus.CurrentTier;
 

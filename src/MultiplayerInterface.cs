@@ -405,8 +405,8 @@ public class MultiplayerInterface : GenericInterfaceController
 
     private void OnConnectedToMaster()
     {
-        // Joins a named lobby, yet rooms are created in TypedLobby.Default.
-        PhotonNetwork.JoinLobby(new TypedLobby("aaa", LobbyType.Default));
+        // Joins the lobby the rooms are created in, TypedLobby.Default.
+        PhotonNetwork.JoinLobby(TypedLobby.Default);
 
     }
 

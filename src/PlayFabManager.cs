@@ -78,6 +78,7 @@ public class PlayFabManager : MonoBehaviour
 	private void LoginFacebookFail(PlayFabError obj)
 	{
 		print(obj.ErrorMessage);
+		TriggerCloudOperation(Operation.Login, ResultOperation.Fail);
 	}
 
 	private void LoginFacebookSucces(LoginResult obj)

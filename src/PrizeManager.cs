@@ -742,10 +742,9 @@ public class PrizeManager
     /// </summary>
     public BoxContent[] GetBoxContent(BoxType boxType, int tier)
     {
-        // This returns the shared array held in boxPrizeCollection, so scaling these minValue and
-        // maxValue fields also changes what later GeneratePrize and GetBoxContent calls see, if
-        // BoxContent is a class.
-        BoxContent[] boxContent = GetPrizeFromBox(boxType);
+        // Copies of the shared entries in boxPrizeCollection, so scaling them leaves the table as
+        // it is for later GeneratePrize and GetBoxContent calls.
+        BoxContent[] boxContent = GetPrizeFromBox(boxType).Select(c => new BoxContent(c.prizeType, c.minValue, c.maxValue)).ToArray();
         for (int i = 0; i < boxContent.Length; i++)
         {
             //Multiplying the prize by the Tier

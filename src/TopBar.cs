@@ -685,7 +685,7 @@ public class TopBar : GenericInterfaceController
 		{
 			AssetsLoader.Load(((PopupNames)PopupNames.SpecialOfferPopup).ToString(), this);
 		}
-		else if(GameStatus.TierCompleteChampionship >= 1 && GameStatus.TierCompleteChampionship < 7 && GameStatus.SpecialOfferInfo.state == SpecialOfferState.Available)
+		else if(GameStatus.TierCompleteChampionship >= 1 && GameStatus.TierCompleteChampionship < 6 && GameStatus.SpecialOfferInfo.state == SpecialOfferState.Available)
 		{
 			TryToActivateSpecialOffer();
 		}	

@@ -46,11 +46,11 @@ public class UpgradeManager : MonoBehaviour
         CheckUpgrades();
     }
 
-    TimeSpan GetTimeForUpgrades(UpgradeType type, int upgradeNumber)
+    TimeSpan GetTimeForUpgrades(int tier, UpgradeType type, int upgradeNumber)
     {
-        // Throws if no entry exists for the current tier and this type, or if upgradeNumber is
+        // Throws if no entry exists for the car's tier and this type, or if upgradeNumber is
         // past the end of upgradeTimes.
-        return upgradeInfo.First(cond => cond.tier == GameStatus.CurrentTier && cond.type == type).upgradeTimes[upgradeNumber];
+        return upgradeInfo.First(cond => cond.tier == tier && cond.type == type).upgradeTimes[upgradeNumber];
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ public class UpgradeManager : MonoBehaviour
                 {
                     // The level being built is one above the installed one. For example, installed
                     // 2 reads upgradeTimes[3].
-                    TimeSpan timeForNextUpgrade = GetTimeForUpgrades(myCars[i].upgradeMechanic[j].upgradeType, myCars[i].upgradeMechanic[j].UpgradeNumber + 1); 
+                    TimeSpan timeForNextUpgrade = GetTimeForUpgrades(myCars[i].tier, myCars[i].upgradeMechanic[j].upgradeType, myCars[i].upgradeMechanic[j].UpgradeNumber + 1); 
                     var timemanager = upgradesInProgress.FirstOrDefault(cond => cond.carName == myCars[i].carName && cond.upgradeType == myCars[i].upgradeMechanic[j].upgradeType);
                     if (timemanager == null)
                     {

@@ -1,7 +1,8 @@
 // Stand-in for the PlayFab client SDK's PlayFabClientAPI, PlayFabSettings and PlayFabError (the PlayFab
 // backend is not available here): a small working replacement that keeps each user's data in a local
 // JSON file, Application.persistentDataPath/playfab/<PlayFabId>.json. Signing in with Facebook gives an
-// id derived from the access token, so the same token always finds the same data.
+// id derived from the access token, so the same token always finds the same data. A test may set
+// TestUnreachable to make the sign-in fail.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,8 +28,18 @@ namespace PlayFab
     {
         private static string loggedInId;
 
+        /// <summary>
+        /// Set by a test (false again at its end): the backend can't be reached, so signing in fails.
+        /// </summary>
+        public static bool TestUnreachable;
+
         public static void LoginWithFacebook(LoginWithFacebookRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
         {
+            if (TestUnreachable)
+            {
+                errorCallback(new PlayFabError { ErrorMessage = "Cannot reach the PlayFab server" });
+                return;
+            }
             if (string.IsNullOrEmpty(request.AccessToken))
             {
                 errorCallback(new PlayFabError { ErrorMessage = "Invalid Facebook token" });

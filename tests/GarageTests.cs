@@ -1,0 +1,153 @@
+using System.Linq;
+using uCPf;
+using UnityEngine;
+using Xunit;
+
+// Jobs 4 to 8: buy a car, choose it, upgrade, tune, paint and rims; each result is read again
+// from the save by a new start.
+public class GarageTests : GameTest
+{
+    static string Power => Object.FindObjectOfType<CarInfoPanel>().powerProperty.valueText.text;
+
+    [Fact]
+    public void BuyingACarTakesTheMoneyAndAddsSelectsAndSavesIt()
+    {
+        StartInGarage(() => Status.TotalDollars = 40000);
+        int coins = Status.TotalCoins;
+        Type("tap BuyCars", "wait 2", "tap Tier_1", "tap TopCar_MiniCooperS", "tap UnlockCar", "wait 1");
+        Assert.Contains("popups: CoinsShopPopup", Type("show"));
+        Assert.Equal(coins, Status.TotalCoins);
+
+        Type("tap CloseButton", "wait 1", "tap TopCar_HondaCivicTypeR", "tap BuyCar", "wait 1");
+        Assert.Contains("popups: BuyCarPopup", Type("show"));
+        Assert.Equal(10000, Status.TotalDollars);
+        // The car drives in through the door, then the garage comes back home.
+        Assert.Contains("interface: TopBar > GarageHomeInterface", Type("tap CloseButton", "wait 5", "show"));
+
+        StartGame();
+        Assert.Equal(10000, Status.TotalDollars);
+        Assert.Contains(Status.MyCars, car => car.carName == "HondaCivicTypeR");
+        Assert.Equal("HondaCivicTypeR", Status.SelectedCar);
+        Assert.True(Status.GetDealerCar("HondaCivicTypeR").wasBuyied);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheChosenCarIsSavedAndShownInTheGarage()
+    {
+        var white = new CustomColor(1, 1, 1, 1);
+        StartInGarage(() => Status.MyCars.Add(new MyCar("HondaCivicTypeR", 1, new UpgradeVisual(white, white, white, "Wheel1"), true)));
+        Type("tap MyCars", "wait 2", "tap Tier_1", "tap TopCar_HondaCivicTypeR", "tap SelectCar", "wait 2");
+        Assert.Contains("interface: TopBar > GarageHomeInterface", Type("show"));
+        // Home puts the selected car on the garage floor.
+        Assert.StartsWith("HondaCivicTypeR", Object.FindObjectOfType<GarageManager>().GetCarSettings().name);
+        Assert.Empty(Engine.Exceptions);
+
+        StartGame();
+        Assert.Equal("HondaCivicTypeR", Status.SelectedCar);
+    }
+
+    [Fact]
+    public void EarlyStagesInstallAtOnceLaterOnesAreDeliveredOrPaidWithCoins()
+    {
+        StartInGarage(() =>
+        {
+            Status.TotalDollars = 5000;
+            Status.TotalCoins = 50;
+            Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeNumber = 2;
+        });
+        Type("tap Upgrades", "wait 2");
+        string stock = Power;
+        Type("tap BuyButton", "wait 1", "tap BuyUpgradeButton", "wait 1");
+        Assert.Equal(5000 - 1080, Status.TotalDollars);
+        Assert.Equal(3, Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeNumber);
+        Assert.NotEqual(stock, Power);
+
+        // Stage 4 is bought, then delivered after the tier's time unless coins skip it.
+        string delivery = Type("tap BuyButton", "wait 1", "tap BuyUpgradeButton", "wait 1", "show");
+        Assert.Equal(5000 - 1080 - 1440, Status.TotalDollars);
+        Assert.Contains("timeText=00:14:5", delivery);
+        Assert.Equal(UpgradeStatus.InProgress, Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeStatus);
+        Type("tap BuyButton", "wait 1", "tap BuyNowButton", "wait 1");
+        Assert.True(Status.TotalCoins < 50);
+
+        StartGame();
+        Assert.Equal(4, Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeNumber);
+        Assert.Equal(UpgradeStatus.Available, Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeStatus);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // GAPS 6.8: a delivery is timed with its own car's tier, not the selected car's.
+    [Fact]
+    public void ADeliveryIsTimedByItsOwnCarsTier()
+    {
+        var white = new CustomColor(1, 1, 1, 1);
+        StartInGarage(() =>
+        {
+            Status.MyCars.Add(new MyCar("Alfa4C", 2, new UpgradeVisual(white, white, white, "Wheel1"), false));
+            Status.SelectedCar = "Alfa4C";
+            Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeNumber = 3;
+            Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeStatus = UpgradeStatus.InProgress;
+            Status.SelectedCar = "VolkswagenGolfGTI";
+        });
+        Type("tap MyCars", "wait 2", "tap Tier_2", "tap TopCar_Alfa4C", "tap SelectCar", "wait 2", "tap Upgrades", "wait 2");
+        Assert.Contains("timeText=00:29:5", Type("show"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TuningIsSavedAndTheDynoTimesAreRecomputed()
+    {
+        StartInGarage(() =>
+        {
+            foreach (UpgradeType type in new[] { UpgradeType.Nitro, UpgradeType.Transmission, UpgradeType.Tire })
+            {
+                Status.GetOneCarUpgrade(type).UpgradeNumber = 4;
+            }
+        });
+        Type("tap Tune", "wait 2");
+        Assert.Contains("interface: TopBar > TuneInterface", Type("show"));
+        string stock = Power;
+        TuneInterface tune = Object.FindObjectOfType<TuneInterface>();
+        // What a drag of each slider leaves.
+        foreach (var (slider, value) in new[] { (tune.transmissionSlider.slider, 1.2f), (tune.nitroSlider.slider, 0f), (tune.tireSlider.slider, 0f) })
+        {
+            Assert.True(slider.interactable);
+            slider.value = value;
+        }
+        Type("tap Dyno", "wait 0.5");
+        Assert.NotEqual(stock, Power);
+        Type("tap Apply", "wait 0.5");
+
+        StartGame();
+        FineTuning tuning = Status.GetTuningValues;
+        Assert.Equal((1.2f, 0f, 0f), (tuning.gearboxTuning, tuning.nitroTuning, tuning.tireTuning));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void PaintIsBoughtWithDollarsAndRimsWithCoinsAndBothAreSaved()
+    {
+        StartInGarage(() =>
+        {
+            Status.TotalDollars = 5000;
+            Status.TotalCoins = 50;
+        });
+        Type("tap Visual", "wait 2", "tap PaintButton", "wait 2");
+        Assert.Contains("interface: TopBar > VisualInterface", Type("show"));
+        Object.FindObjectOfType<ColorPicker>().color = Color.red;
+        Type("tap ApplyButton", "wait 0.5");
+        Assert.Equal(3000, Status.TotalDollars);
+
+        Type("tap BackButton", "wait 2", "tap Visual", "wait 2", "tap RimsButton", "wait 2", "tap Wheel3_Button", "tap BuyButton", "wait 0.5");
+        Assert.Equal(40, Status.TotalCoins);
+
+        StartGame();
+        UpgradeVisual visual = Status.GetMyCarVisualUpgrade("VolkswagenGolfGTI");
+        Assert.Equal((1f, 0f, 0f), (visual.bodyColor.r, visual.bodyColor.g, visual.bodyColor.b));
+        Assert.Contains("Wheel3", visual.rimsOwned);
+        Assert.Equal("Wheel3", visual.rimsSelected);
+        Assert.Equal((3000, 40), (Status.TotalDollars, Status.TotalCoins));
+        Assert.Empty(Engine.Exceptions);
+    }
+}
