@@ -17,7 +17,7 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(DataFolder);
     }
 
-    protected void StartGame()
+    protected virtual void StartGame()
     {
         GameHost.Start(DataFolder);
     }

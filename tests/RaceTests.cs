@@ -17,8 +17,10 @@ public class RaceTests : GameTest, IDisposable
         light = performance;
     }
 
-    public RaceTests()
+    // A start clears the game's static events as a new process has them: the player looks again.
+    protected override void StartGame()
     {
+        base.StartGame();
         InGameInterface.onChangePadelColor += Light;
     }
 

@@ -11,25 +11,13 @@ using Xunit;
 
 // Jobs 18-21 and 23: settings, cloud save and load, the multiplayer lobby and race, achievements
 // and stats, notifications. In a race the player watches the pedal's colour (the shift light).
-public class ServiceTests : GameTest, IDisposable
+public class ServiceTests : GameTest
 {
     ShiftPerformance light;
 
     void Light(ShiftPerformance performance)
     {
         light = performance;
-    }
-
-    public ServiceTests()
-    {
-        InGameInterface.onChangePadelColor += Light;
-    }
-
-    public new void Dispose()
-    {
-        InGameInterface.onChangePadelColor -= Light;
-        PlayFabClientAPI.TestUnreachable = false;
-        base.Dispose();
     }
 
     // The player types into the field and leaves it.
@@ -58,9 +46,11 @@ public class ServiceTests : GameTest, IDisposable
     }
 
     // Holds the revs in the perfect zone until the start, then shifts up once each time the light
-    // turns perfect (or late), with nitro in second gear, until the result shows.
+    // turns perfect (or late), with nitro in second gear, until the result shows. (The light is
+    // watched from here: a start of the game clears the game's events.)
     string RaceToTheLine()
     {
+        InGameInterface.onChangePadelColor += Light;
         bool down = false, shifted = false, nitro = false;
         string screen = "";
         var watch = Stopwatch.StartNew();
@@ -98,6 +88,7 @@ public class ServiceTests : GameTest, IDisposable
                 shifted = false;
             }
         }
+        InGameInterface.onChangePadelColor -= Light;
         return Type("wait 1", "show");
     }
 
@@ -154,15 +145,23 @@ public class ServiceTests : GameTest, IDisposable
     {
         StartInGarage();
         PlayFabClientAPI.TestUnreachable = true;
-        string shown = Type("tap SettingsButton", "wait 1", "tap CloudButton", "wait 1", "tap SaveGameButton", "wait 1", "show");
-        Assert.Contains("titlePopup=LOGIN | stateText=FAILED", shown);
-        Assert.DoesNotContain("CloseButton(off)", shown);
-        Assert.Contains("popups: \n", Type("tap CloseButton", "wait 1", "show"));
+        try
+        {
+            string shown = Type("tap SettingsButton", "wait 1", "tap CloudButton", "wait 1", "tap SaveGameButton", "wait 1", "show");
+            Assert.Contains("titlePopup=LOGIN | stateText=FAILED", shown);
+            Assert.DoesNotContain("CloseButton(off)", shown);
+            Assert.Contains("popups: \n", Type("tap CloseButton", "wait 1", "show"));
+        }
+        finally
+        {
+            PlayFabClientAPI.TestUnreachable = false;
+        }
     }
 
     [Fact]
     public void TheLobbyConnectsAndARoomWithNoOpponentRacesABotForTheMultiplayerPrize()
     {
+        // The strongest tier-1 car: the bot drives a random tier-1 car with as many upgrades.
         StartInUpgradedCar("FordFocusRS");
         int dollars = Status.TotalDollars;
         string lobby = Type("tap Play", "wait 3", "tap MultiplayerChallenge", "wait 2", "show");
@@ -238,7 +237,12 @@ public class ServiceTests : GameTest, IDisposable
         Assert.Equal(new[] { ("ACHIEVEMENT_ID_ROOKIE_RACER", 100.0) }, Social.ReportedProgress.Skip(progress));
         Assert.Equal(new[] { (quarter ? "LEADERBOARD_ID_QUARTER_MILE" : "LEADERBOARD_ID_HALF_MILE", long.Parse(time.ToString("0.000", CultureInfo.InvariantCulture).Replace(".", ""))) }, Social.ReportedScores.Skip(scores));
 
+        // The crate won opens at once; its prizes are taken one by one.
         Type("tap ContinueButton", "wait 3", "tap ClaimButton", "wait 1");
+        for (int i = 0; i < 5 && Type("show").Contains("popups: GetBoxPrizePopup"); i++)
+        {
+            Type("tap GetPrizeButton", "wait 1");
+        }
         string stats = Type("tap StatsButton", "wait 1", "show");
         Assert.Contains("popups: StatsPopup", stats);
         Assert.Contains((quarter ? "best14ValueText=" : "best12ValueText=") + time.ToString("F3") + " s", stats);
