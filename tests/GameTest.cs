@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -17,9 +18,38 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(DataFolder);
     }
 
-    protected virtual void StartGame()
+    // The pedal's colour, the game's shift light, as the player sees it in a race.
+    protected ShiftPerformance light;
+
+    protected void StartGame()
     {
         GameHost.Start(DataFolder);
+        // A start clears the game's static events as a new process has them: the player looks again.
+        InGameInterface.onChangePadelColor += performance => light = performance;
+    }
+
+    // Presses the pedal below the perfect zone and lets go above it until the race starts.
+    protected void HoldThePedalInThePerfectZoneUntilTheStart()
+    {
+        bool down = false;
+        var watch = Stopwatch.StartNew();
+        while (!Type("show").Contains("speedMetricText=") && watch.Elapsed.TotalSeconds < 20)
+        {
+            if (!down && (light == ShiftPerformance.Early || light == ShiftPerformance.Good))
+            {
+                Type("down Accelerate");
+                down = true;
+            }
+            else if (down && light == ShiftPerformance.Late)
+            {
+                Type("up Accelerate");
+                down = false;
+            }
+            else
+            {
+                Type("wait 0.02");
+            }
+        }
     }
 
     // A player past the first-run tutorials with one car (what buying the first car leaves):

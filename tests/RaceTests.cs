@@ -8,52 +8,8 @@ using Xunit;
 // Jobs 2, 10 and 11: the first-run tutorial race, a race against a bot from the map, and its
 // result and prize. The player watches the pedal's colour (the game's shift light) to hold the
 // revs in the perfect zone and to shift.
-public class RaceTests : GameTest, IDisposable
+public class RaceTests : GameTest
 {
-    ShiftPerformance light;
-
-    void Light(ShiftPerformance performance)
-    {
-        light = performance;
-    }
-
-    // A start clears the game's static events as a new process has them: the player looks again.
-    protected override void StartGame()
-    {
-        base.StartGame();
-        InGameInterface.onChangePadelColor += Light;
-    }
-
-    public new void Dispose()
-    {
-        InGameInterface.onChangePadelColor -= Light;
-        base.Dispose();
-    }
-
-    // Presses the pedal below the perfect zone and lets go above it until the race starts.
-    void HoldThePedalInThePerfectZoneUntilTheStart()
-    {
-        bool down = false;
-        var watch = Stopwatch.StartNew();
-        while (!Type("show").Contains("speedMetricText=") && watch.Elapsed.TotalSeconds < 20)
-        {
-            if (!down && (light == ShiftPerformance.Early || light == ShiftPerformance.Good))
-            {
-                Type("down Accelerate");
-                down = true;
-            }
-            else if (down && light == ShiftPerformance.Late)
-            {
-                Type("up Accelerate");
-                down = false;
-            }
-            else
-            {
-                Type("wait 0.02");
-            }
-        }
-    }
-
     // Drives until `until` shows, returning that screen; `during` gets each screen before. With
     // byTheLight the player shifts up once each time the light turns perfect (or late, when it
     // was missed).

@@ -13,13 +13,6 @@ using Xunit;
 // and stats, notifications. In a race the player watches the pedal's colour (the shift light).
 public class ServiceTests : GameTest
 {
-    ShiftPerformance light;
-
-    void Light(ShiftPerformance performance)
-    {
-        light = performance;
-    }
-
     // The player types into the field and leaves it.
     void Enter(string field, string text)
     {
@@ -46,31 +39,13 @@ public class ServiceTests : GameTest
     }
 
     // Holds the revs in the perfect zone until the start, then shifts up once each time the light
-    // turns perfect (or late), with nitro in second gear, until the result shows. (The light is
-    // watched from here: a start of the game clears the game's events.)
+    // turns perfect (or late), with nitro in second gear, until the result shows.
     string RaceToTheLine()
     {
-        InGameInterface.onChangePadelColor += Light;
-        bool down = false, shifted = false, nitro = false;
+        bool shifted = false, nitro = false;
         string screen = "";
         var watch = Stopwatch.StartNew();
-        while (!Type("show").Contains("speedMetricText=") && watch.Elapsed.TotalSeconds < 20)
-        {
-            if (!down && (light == ShiftPerformance.Early || light == ShiftPerformance.Good))
-            {
-                Type("down Accelerate");
-                down = true;
-            }
-            else if (down && light == ShiftPerformance.Late)
-            {
-                Type("up Accelerate");
-                down = false;
-            }
-            else
-            {
-                Type("wait 0.02");
-            }
-        }
+        HoldThePedalInThePerfectZoneUntilTheStart();
         while (watch.Elapsed.TotalSeconds < 60 && !(screen = Type("wait 0.02", "show")).Contains("popups: LevelCompletePopup"))
         {
             if (!nitro && screen.Contains("gearNumberText=2nd"))
@@ -88,7 +63,6 @@ public class ServiceTests : GameTest
                 shifted = false;
             }
         }
-        InGameInterface.onChangePadelColor -= Light;
         return Type("wait 1", "show");
     }
 
