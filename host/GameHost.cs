@@ -136,20 +136,20 @@ public static class GameHost
         return canvas.GetComponentsInChildren<GenericInterfaceController>(includeHidden).ToList();
     }
 
-    // The object of that name on the front-most popup, else on the interface; a blank button stands in where none is.
+    // The object of that name on the front-most popup (through tutorial overlays, which are no popup of the game), else
+    // on the interface; a blank button stands in where none is.
     static GameObject Target(string name)
     {
         List<Transform> popups = Popups();
         Transform holder = null;
-        if (popups.Count > 0)
+        for (int i = popups.Count - 1; i >= 0 && holder == null; i--)
         {
-            Transform front = popups[popups.Count - 1];
-            Transform found = FindActive(front, name);
+            Transform found = FindActive(popups[i], name);
             if (found != null)
             {
                 return found.gameObject;
             }
-            GenericPopup popup = front.GetComponentInChildren<GenericPopup>();
+            GenericPopup popup = popups[i].GetComponentInChildren<GenericPopup>();
             holder = popup != null ? popup.transform : null;
         }
         if (holder == null)

@@ -79,9 +79,9 @@ public class BoxShopPopup : GenericPopup
         for (int i = 0; i < boxPrize.Length; i++)
         {
             boxPrize[i].boxPriceText.text = boxPrize[i].boxPrice.ToString("N0");
-            // Level 0 content is what gets shown; each prizeText slot j must exist for every
-            // content entry j or indexing throws.
-            BoxContent[] temp = prizeManager.GetBoxContent(boxPrize[i].type, 0);
+            // The content at the current tier, the one a bought crate opens at; each prizeText slot
+            // j must exist for every content entry j or indexing throws.
+            BoxContent[] temp = prizeManager.GetBoxContent(boxPrize[i].type, GameStatus.CurrentTier);
             for (int j = 0; j < temp.Length; j++)
             {
                 boxPrize[i].prizeText[j].text = "x" + temp[j].minValue.ToString("N0");

@@ -153,7 +153,7 @@ public class GenericPopup : MonoBehaviour
 	/// loader's popup-closed event and turns the parent screen back on; last it runs the action.
 	/// With false the parent stays off: the action opens the next popup over it. A second
 	/// call while it is leaving only replaces the arguments (the last call decides); a call after
-	/// it is gone runs the ending again with the new arguments.
+	/// it is taken out runs the ending again with the new arguments, but does not destroy it again.
 	/// </summary>
 	public virtual void ClosePopup(bool autoDestroy = true, UnityAction actionWhenPopupCLoses = null)
 	{
@@ -178,10 +178,14 @@ public class GenericPopup : MonoBehaviour
 
 	protected void PopupWasTakenOut()
 	{
-		takenOut = true;
-		openPopups.Remove(this);
+		// Destroyed once: DestroyPopup may load the next popup, and the loader closes this one again.
+		if (!takenOut)
+		{
+			takenOut = true;
+			openPopups.Remove(this);
 
-		DestroyPopup();
+			DestroyPopup();
+		}
 
 		// A popup that hands over to the next one of a chain (autoDestroy false) keeps the back-stack
 		// and its parent waiting: the chain is closed when its last popup goes.

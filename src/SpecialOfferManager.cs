@@ -130,7 +130,7 @@ public class SpecialOfferManager : MonoBehaviour {
 			// also destroys the timer object.
 			timeManager.TimeExipre ();
 		}
-		GameStatus.SaveGameStatus ();
+		GameStatus.SaveGameStatus (true);
 	}
 
 	public SpecialOfferProperties GetSpecialOfferProperties (int tier)

@@ -53,13 +53,17 @@ public abstract class GameTest : IDisposable
     }
 
     // A player past the first-run tutorials with one car (what buying the first car leaves):
-    // the garage comes up at start. seed changes the progress further before it is saved.
-    protected void StartInGarage(Action seed = null)
+    // the garage comes up at start. seed changes the progress further before it is saved; the
+    // unseen tutorials are left out.
+    protected void StartInGarage(Action seed = null, params TutorialTypes[] unseen)
     {
         StartGame();
         foreach (TutorialTypes tutorial in Enum.GetValues(typeof(TutorialTypes)))
         {
-            Status.AddTutorialSequence(tutorial);
+            if (Array.IndexOf(unseen, tutorial) < 0)
+            {
+                Status.AddTutorialSequence(tutorial);
+            }
         }
         var white = new CustomColor(1, 1, 1, 1);
         Status.MyCars.Add(new MyCar("VolkswagenGolfGTI", 1, new UpgradeVisual(white, white, white, "Wheel1"), false));

@@ -34,9 +34,13 @@ public class ShopTests : GameTest
                 Status.SlotInfo.Add(new SlotInfo { state = SlotState.Available, slotNumber = slot, boxInfo = new BoxInfo { type = BoxType.Valuable, tier = 1 } });
             }
             Status.ReceivedBox = (int)BoxType.Racing;
-        });
+        }, TutorialTypes.TutorialOpenCrateOnTime, TutorialTypes.TutorialOpenCrateOnTimePopup);
         Assert.Contains("popups: BoxReceivedPopup", Type("show"));
+        // The first timed crate: its popup closes once, into the tutorial popup that records the tutorial.
         Type("tap ClaimButton", "wait 1", "tap Slot_4", "wait 1", "tap OpenButton", "wait 1");
+        Assert.Contains("popups: TutorialOpenCrateTimePopup\n", Type("show"));
+        Type("tap CloseButton", "wait 1");
+        Assert.True(Status.TutorialWasSeen(TutorialTypes.TutorialOpenCrateOnTimePopup));
         SlotInfo crate = Status.SlotInfo.Single(s => s.slotNumber == 4);
         Assert.Equal(BoxType.Racing, crate.boxInfo.type);
         Assert.Equal(SlotState.InProgress, crate.state);
@@ -66,7 +70,11 @@ public class ShopTests : GameTest
     public void TheCrateShopSellsACrateForCoinsAndAVideoCrateThenCoolsDown()
     {
         StartInGarage(() => Status.TotalCoins = 100);
-        Type("tap BoxShopButton", "wait 1", "tap Button_" + (int)BoxType.Racing, "wait 1");
+        // The crates list their prizes at the tier they open at: the racing crate's dollars and coins as credited below.
+        string crates = Type("tap BoxShopButton", "wait 1", "show");
+        Assert.Contains("Price=20 | Prize0=x2,400 | Prize1=x2 |", crates);
+        Assert.DoesNotContain("=x0 ", crates);
+        Type("tap Button_" + (int)BoxType.Racing, "wait 1");
         Assert.Contains("popups: GetBoxPrizePopup", Type("show"));
         Assert.InRange(Status.TotalCoins, 100 - 20 + 2, 100 - 20 + 4);
         Assert.InRange(Status.TotalDollars, 2400, 2600);
@@ -192,6 +200,10 @@ public class ShopTests : GameTest
         Type("tap YesButton", "wait 1");
         Assert.Equal(SpecialOfferState.Empty, Status.SpecialOfferInfo.state);
         Assert.Empty(Engine.Exceptions);
+        // Declined for good: a new start keeps it closed.
+        StartGame();
+        Assert.Equal(SpecialOfferState.Empty, Status.SpecialOfferInfo.state);
+        Assert.DoesNotContain("SpecialOfferPopup", Type("wait 3", "show"));
     }
 
     // GAPS 6.1: showing a crate's possible prizes leaves the prize table as it was.
