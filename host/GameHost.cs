@@ -7,6 +7,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using uCPf;
 
 // Does Unity's part of starting the game (the tables, the first scene, the frames) and turns the
 // typed commands of a player into touches: tap, down, up, touch, back, wait, show, focus, quit.
@@ -80,6 +81,15 @@ public static class GameHost
             case "up":
                 Engine.PointerUp(Target(arg));
                 break;
+            case "slide":
+                Slide(arg);
+                break;
+            case "color":
+                PickColor(arg);
+                break;
+            case "type":
+                TypeText(arg);
+                break;
             case "touch":
                 Engine.Touch();
                 Engine.Frame();
@@ -103,6 +113,40 @@ public static class GameHost
         }
         Engine.Frame();
         return null;
+    }
+
+    // The slider of the object named, dragged to the value: its value-changed listeners run.
+    static void Slide(string arg)
+    {
+        int space = arg.LastIndexOf(' ');
+        Slider slider = space < 0 ? null : Target(arg.Substring(0, space), false)?.GetComponentInChildren<Slider>();
+        if (slider != null && slider.IsInteractable())
+        {
+            slider.value = float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture);
+        }
+    }
+
+    // The colour picker on screen set to R G B (0-255) as a player's pick: its OnChange runs.
+    static void PickColor(string arg)
+    {
+        float[] rgb = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture) / 255f).ToArray();
+        ColorPicker picker = UnityEngine.Object.FindObjectOfType<ColorPicker>();
+        if (picker != null && rgb.Length == 3)
+        {
+            picker.color = new Color(rgb[0], rgb[1], rgb[2], picker.color.a);
+        }
+    }
+
+    // The text typed into the input field of the object named, then confirmed: its end-of-edit runs.
+    static void TypeText(string arg)
+    {
+        string[] words = arg.Split(new[] { ' ' }, 2);
+        InputField input = Target(words[0], false)?.GetComponentInChildren<InputField>();
+        if (input != null && input.IsInteractable())
+        {
+            input.text = words.Length > 1 ? words[1] : "";
+            input.onEndEdit.Invoke(input.text);
+        }
     }
 
     // The popups in front of the interface, front-most last: what PopupCanvas holds but the loading curtain.
@@ -136,12 +180,15 @@ public static class GameHost
         return canvas.GetComponentsInChildren<GenericInterfaceController>(includeHidden).ToList();
     }
 
-    // The object of that name on the front-most popup (through tutorial overlays, which are no popup of the game), else
-    // on the interface; a blank button stands in where none is.
-    static GameObject Target(string name)
+    // Where a touch on the object of that name lands, as on a device: through the popups from front
+    // to back (a tutorial overlay whose image is off lets it through, one whose image is on, the
+    // dimmed background, takes it only on its own objects; a popup takes it on its own objects),
+    // then the screens, innermost first. A hidden object can't be touched: null. Only where no
+    // object of that name exists at all does a blank button stand in, on the front-most taker.
+    static GameObject Target(string name, bool blank = true)
     {
-        List<Transform> popups = Popups();
         Transform holder = null;
+        List<Transform> popups = Popups();
         for (int i = popups.Count - 1; i >= 0 && holder == null; i--)
         {
             Transform found = FindActive(popups[i], name);
@@ -149,32 +196,38 @@ public static class GameHost
             {
                 return found.gameObject;
             }
-            GenericPopup popup = popups[i].GetComponentInChildren<GenericPopup>();
-            holder = popup != null ? popup.transform : null;
+            Image background = popups[i].GetComponent<Image>();
+            if (popups[i].GetComponent<GenericPopup>() != null || (background != null && background.enabled))
+            {
+                holder = popups[i];
+            }
         }
-        if (holder == null)
+        List<GenericInterfaceController> screens = Screens();
+        for (int i = screens.Count - 1; i >= 0 && holder == null; i--)
         {
-            List<GenericInterfaceController> screens = Screens();
-            for (int i = screens.Count - 1; i >= 0; i--)
+            Transform found = FindActive(screens[i].transform, name);
+            if (found != null)
             {
-                Transform found = FindActive(screens[i].transform, name);
-                if (found != null)
-                {
-                    return found.gameObject;
-                }
-            }
-            if (screens.Count > 0)
-            {
-                holder = screens[screens.Count - 1].transform;
+                return found.gameObject;
             }
         }
-        var blank = new GameObject(name);
-        blank.AddComponent<MyButton>();
+        if (!blank || Canvases().Any(canvas => canvas.GetComponentsInChildren<Transform>(true).Any(t => t.name == name)))
+        {
+            return null;
+        }
+        holder = holder ?? (screens.Count > 0 ? screens[screens.Count - 1].transform : null);
+        var button = new GameObject(name);
+        button.AddComponent<MyButton>();
         if (holder != null)
         {
-            blank.transform.SetParent(holder, false);
+            button.transform.SetParent(holder, false);
         }
-        return blank;
+        return button;
+    }
+
+    static IEnumerable<GameObject> Canvases()
+    {
+        return new[] { GameObject.Find("InterfaceCanvas"), GameObject.Find("PopupCanvas") }.Where(canvas => canvas != null);
     }
 
     // Of several objects of that name, the first that takes a touch (the player taps the one that reacts).
@@ -196,7 +249,8 @@ public static class GameHost
         return first;
     }
 
-    // The active scene, the interface, the open popups, and their visible texts and buttons.
+    // The active scene, the interface, the open popups, and their visible texts, slider values and
+    // field texts, and buttons.
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -216,6 +270,13 @@ public static class GameHost
             var texts = root.GetComponentsInChildren<Text>(false).Where(t => !string.IsNullOrEmpty(t.text));
             sb.Append("  ").Append(root.name).Append(" texts: ")
                 .Append(string.Join(" | ", texts.Select(t => t.name + "=" + t.text.Replace("\n", " ")))).Append('\n');
+            var values = root.GetComponentsInChildren<Slider>(false).Select(s => ((Selectable)s, s.value.ToString(CultureInfo.InvariantCulture)))
+                .Concat(root.GetComponentsInChildren<InputField>(false).Select(f => ((Selectable)f, f.text)))
+                .Select(v => v.Item1.name + (v.Item1.interactable ? "" : "(off)") + "=" + v.Item2).ToList();
+            if (values.Count > 0)
+            {
+                sb.Append("  ").Append(root.name).Append(" values: ").Append(string.Join(", ", values)).Append('\n');
+            }
             var buttons = root.GetComponentsInChildren<Button>(false);
             sb.Append("  ").Append(root.name).Append(" buttons: ")
                 .Append(string.Join(", ", buttons.Select(b => b.interactable ? b.name : b.name + "(off)"))).Append('\n');

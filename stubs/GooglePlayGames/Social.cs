@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Social and UnityEngine.SocialPlatforms.ILocalUser (the platform's
 // sign-in service is not available here): the local user signs in at once; achievement progress and
-// scores are recorded in Social's static lists, and the store's screens are counted as shown.
+// scores are recorded in Social's static lists (achievement reports logged too), and the store's
+// screens are counted as shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -29,6 +30,7 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             ReportedProgress.Add((achievementID, progress));
+            Debug.Log("Achievement reported: " + achievementID + " " + progress);
             callback(true);
         }
 

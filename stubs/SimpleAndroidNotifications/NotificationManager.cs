@@ -1,7 +1,8 @@
 // Stand-in for Simple Android Notifications' NotificationManager and NotificationIcon (the Android
 // notification service is not available here): scheduled notifications are kept in
-// NotificationManager.Scheduled until cancelled.
+// NotificationManager.Scheduled until cancelled, and each schedule and cancel is logged.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Assets.SimpleAndroidNotifications
 {
@@ -17,12 +18,14 @@ namespace Assets.SimpleAndroidNotifications
         public static int SendCustom(NotificationParams notificationParams)
         {
             Scheduled.Add(notificationParams);
+            Debug.Log("Notification scheduled: " + notificationParams.Title + " in " + notificationParams.Delay);
             return notificationParams.Id;
         }
 
         public static void CancelAll()
         {
             Scheduled.Clear();
+            Debug.Log("Notifications cancelled");
         }
     }
 }
