@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -72,6 +73,70 @@ public abstract class GameTest : IDisposable
         Status.SaveGameStatus(true);
         StartGame();
         Type("wait 3");
+    }
+
+    // The player's Golf (or the car given) with the first nitro stage the tutorials buy and two
+    // engine and turbo stages: a stock car with perfect shifts only draws level with the bot,
+    // which launches and shifts perfectly.
+    protected void StartInUpgradedCar(string car = "VolkswagenGolfGTI", Action seed = null)
+    {
+        StartInGarage(() =>
+        {
+            var white = new CustomColor(1, 1, 1, 1);
+            Status.MyCars[0] = new MyCar(car, 1, new UpgradeVisual(white, white, white, "Wheel1"), false);
+            Status.SelectedCar = car;
+            List<UpgradeMechanic> upgrades = Status.MyCars[0].upgradeMechanic;
+            upgrades[(int)UpgradeType.Nitro].UpgradeNumber = 1;
+            upgrades[(int)UpgradeType.Engine].UpgradeNumber = 2;
+            upgrades[(int)UpgradeType.Turbo].UpgradeNumber = 2;
+            seed?.Invoke();
+        });
+    }
+
+    // Drives until `until` shows, returning that screen; `during` gets each screen before. With
+    // byTheLight the player shifts up once each time the light turns perfect (or late, when it
+    // was missed).
+    protected string DriveUntil(string until, Action<string> during, bool byTheLight = true)
+    {
+        string screen = "";
+        bool shifted = false;
+        var watch = Stopwatch.StartNew();
+        while (watch.Elapsed.TotalSeconds < 60)
+        {
+            screen = Type("wait 0.02", "show");
+            if (screen.Contains(until))
+            {
+                break;
+            }
+            during?.Invoke(screen);
+            if (byTheLight && !shifted && (light == ShiftPerformance.Perfect || light == ShiftPerformance.Late))
+            {
+                Type("tap ShiftUp");
+                shifted = true;
+            }
+            else if (light == ShiftPerformance.Early)
+            {
+                shifted = false;
+            }
+        }
+        return screen;
+    }
+
+    // From the start line to the result: the revs held in the perfect zone, shifts on the light,
+    // nitro in second gear.
+    protected string RaceToTheLine()
+    {
+        bool nitro = false;
+        HoldThePedalInThePerfectZoneUntilTheStart();
+        DriveUntil("popups: LevelCompletePopup", s =>
+        {
+            if (!nitro && s.Contains("gearNumberText=2nd"))
+            {
+                nitro = true;
+                Type("tap Nitro");
+            }
+        });
+        return Type("wait 1", "show");
     }
 
     // Types the lines in turn; returns what they printed.

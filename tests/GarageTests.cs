@@ -1,5 +1,4 @@
 using System.Linq;
-using uCPf;
 using UnityEngine;
 using Xunit;
 
@@ -54,18 +53,30 @@ public class GarageTests : GameTest
         {
             Status.TotalDollars = 5000;
             Status.TotalCoins = 50;
-            Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeNumber = 2;
-        });
-        Type("tap Upgrades", "wait 2");
+        }, TutorialTypes.TutorialUpgradePopup, TutorialTypes.TutorialUpgradeNitroPopup, TutorialTypes.TutorialBuyNitroFirstUpgradePopup, TutorialTypes.TutorialBuyNitroSecondUpgradePopup);
+
+        // The upgrade tutorial dims the garage but for the button it points at, then its hand
+        // points at the real buttons: the nitro's first stage.
+        Assert.Contains("popups: TutorialUpgradePopup", Type("tap SettingsButton", "wait 1", "show"));
+        Type("tap Upgrades", "wait 2", "tap Nitro", "wait 1", "tap BuyButton", "wait 1", "tap BuyUpgradeButton", "wait 2");
+        Assert.Equal(5000 - 300, Status.TotalDollars);
+        Assert.Equal(1, Status.GetOneCarUpgrade(UpgradeType.Nitro).UpgradeNumber);
+        Assert.True(Status.TutorialWasSeen(TutorialTypes.TutorialBuyNitroSecondUpgradePopup));
+
+        // The engine's first three stages install at once.
+        Type("tap Upgrades", "wait 2", "tap Engine", "wait 1");
         string stock = Power;
-        Type("tap BuyButton", "wait 1", "tap BuyUpgradeButton", "wait 1");
-        Assert.Equal(5000 - 1080, Status.TotalDollars);
+        for (int stage = 1; stage <= 3; stage++)
+        {
+            Type("tap BuyButton", "wait 1", "tap BuyUpgradeButton", "wait 1");
+        }
+        Assert.Equal(4700 - 360 - 720 - 1080, Status.TotalDollars);
         Assert.Equal(3, Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeNumber);
         Assert.NotEqual(stock, Power);
 
         // Stage 4 is bought, then delivered after the tier's time unless coins skip it.
         string delivery = Type("tap BuyButton", "wait 1", "tap BuyUpgradeButton", "wait 1", "show");
-        Assert.Equal(5000 - 1080 - 1440, Status.TotalDollars);
+        Assert.Equal(2540 - 1440, Status.TotalDollars);
         Assert.Contains("timeText=00:14:5", delivery);
         Assert.Equal(UpgradeStatus.InProgress, Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeStatus);
         Type("tap BuyButton", "wait 1", "tap BuyNowButton", "wait 1");
@@ -77,7 +88,7 @@ public class GarageTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    // GAPS 6.8: a delivery is timed with its own car's tier, not the selected car's.
+    // A delivery is timed with its own car's tier, not the selected car's.
     [Fact]
     public void ADeliveryIsTimedByItsOwnCarsTier()
     {
@@ -108,13 +119,9 @@ public class GarageTests : GameTest
         Type("tap Tune", "wait 2");
         Assert.Contains("interface: TopBar > TuneInterface", Type("show"));
         string stock = Power;
-        TuneInterface tune = Object.FindObjectOfType<TuneInterface>();
-        // What a drag of each slider leaves.
-        foreach (var (slider, value) in new[] { (tune.transmissionSlider.slider, 1.2f), (tune.nitroSlider.slider, 0f), (tune.tireSlider.slider, 0f) })
-        {
-            Assert.True(slider.interactable);
-            slider.value = value;
-        }
+        // The transmission is tuned up, nitro and tires down.
+        Assert.Contains("values: TransmissionSlider=1, NitroSlider=1, TireSlider=1", Type("show"));
+        Assert.Contains("values: TransmissionSlider=1.2, NitroSlider=0, TireSlider=0", Type("slide TransmissionSlider 1.2", "slide NitroSlider 0", "slide TireSlider 0", "show"));
         Type("tap Dyno", "wait 0.5");
         Assert.NotEqual(stock, Power);
         Type("tap Apply", "wait 0.5");
@@ -135,8 +142,7 @@ public class GarageTests : GameTest
         });
         Type("tap Visual", "wait 2", "tap PaintButton", "wait 2");
         Assert.Contains("interface: TopBar > VisualInterface", Type("show"));
-        Object.FindObjectOfType<ColorPicker>().color = Color.red;
-        Type("tap ApplyButton", "wait 0.5");
+        Type("color 255 0 0", "tap ApplyButton", "wait 0.5");
         Assert.Equal(3000, Status.TotalDollars);
 
         Type("tap BackButton", "wait 2", "tap Visual", "wait 2", "tap RimsButton", "wait 2", "tap Wheel3_Button", "tap BuyButton", "wait 0.5");

@@ -1,58 +1,15 @@
-using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2, 10 and 11: the first-run tutorial race, a race against a bot from the map, and its
-// result and prize. The player watches the pedal's colour (the game's shift light) to hold the
-// revs in the perfect zone and to shift.
+// Jobs 2, 10, 11 and 21: the first-run tutorial race, a race against a bot from the map, its
+// result and prize, and the achievements and record it reports. The player watches the pedal's
+// colour (the game's shift light) to hold the revs in the perfect zone and to shift.
 public class RaceTests : GameTest
 {
-    // Drives until `until` shows, returning that screen; `during` gets each screen before. With
-    // byTheLight the player shifts up once each time the light turns perfect (or late, when it
-    // was missed).
-    string DriveUntil(string until, Action<string> during, bool byTheLight = true)
-    {
-        string screen = "";
-        bool shifted = false;
-        var watch = Stopwatch.StartNew();
-        while (watch.Elapsed.TotalSeconds < 60)
-        {
-            screen = Type("wait 0.02", "show");
-            if (screen.Contains(until))
-            {
-                break;
-            }
-            during?.Invoke(screen);
-            if (byTheLight && !shifted && (light == ShiftPerformance.Perfect || light == ShiftPerformance.Late))
-            {
-                Type("tap ShiftUp");
-                shifted = true;
-            }
-            else if (light == ShiftPerformance.Early)
-            {
-                shifted = false;
-            }
-        }
-        return screen;
-    }
-
-    // A player past the tutorials whose Golf has the first nitro stage the tutorials buy and two
-    // engine and turbo stages: a stock car with perfect shifts only draws level with the bot,
-    // which launches and shifts perfectly.
-    void StartInUpgradedCar()
-    {
-        StartInGarage(() =>
-        {
-            List<UpgradeMechanic> upgrades = Status.MyCars[0].upgradeMechanic;
-            upgrades[(int)UpgradeType.Nitro].UpgradeNumber = 1;
-            upgrades[(int)UpgradeType.Engine].UpgradeNumber = 2;
-            upgrades[(int)UpgradeType.Turbo].UpgradeNumber = 2;
-        });
-    }
-
     void StartTheFirstChampionshipRace()
     {
         Type("tap Play", "wait 2", "tap Championship_1", "wait 1", "tap RaceButton", "wait 3", "touch", "wait 1");
@@ -96,9 +53,18 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void ABotRaceFromTheMapIsWonByTheFirstAcrossTheLine()
+    public void ABotRaceFromTheMapIsWonByTheFirstAcrossTheLineAndItsPrizeIsPaidAndReported()
     {
-        StartInUpgradedCar();
+        // Nine wins before this one.
+        StartInUpgradedCar(seed: () =>
+        {
+            for (int i = 0; i < 9; i++)
+            {
+                Status.IncreaseAchievementProperty(PropetyToCount.WinRaces);
+            }
+        });
+        int dollars = Status.TotalDollars;
+        int progress = Social.ReportedProgress.Count, scores = Social.ReportedScores.Count;
 
         // The pause menu's garage button leaves the race.
         StartTheFirstChampionshipRace();
@@ -144,32 +110,20 @@ public class RaceTests : GameTest
         Assert.True(level.PlayerWin());
         Assert.False(level.BotWin());
         Assert.Equal(2, Status.GetLatestRaceNUmber(RaceTypes.Championship, 1));
-        Assert.Empty(Engine.Exceptions);
-    }
 
-    [Fact]
-    public void TheWonPrizeAndShiftBonusesArePaidSavedAndACrateGiven()
-    {
-        StartInUpgradedCar();
-        int dollars = Status.TotalDollars;
-        StartTheFirstChampionshipRace();
-        HoldThePedalInThePerfectZoneUntilTheStart();
-        bool nitro = false;
-        DriveUntil("popups: LevelCompletePopup", s =>
-        {
-            if (!nitro && s.Contains("gearNumberText=2nd"))
-            {
-                nitro = true;
-                Type("tap Nitro");
-            }
-        });
-        int bonuses = LevelManager.Instance.GetPerfectShiftPrize() + LevelManager.Instance.GetGoodShiftPrize();
+        // The result: prize and shift bonuses; the win, the shifts and the time reported.
+        int bonuses = level.GetPerfectShiftPrize() + level.GetGoodShiftPrize();
         Assert.True(bonuses > 0);
-
         string result = Type("wait 1", "show");
         Assert.Contains("titleText=<color=#00FF41>WINNER</color>", result);
         Assert.Contains("levelPrize=1,000", result);
         Assert.Contains("totalPrizeText=" + (1000 + bonuses).ToString("N0"), result);
+        float time = level.GetPlayerTime();
+        bool quarter = Status.RaceDistance == 402;
+        Assert.Equal(10, Status.GetAchievementPropertyVaue(PropetyToCount.WinRaces));
+        Assert.True(Status.GetAchievementPropertyVaue(PropetyToCount.PerfectShifts) > 0);
+        Assert.Equal(new[] { ("ACHIEVEMENT_ID_ROOKIE_RACER", 100.0) }, Social.ReportedProgress.Skip(progress));
+        Assert.Equal(new[] { (quarter ? "LEADERBOARD_ID_QUARTER_MILE" : "LEADERBOARD_ID_HALF_MILE", long.Parse(time.ToString("0.000", CultureInfo.InvariantCulture).Replace(".", ""))) }, Social.ReportedScores.Skip(scores));
 
         string garage = Type("tap ContinueButton", "wait 3", "show");
         Assert.Contains("interface: TopBar > GarageHomeInterface", garage);
@@ -181,5 +135,19 @@ public class RaceTests : GameTest
         StartGame();
         Assert.Equal(dollars + 1000 + bonuses, Status.TotalDollars);
         Assert.Equal(2, Status.GetLatestRaceNUmber(RaceTypes.Championship, 1));
+
+        // The crate won opens at once; then StatsPopup shows the record.
+        Type("wait 3", "tap ClaimButton", "wait 1");
+        for (int i = 0; i < 5 && Type("show").Contains("popups: GetBoxPrizePopup"); i++)
+        {
+            Type("tap GetPrizeButton", "wait 1");
+        }
+        string stats = Type("tap StatsButton", "wait 1", "show");
+        Assert.Contains("popups: StatsPopup", stats);
+        Assert.Contains((quarter ? "best14ValueText=" : "best12ValueText=") + time.ToString("F3") + " s", stats);
+        int shown = Social.AchievementsUIShown + Social.LeaderboardUIShown;
+        Type("tap AchievementsButton", "tap LeaderboardsButton");
+        Assert.Equal(shown + 2, Social.AchievementsUIShown + Social.LeaderboardUIShown);
+        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -2,8 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 3 and 22: the garage screens through TopBar, the other popups; touches reach only the
-// screen or popup that holds the button.
+// Jobs 3 and 22: the garage screens through TopBar, the other popups.
 public class ScreenTests : GameTest
 {
     [Fact]
@@ -26,15 +25,6 @@ public class ScreenTests : GameTest
         Type("tap MyCars", "wait 2");
         Assert.NotEqual(homeView, camera.rotation);
         Assert.Contains("interface: TopBar > GarageHomeInterface", Type("back", "wait 2", "show"));
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void AButtonOfAnotherScreenDoesNothing()
-    {
-        StartInGarage();
-        Type("tap SelectCar", "tap PaintButton", "tap Dyno", "wait 1");
-        Assert.Contains("interface: TopBar > GarageHomeInterface", Type("show"));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -1,71 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Globalization;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using PlayFab;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 18-21 and 23: settings, cloud save and load, the multiplayer lobby and race, achievements
-// and stats, notifications. In a race the player watches the pedal's colour (the shift light).
+// Jobs 18-20 and 23: settings, cloud save and load, the multiplayer lobby and race,
+// notifications.
 public class ServiceTests : GameTest
 {
-    // The player types into the field and leaves it.
-    void Enter(string field, string text)
-    {
-        InputField input = GameObject.Find(field).GetComponent<InputField>();
-        input.text = text;
-        input.onEndEdit.Invoke(text);
-        Type("wait 0.1");
-    }
-
-    // The nitro stage the tutorials buy and two engine and turbo stages on the car given.
-    void StartInUpgradedCar(string car = "VolkswagenGolfGTI", Action seed = null)
-    {
-        StartInGarage(() =>
-        {
-            var white = new CustomColor(1, 1, 1, 1);
-            Status.MyCars[0] = new MyCar(car, 1, new UpgradeVisual(white, white, white, "Wheel1"), false);
-            Status.SelectedCar = car;
-            List<UpgradeMechanic> upgrades = Status.MyCars[0].upgradeMechanic;
-            upgrades[(int)UpgradeType.Nitro].UpgradeNumber = 1;
-            upgrades[(int)UpgradeType.Engine].UpgradeNumber = 2;
-            upgrades[(int)UpgradeType.Turbo].UpgradeNumber = 2;
-            seed?.Invoke();
-        });
-    }
-
-    // Holds the revs in the perfect zone until the start, then shifts up once each time the light
-    // turns perfect (or late), with nitro in second gear, until the result shows.
-    string RaceToTheLine()
-    {
-        bool shifted = false, nitro = false;
-        string screen = "";
-        var watch = Stopwatch.StartNew();
-        HoldThePedalInThePerfectZoneUntilTheStart();
-        while (watch.Elapsed.TotalSeconds < 60 && !(screen = Type("wait 0.02", "show")).Contains("popups: LevelCompletePopup"))
-        {
-            if (!nitro && screen.Contains("gearNumberText=2nd"))
-            {
-                nitro = true;
-                Type("tap Nitro");
-            }
-            if (!shifted && (light == ShiftPerformance.Perfect || light == ShiftPerformance.Late))
-            {
-                Type("tap ShiftUp");
-                shifted = true;
-            }
-            else if (light == ShiftPerformance.Early)
-            {
-                shifted = false;
-            }
-        }
-        return Type("wait 1", "show");
-    }
-
     [Fact]
     public void SettingsAreAppliedAndSaved()
     {
@@ -142,12 +87,11 @@ public class ServiceTests : GameTest
         Assert.Contains("interface: MultiplayerInterface", lobby);
         Assert.Contains("log=CONNECTED", lobby);
         Assert.Contains("buttons: CreateRoom, JoinRandom, CreatePrivate, JoinPrivate(off)", lobby);
-        Enter("PlayerName", "Racer");
+        Type("type PlayerName Racer");
         Assert.Equal("Racer", Status.PlayerName);
 
         // A private room nobody made.
-        Enter("RoomName", "NoSuchRoom");
-        string error = Type("tap JoinPrivate", "wait 1", "show");
+        string error = Type("type RoomName NoSuchRoom", "tap JoinPrivate", "wait 1", "show");
         Assert.Contains("popups: PrivateRoomErrorPopup", error);
         Assert.Contains("roomName=NoSuchRoom", error);
         Type("tap CloseButton", "wait 1");
@@ -178,51 +122,29 @@ public class ServiceTests : GameTest
     [Fact]
     public void ATier99CarRacesForTheLastMultiplayerPrize()
     {
-        StartInGarage();
-        // A subscriber who drives an exclusive car.
+        // A player who drives an exclusive car and subscribes in the store.
         var white = new CustomColor(1, 1, 1, 1);
-        Status.UserHaveSubscription = true;
-        Status.MyCars.Add(new MyCar("KoenigseggRegera", 99, new UpgradeVisual(white, white, white, "Wheel1"), false));
-        Status.SelectedCar = "KoenigseggRegera";
+        StartInGarage(() =>
+        {
+            Status.MyCars.Add(new MyCar("KoenigseggRegera", 99, new UpgradeVisual(white, white, white, "Wheel1"), false));
+            Status.SelectedCar = "KoenigseggRegera";
+        });
+        StandardPurchasingModule.TestPaid = true;
+        try
+        {
+            Type("tap BuyCars", "wait 2", "tap Tier_99", "wait 1", "tap Button_" + (int)ShopProductNames.Subscription, "wait 0.5");
+        }
+        finally
+        {
+            StandardPurchasingModule.TestPaid = false;
+        }
+        Assert.True(Status.UserHaveSubscription);
+        // Unsubscribed at start, the garage took a tier-1 car: the player chooses the exclusive one again.
+        Type("tap CloseButton", "wait 1", "tap BackButton", "wait 2", "tap MyCars", "wait 2", "tap Tier_99", "tap TopCar_KoenigseggRegera", "tap SelectCar", "wait 2");
+        Assert.Equal("KoenigseggRegera", Status.SelectedCar);
         Type("tap Play", "wait 3", "tap MultiplayerChallenge", "wait 2", "tap JoinRandom", "wait 9");
         Assert.Contains("scene: Level_1_Forest", Type("show"));
         Assert.Equal(Status.multiplayerMoneyPrize.Last(), Status.levelPrize);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void AWonRaceReportsTheAchievementAndTheRecordThatStatsShows()
-    {
-        // Nine wins before this one.
-        StartInUpgradedCar(seed: () =>
-        {
-            for (int i = 0; i < 9; i++)
-            {
-                Status.IncreaseAchievementProperty(PropetyToCount.WinRaces);
-            }
-        });
-        int progress = Social.ReportedProgress.Count, scores = Social.ReportedScores.Count;
-        Type("tap Play", "wait 2", "tap Championship_1", "wait 1", "tap RaceButton", "wait 3", "touch", "wait 1");
-        Assert.Contains("titleText=<color=#00FF41>WINNER</color>", RaceToTheLine());
-        float time = LevelManager.Instance.GetPlayerTime();
-        bool quarter = Status.RaceDistance == 402;
-        Assert.Equal(10, Status.GetAchievementPropertyVaue(PropetyToCount.WinRaces));
-        Assert.True(Status.GetAchievementPropertyVaue(PropetyToCount.PerfectShifts) > 0);
-        Assert.Equal(new[] { ("ACHIEVEMENT_ID_ROOKIE_RACER", 100.0) }, Social.ReportedProgress.Skip(progress));
-        Assert.Equal(new[] { (quarter ? "LEADERBOARD_ID_QUARTER_MILE" : "LEADERBOARD_ID_HALF_MILE", long.Parse(time.ToString("0.000", CultureInfo.InvariantCulture).Replace(".", ""))) }, Social.ReportedScores.Skip(scores));
-
-        // The crate won opens at once; its prizes are taken one by one.
-        Type("tap ContinueButton", "wait 3", "tap ClaimButton", "wait 1");
-        for (int i = 0; i < 5 && Type("show").Contains("popups: GetBoxPrizePopup"); i++)
-        {
-            Type("tap GetPrizeButton", "wait 1");
-        }
-        string stats = Type("tap StatsButton", "wait 1", "show");
-        Assert.Contains("popups: StatsPopup", stats);
-        Assert.Contains((quarter ? "best14ValueText=" : "best12ValueText=") + time.ToString("F3") + " s", stats);
-        int shown = Social.AchievementsUIShown + Social.LeaderboardUIShown;
-        Type("tap AchievementsButton", "tap LeaderboardsButton");
-        Assert.Equal(shown + 2, Social.AchievementsUIShown + Social.LeaderboardUIShown);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -5,7 +5,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 12-17: crates, the crate shop, the daily reward, the coin and dollar shops, the
-// subscription, the special offer; and the rules they rest on (GAPS 6: 1, 2, 3, 6).
+// subscription, the special offer; and the rules they rest on: crate ranges, blueprint totals,
+// collections, the offers' last tier.
 public class ShopTests : GameTest
 {
     // A saved start time that makes a timer of that length end `inSeconds` from now.
@@ -29,7 +30,7 @@ public class ShopTests : GameTest
     {
         StartInGarage(() =>
         {
-            for (int slot = 1; slot <= 3; slot++)
+            for (int slot = 2; slot <= 4; slot++)
             {
                 Status.SlotInfo.Add(new SlotInfo { state = SlotState.Available, slotNumber = slot, boxInfo = new BoxInfo { type = BoxType.Valuable, tier = 1 } });
             }
@@ -37,32 +38,32 @@ public class ShopTests : GameTest
         }, TutorialTypes.TutorialOpenCrateOnTime, TutorialTypes.TutorialOpenCrateOnTimePopup);
         Assert.Contains("popups: BoxReceivedPopup", Type("show"));
         // The first timed crate: its popup closes once, into the tutorial popup that records the tutorial.
-        Type("tap ClaimButton", "wait 1", "tap Slot_4", "wait 1", "tap OpenButton", "wait 1");
+        Type("tap ClaimButton", "wait 1", "tap Slot_1", "wait 1", "tap OpenButton", "wait 1");
         Assert.Contains("popups: TutorialOpenCrateTimePopup\n", Type("show"));
         Type("tap CloseButton", "wait 1");
         Assert.True(Status.TutorialWasSeen(TutorialTypes.TutorialOpenCrateOnTimePopup));
-        SlotInfo crate = Status.SlotInfo.Single(s => s.slotNumber == 4);
+        SlotInfo crate = Status.SlotInfo.Single(s => s.slotNumber == 1);
         Assert.Equal(BoxType.Racing, crate.boxInfo.type);
         Assert.Equal(SlotState.InProgress, crate.state);
-        Assert.True(Status.CheckIfExistInTimeHolder("Racing_4"));
+        Assert.True(Status.CheckIfExistInTimeHolder("Racing_1"));
 
         // Two hours later, with another crate won: the slots are full, and the timed crate is ready.
-        SeedTimer("Racing_4", TimeSpan.FromHours(2), -1);
+        SeedTimer("Racing_1", TimeSpan.FromHours(2), -1);
         Status.ReceivedBox = (int)BoxType.Racing;
         Status.SaveGameStatus(true);
         StartGame();
         Assert.Contains("popups: SlotsFullPopup", Type("wait 3", "show"));
         Type("tap CloseButton", "wait 2");
         Assert.Equal(-1, Status.ReceivedBox);
-        Assert.Equal(SlotState.ReadyToOpen, Status.SlotInfo.Single(s => s.slotNumber == 4).state);
+        Assert.Equal(SlotState.ReadyToOpen, Status.SlotInfo.Single(s => s.slotNumber == 1).state);
 
         int dollars = Status.TotalDollars, coins = Status.TotalCoins;
-        Assert.Contains("popups: GetBoxPrizePopup", Type("tap Slot_4", "wait 1", "show"));
+        Assert.Contains("popups: GetBoxPrizePopup", Type("tap Slot_1", "wait 1", "show"));
         RevealAll();
         Assert.InRange(Status.TotalDollars - dollars, 2400, 2600);
         Assert.InRange(Status.TotalCoins - coins, 2, 4);
         Assert.NotEmpty(Status.DealerCars);
-        Assert.DoesNotContain(Status.SlotInfo, s => s.slotNumber == 4);
+        Assert.DoesNotContain(Status.SlotInfo, s => s.slotNumber == 1);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -206,7 +207,7 @@ public class ShopTests : GameTest
         Assert.DoesNotContain("SpecialOfferPopup", Type("wait 3", "show"));
     }
 
-    // GAPS 6.1: showing a crate's possible prizes leaves the prize table as it was.
+    // Showing a crate's possible prizes leaves the prize table as it was.
     [Fact]
     public void ACratesRangesAreTheSameEachTimeTheyAreShown()
     {
@@ -217,7 +218,7 @@ public class ShopTests : GameTest
         Assert.Equal(first, second);
     }
 
-    // GAPS 6.2: the first car of the table has its blueprint total.
+    // The first car of the table has its blueprint total.
     [Fact]
     public void TheFirstCarOfTheTableHasItsBlueprintTotal()
     {
@@ -226,7 +227,7 @@ public class ShopTests : GameTest
         Assert.Equal(car.NrOfParts, Status.GetCarBlueprintsFromXML(car.CarName));
     }
 
-    // GAPS 6.3: finished cars of another type do not complete a collection.
+    // Finished cars of another type do not complete a collection.
     [Fact]
     public void ACollectionCountsOnlyCarsOfItsType()
     {
@@ -238,7 +239,7 @@ public class ShopTests : GameTest
         Assert.True(Status.CarTypeDealerUnlocked(CarTypes.Rare));
     }
 
-    // GAPS 6.6: past the last offer's tier no offer is activated.
+    // Past the last offer's tier no offer is activated.
     [Fact]
     public void NoSpecialOfferPastTheLastOffersTier()
     {

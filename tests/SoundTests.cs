@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The volume part of job 18: the settings slider sets the volume of the next effect and of the
@@ -17,9 +16,7 @@ public class SoundTests : GameTest
         Assert.True(music.isPlaying);
         Assert.Equal(SoundNames.Music_Garage.ToString(), music.clip.name.Split('/').Last());
 
-        Type("tap SettingsButton", "wait 1");
-        Slider slider = GameObject.Find("SettingsPopup").GetComponentInChildren<Slider>();
-        slider.value = 0.25f;
+        Type("tap SettingsButton", "wait 1", "slide VolumeSlider 0.25");
         Assert.Equal(0.25f, music.volume, 3);
         Type("tap CloseButton", "wait 1");
         Assert.Equal(SoundNames.ButtonGenericTap.ToString(), effects.clip.name.Split('/').Last());

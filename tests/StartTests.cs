@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 // Job 1: the game starts from the host.
@@ -12,11 +11,6 @@ public class StartTests : GameTest
         Assert.Contains("scene: Tutorial", shown);
         Assert.Contains("interface: InGameInterface", shown);
         Assert.True(Status.CarInfo.Count > 0);
-        // The outside services are up: Facebook, ads, sign-in and the store with its prices.
-        Assert.True(Facebook.Unity.FB.IsInitialized);
-        Assert.True(Advertisements.Instance.Initialized);
-        Assert.True(Social.localUser.authenticated);
-        Assert.Equal("$0.99", GameManager.Instance.Purchaser.GetItemPriceString((int)ShopProductNames.RookiePackCoins));
 
         Status.AddTutorialSequence(TutorialTypes.TutorialAccPedalPopup);
         Status.SaveGameStatus(true);

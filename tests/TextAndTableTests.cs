@@ -1,8 +1,8 @@
 using System.Linq;
 using Xunit;
 
-// Job 1's texts and tables, and the race card of job 9: what the screens show comes from the XML
-// tables and the text table, in the current language.
+// Job 1's texts and tables, and the race card of job 9 with its gate: what the screens show comes
+// from the XML tables and the text table, in the current language.
 public class TextAndTableTests : GameTest
 {
     [Fact]
@@ -35,5 +35,10 @@ public class TextAndTableTests : GameTest
         Assert.Contains("raceTypeText=" + (race.Distance == 402 ? "1/4" : "1/2") + " MILE", card);
         Assert.Contains("raceNumberText=1/" + races, card);
         Assert.Contains(">1</color>", card);
+
+        // The pilot challenge asks for a manual car: with an automatic one its race can't be started.
+        card = Type("tap CloseButton", "wait 1", "tap PilotChallenge_1", "wait 1", "show");
+        Assert.Contains("MANUAL CAR REQUIRED", card);
+        Assert.Contains("scene: Map", Type("tap RaceButton", "wait 3", "show"));
     }
 }

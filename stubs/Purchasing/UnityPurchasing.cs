@@ -2,7 +2,7 @@
 // initialising gives every added product at $0.99 (USD) and available to buy; a purchase is answered
 // unpaid (OnPurchaseFailed with PaymentDeclined) and no product has a receipt, unless a test sets
 // StandardPurchasingModule.TestPaid, in which case the purchase succeeds with a Google Play style receipt
-// (non-consumables and subscriptions keep theirs for later initialisations).
+// (non-consumables and subscriptions keep theirs for later initialisations while the test keeps it paid).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -243,6 +243,11 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             Store store = new Store(listener);
+            if (!StandardPurchasingModule.TestPaid)
+            {
+                // An unpaid store owns nothing: what a test bought while paid is gone.
+                Store.ownedReceipts.Clear();
+            }
             foreach (ProductDefinition definition in builder.products)
             {
                 string receipt;
