@@ -1,5 +1,5 @@
 // Stand-in for the ads plugin's Advertisements singleton (the ad networks are not available here): a
-// rewarded video and an interstitial are always available and complete at once; the calls are counted.
+// rewarded video and an interstitial are always available and complete at once.
 using UnityEngine.Events;
 
 public class Advertisements
@@ -20,12 +20,6 @@ public class Advertisements
 
     public bool Initialized { get; private set; }
 
-    public int RewardedVideosShown { get; private set; }
-
-    public int InterstitialsShown { get; private set; }
-
-    public bool BannerHidden { get; private set; }
-
     public void Initialize()
     {
         Initialized = true;
@@ -38,7 +32,6 @@ public class Advertisements
 
     public void ShowRewardedVideo(UnityAction<bool> CompleteMethod)
     {
-        RewardedVideosShown++;
         if (CompleteMethod != null)
         {
             CompleteMethod(true);
@@ -52,7 +45,6 @@ public class Advertisements
 
     public void ShowInterstitial(UnityAction<bool> InterstitialClosed)
     {
-        InterstitialsShown++;
         if (InterstitialClosed != null)
         {
             InterstitialClosed(true);
@@ -61,6 +53,5 @@ public class Advertisements
 
     public void HideBanner()
     {
-        BannerHidden = true;
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK for Unity, Facebook.Unity (FB, AccessToken, the result interfaces)
 // (Facebook is not available here): Init calls back at once; login succeeds as one local user with a
-// fixed access token; shares, Graph API calls and app events are recorded in FB's static lists and
-// answered as successful.
+// fixed access token; shares and Graph API calls are answered as successful; app events are accepted.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,18 +45,15 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
+        public AccessToken(string tokenString, IEnumerable<string> permissions)
         {
             TokenString = tokenString;
-            UserId = userId;
             Permissions = permissions;
         }
 
         public static AccessToken CurrentAccessToken { get; private set; }
 
         public string TokenString { get; private set; }
-
-        public string UserId { get; private set; }
 
         public IEnumerable<string> Permissions { get; private set; }
 
@@ -72,11 +68,6 @@ namespace Facebook.Unity
         private const string LocalUserId = "100000000000001";
         private const string LocalUserName = "Player";
         private const string LocalToken = "local-access-token-" + LocalUserId;
-
-        public static readonly List<Uri> SharedLinks = new List<Uri>();
-        public static readonly List<string> ApiQueries = new List<string>();
-        public static readonly List<(string name, float? value, Dictionary<string, object> parameters)> AppEvents = new List<(string, float?, Dictionary<string, object>)>();
-        public static int ActivateAppCount;
 
         public static bool IsInitialized { get; private set; }
 
@@ -98,7 +89,6 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            ActivateAppCount++;
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
@@ -113,7 +103,6 @@ namespace Facebook.Unity
 
         public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
         {
-            SharedLinks.Add(contentURL);
             if (callback != null)
             {
                 callback(new Result("{\"postId\":\"" + LocalUserId + "_1\"}"));
@@ -125,7 +114,6 @@ namespace Facebook.Unity
         /// </summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
-            ApiQueries.Add(query);
             if (callback == null)
             {
                 return;
@@ -142,14 +130,10 @@ namespace Facebook.Unity
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
         {
-            AppEvents.Add((logEvent, valueToSum, parameters));
         }
 
         public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
         {
-            Dictionary<string, object> all = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters);
-            all["fb_currency"] = currency;
-            AppEvents.Add(("fb_mobile_purchase", logPurchase, all));
         }
 
         private static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
@@ -163,7 +147,7 @@ namespace Facebook.Unity
             {
                 granted.AddRange(permissions.Where(p => !granted.Contains(p)));
             }
-            AccessToken.Set(new AccessToken(LocalToken, LocalUserId, granted));
+            AccessToken.Set(new AccessToken(LocalToken, granted));
             if (callback != null)
             {
                 callback(new Result("{\"access_token\":\"" + LocalToken + "\",\"user_id\":\"" + LocalUserId + "\",\"permissions\":\"" + string.Join(",", granted) + "\"}"));

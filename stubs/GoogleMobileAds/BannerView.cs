@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK's banner types, GoogleMobileAds.Api (BannerView, AdSize,
-// AdPosition, AdRequest) (the ad network is not available here): a banner that remembers whether it
-// has loaded an ad and whether it is shown.
+// AdPosition, AdRequest) (the ad network is not available here): a banner that takes the calls to
+// load, show and hide it; nothing is shown.
 namespace GoogleMobileAds.Api
 {
     public enum AdPosition
@@ -28,31 +28,18 @@ namespace GoogleMobileAds.Api
     {
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            AdUnitId = adUnitId;
-            Position = position;
         }
-
-        public string AdUnitId { get; private set; }
-
-        public AdPosition Position { get; private set; }
-
-        public bool Loaded { get; private set; }
-
-        public bool Visible { get; private set; }
 
         public void LoadAd(AdRequest request)
         {
-            Loaded = true;
         }
 
         public void Show()
         {
-            Visible = true;
         }
 
         public void Hide()
         {
-            Visible = false;
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Photon PUN classic's room types (RoomInfo, Room, RoomOptions, TypedLobby, LobbyType,
-// PhotonPlayer); the Photon server is not available here, so they only hold what this one player sets.
+// Stand-in for Photon PUN classic's room types (RoomInfo, Room, RoomOptions, TypedLobby, PhotonPlayer);
+// the Photon server is not available here, so they only hold what this one player sets.
 using ExitGames.Client.Photon;
 
 public class RoomInfo
@@ -79,23 +79,9 @@ public class RoomOptions
     public Hashtable CustomRoomProperties;
 }
 
-public enum LobbyType
-{
-    Default
-}
-
 public class TypedLobby
 {
-    public static readonly TypedLobby Default = new TypedLobby(null, LobbyType.Default);
-
-    public string Name;
-    public LobbyType Type;
-
-    public TypedLobby(string name, LobbyType type)
-    {
-        Name = name;
-        Type = type;
-    }
+    public static readonly TypedLobby Default = new TypedLobby();
 }
 
 public class PhotonPlayer

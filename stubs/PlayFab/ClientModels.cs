@@ -1,6 +1,5 @@
 // Stand-in for the PlayFab client SDK's request and result classes, PlayFab.ClientModels (the PlayFab
 // backend is not available here): the fields the game sets and reads.
-using System;
 using System.Collections.Generic;
 
 namespace PlayFab.ClientModels
@@ -58,6 +57,5 @@ namespace PlayFab.ClientModels
 
     public class GetTimeResult
     {
-        public DateTime Time;
     }
 }

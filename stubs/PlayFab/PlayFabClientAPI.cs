@@ -111,7 +111,7 @@ namespace PlayFab
 
         public static void GetTime(GetTimeRequest request, Action<GetTimeResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            resultCallback(new GetTimeResult { Time = DateTime.UtcNow });
+            resultCallback(new GetTimeResult());
         }
 
         private static PlayFabError NotLoggedIn()

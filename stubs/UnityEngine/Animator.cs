@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator (the engine does not run here): the controller comes from the
 // host's tables (trigger -> state entered); a state ends after its length in unscaled time and its
-// StateMachineBehaviours get OnStateExit. Parameters are stored; IK calls are accepted.
+// StateMachineBehaviours get OnStateExit. Parameters and IK calls are accepted.
 using System;
 using System.Collections.Generic;
 
@@ -40,8 +40,6 @@ namespace UnityEngine
 
     public enum AvatarIKGoal
     {
-        LeftFoot,
-        RightFoot,
         LeftHand,
         RightHand
     }
@@ -52,7 +50,6 @@ namespace UnityEngine
 
         [NonSerialized] RuntimeAnimatorController.AnimatorState current;
         [NonSerialized] float elapsed;
-        [NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         // Enters the state the trigger leads to, on an enabled animator of an active object; a
         // state left early ends as well.
@@ -68,14 +65,19 @@ namespace UnityEngine
             elapsed = 0;
         }
 
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
+        // Parameters, layers and IK are taken and not used: nothing is animated.
+        public void SetBool(string name, bool value)
+        {
+        }
 
-        // Layers and IK are taken and not used: nothing is animated.
+        public void SetFloat(string name, float value)
+        {
+        }
+
+        public void SetInteger(string name, int value)
+        {
+        }
+
         public void SetLayerWeight(int layerIndex, float weight)
         {
         }

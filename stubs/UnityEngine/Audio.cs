@@ -40,10 +40,6 @@ namespace UnityEngine
         {
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
-
         public void Stop() => playing = false;
 
         internal override void OnEngineDisable()

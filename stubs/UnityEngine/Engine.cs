@@ -37,7 +37,6 @@ namespace UnityEngine
         internal static string pendingScene;
         static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<KeyValuePair<Object, float>> delayedDestroy = new List<KeyValuePair<Object, float>>();
 
         // Forgets every object, scene, event subscription and timer; Time back to 0. The host's
         // Scenes and Prefabs tables are kept; the prefabs built from them are forgotten.
@@ -50,7 +49,6 @@ namespace UnityEngine
             behaviours.Clear();
             pendingStart.Clear();
             destroyQueue.Clear();
-            delayedDestroy.Clear();
             coroutines.Clear();
             invokes.Clear();
             animators.Clear();
@@ -65,7 +63,6 @@ namespace UnityEngine
             Application.Clear();
             Input.Clear();
             Time.Reset();
-            PlayerPrefs.Clear();
             EventSystems.EventSystem.current = null;
         }
 
@@ -254,24 +251,16 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (Object.IsNull(obj))
                 return;
-            if (t > 0)
-                delayedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-            else if (!destroyQueue.Contains(obj))
+            if (!destroyQueue.Contains(obj))
                 destroyQueue.Add(obj);
         }
 
         internal static void FlushDestroyQueue()
         {
-            for (int i = delayedDestroy.Count - 1; i >= 0; i--)
-                if (delayedDestroy[i].Value <= Time.time)
-                {
-                    destroyQueue.Add(delayedDestroy[i].Key);
-                    delayedDestroy.RemoveAt(i);
-                }
             while (destroyQueue.Count > 0)
             {
                 Object o = destroyQueue[0];

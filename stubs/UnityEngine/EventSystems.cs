@@ -60,26 +60,15 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
 
         public int pointerId { get; set; } = -1;
-        public Vector2 position { get; set; }
-        public InputButton button { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public class EventSystem : UIBehaviour
@@ -95,8 +84,6 @@ namespace UnityEngine.EventSystems
 
         // Taps come from the host, never "over" a UI object in the raycast sense.
         public bool IsPointerOverGameObject() => false;
-
-        public bool IsPointerOverGameObject(int pointerId) => false;
 
         void Awake()
         {
@@ -127,16 +114,16 @@ namespace UnityEngine
         public static void PointerDown(GameObject go)
         {
             if (Reachable(go))
-                SendPointer<IPointerDownHandler>(go, h => h.OnPointerDown(Pointer(go)));
+                SendPointer<IPointerDownHandler>(go, h => h.OnPointerDown(Pointer()));
         }
 
         // PointerUp, then PointerClick.
         public static void PointerUp(GameObject go)
         {
             if (Reachable(go))
-                SendPointer<IPointerUpHandler>(go, h => h.OnPointerUp(Pointer(go)));
+                SendPointer<IPointerUpHandler>(go, h => h.OnPointerUp(Pointer()));
             if (Reachable(go))
-                SendPointer<IPointerClickHandler>(go, h => h.OnPointerClick(Pointer(go)));
+                SendPointer<IPointerClickHandler>(go, h => h.OnPointerClick(Pointer()));
         }
 
         // A tap on the screen away from buttons, seen through Input during the next two frames.
@@ -145,16 +132,13 @@ namespace UnityEngine
         // Input.GetKeyDown(key) true during the next frame.
         public static void PressKey(KeyCode key) => Input.QueueKey(key);
 
-        static PointerEventData Pointer(GameObject go) => new PointerEventData(EventSystem.current)
+        static PointerEventData Pointer() => new PointerEventData(EventSystem.current)
         {
-            pointerId = 0,
-            position = new Vector2(Screen.width / 2f, Screen.height / 2f),
-            button = PointerEventData.InputButton.Left,
-            pointerPress = go
+            pointerId = 0
         };
 
         // Events reach only an active object not under a CanvasGroup that blocks raycasts.
-        static bool Reachable(GameObject go) => go != null && go.activeInHierarchy && !CanvasGroup.Blocks(go.transform, false);
+        static bool Reachable(GameObject go) => go != null && go.activeInHierarchy && !CanvasGroup.Blocks(go.transform);
 
         // To the running handlers of the first object, from go up its parents, that has any.
         static void SendPointer<T>(GameObject go, Action<T> send)

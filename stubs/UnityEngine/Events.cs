@@ -28,18 +28,6 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) => Add(call);
-
-        public void Invoke()
-        {
-            foreach (Delegate d in Snapshot())
-                ((UnityAction)d)();
-        }
-    }
-
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);

@@ -8,7 +8,6 @@ namespace UnityEngine
     public struct Touch
     {
         public int fingerId { get; set; }
-        public Vector2 position { get; set; }
     }
 
     public enum KeyCode
@@ -33,11 +32,10 @@ namespace UnityEngine
         {
             if (index < 0 || index >= touchCount)
                 throw new ArgumentException("Index out of bounds.");
-            return new Touch { fingerId = 0, position = mousePosition };
+            return new Touch { fingerId = 0 };
         }
 
         public static bool GetMouseButtonDown(int button) => button == 0 && touchStage == 1;
-        public static bool GetMouseButtonUp(int button) => button == 0 && touchStage == 2;
 
         public static bool GetButtonDown(string buttonName) => buttonName == "Fire1" && touchStage == 1;
         public static bool GetButtonUp(string buttonName) => buttonName == "Fire1" && touchStage == 2;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's rendering classes (the engine does not run here): renderers, materials,
-// shaders, cameras, textures, sprites, TextMesh, fonts and GUIStyle. They hold their values;
-// nothing is drawn.
+// shaders, cameras, textures, sprites, TextMesh, fonts and GUIStyle. They hold the values the
+// code reads back; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -34,8 +34,6 @@ namespace UnityEngine
     public class Material : Object
     {
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        Dictionary<string, float> floats = new Dictionary<string, float>();
-        Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public Shader shader = Shader.Find("Standard");
 
@@ -48,33 +46,28 @@ namespace UnityEngine
             name = source.name;
             shader = source.shader;
             colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
         }
 
         internal override Object CloneAsset() => new Material(this);
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         // An unset colour is white for "_Color" (the usual default), else clear black.
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : name == "_Color" ? Color.white : Color.clear;
         public void SetColor(string name, Color value) => colors[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0;
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
-        public void SetTexture(string name, Texture value) => textures[name] = value;
+
+        // Floats and textures are taken and not kept: nothing reads them back.
+        public void SetFloat(string name, float value)
+        {
+        }
+
+        public void SetTexture(string name, Texture value)
+        {
+        }
     }
 
     public class Renderer : Component
     {
         Material m_material;
         [NonSerialized] bool instanced;
-
-        public bool enabled { get; set; } = true;
 
         // The renderer's own copy of its material, made on first use as Unity does.
         public Material material
@@ -164,21 +157,16 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
 
-        public int depth;
         public RenderTextureFormat format = RenderTextureFormat.Default;
         public bool isPowerOfTwo { get; set; }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; } = new Texture2D(1, 1);
-        public Rect rect { get; private set; } = new Rect(0, 0, 1, 1);
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
+            new Sprite { name = texture != null ? texture.name : "" };
     }
 
     public class Font : Object
@@ -188,8 +176,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-        public Font font;
     }
 
     [Serializable]

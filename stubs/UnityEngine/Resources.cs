@@ -1,6 +1,6 @@
 // Stand-in for Unity's Resources and TextAsset (the engine does not run here): prefabs come from
 // the host's Engine.Prefabs table (else a blank template carrying the project's MonoBehaviour of
-// that name), text assets from files under Engine.ResourcesFolder, and art (sprites, textures,
+// that name), text assets from .xml files under Engine.ResourcesFolder, and art (sprites, textures,
 // clips, materials, ...) is a blank placeholder named after the path.
 using System;
 using System.Collections.Generic;
@@ -32,7 +32,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv" };
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<(string, Type), Object> assets = new Dictionary<(string, Type), Object>();
         static readonly Dictionary<string, Type> scriptTypes = new Dictionary<string, Type>();
@@ -62,8 +61,6 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject))
                 return Prefab(path);
-            if (typeof(Component).IsAssignableFrom(type))
-                return Prefab(path).GetComponent(type);
             if (type == typeof(TextAsset))
                 return LoadText(path);
             if (type.IsAbstract)
@@ -85,36 +82,19 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        // Every prefab of the host's table under that folder, in the table's order; for TextAsset
-        // every text file under it.
+        // Every prefab of the host's table under that folder, in the table's order.
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             string folder = path.Trim('/');
             string prefix = folder.Length > 0 ? folder + "/" : "";
             var list = new List<Object>();
-            if (systemTypeInstance == typeof(TextAsset))
-            {
-                string dir = Path.Combine(Engine.ResourcesFolder, folder);
-                if (Directory.Exists(dir))
-                    foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-                    {
-                        if (Array.IndexOf(textExtensions, Path.GetExtension(file).ToLowerInvariant()) < 0)
-                            continue;
-                        string rel = Path.GetRelativePath(Engine.ResourcesFolder, file).Replace('\\', '/');
-                        list.Add(LoadText(rel.Substring(0, rel.Length - Path.GetExtension(rel).Length)));
-                    }
-                return list.ToArray();
-            }
-            if (systemTypeInstance != typeof(GameObject) && !typeof(Component).IsAssignableFrom(systemTypeInstance))
+            if (systemTypeInstance != typeof(GameObject))
                 return list.ToArray();
             foreach (string key in new List<string>(Engine.Prefabs.Keys))
             {
                 if (!key.StartsWith(prefix, StringComparison.Ordinal))
                     continue;
-                GameObject go = Prefab(key);
-                Object o = systemTypeInstance == typeof(GameObject) ? go : go.GetComponent(systemTypeInstance);
-                if (o != null)
-                    list.Add(o);
+                list.Add(Prefab(key));
             }
             return list.ToArray();
         }
@@ -125,16 +105,12 @@ namespace UnityEngine
         {
             if (assets.TryGetValue((path, typeof(TextAsset)), out Object cached))
                 return (TextAsset)cached;
-            foreach (string ext in textExtensions)
-            {
-                string file = Path.Combine(Engine.ResourcesFolder, path + ext);
-                if (!File.Exists(file))
-                    continue;
-                var asset = new TextAsset(File.ReadAllBytes(file)) { name = LastPart(path) };
-                assets[(path, typeof(TextAsset))] = asset;
-                return asset;
-            }
-            return null;
+            string file = Path.Combine(Engine.ResourcesFolder, path + ".xml");
+            if (!File.Exists(file))
+                return null;
+            var asset = new TextAsset(File.ReadAllBytes(file)) { name = LastPart(path) };
+            assets[(path, typeof(TextAsset))] = asset;
+            return asset;
         }
 
         // The prefab template of that path: built once from the host's table, else a blank object

@@ -22,8 +22,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public static class SceneManager
@@ -79,7 +78,6 @@ namespace UnityEngine
                 if (root.sceneName != DontDestroyScene)
                     DestroyNow(root);
             destroyQueue.RemoveAll(o => Object.IsNull(o));
-            delayedDestroy.RemoveAll(p => Object.IsNull(p.Key));
 
             activeScene = name;
             var before = new HashSet<GameObject>(objects);

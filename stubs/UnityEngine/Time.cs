@@ -14,7 +14,6 @@ namespace UnityEngine
         static float m_deltaTime;
 
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float deltaTime => inFixedStep ? fixedDeltaTime : m_deltaTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -27,7 +26,7 @@ namespace UnityEngine
         {
             clock = Stopwatch.StartNew();
             lastReal = 0;
-            time = unscaledTime = fixedTime = 0;
+            time = fixedTime = 0;
             m_deltaTime = unscaledDeltaTime = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1;
@@ -43,7 +42,6 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             m_deltaTime = dt * timeScale;
             time += m_deltaTime;
-            unscaledTime += dt;
             frameCount++;
         }
 
@@ -96,6 +94,5 @@ namespace UnityEngine
     // Operations here finish at once (scene loads, unloading assets).
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
     }
 }

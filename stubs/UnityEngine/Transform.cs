@@ -2,18 +2,16 @@
 // (parent, ordered children, sibling index, Find by path) and local/world position, rotation and
 // scale. Every GameObject here carries a RectTransform, so UI code finds one on any object.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space
     {
-        World,
         Self
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform m_parent;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -65,9 +63,6 @@ namespace UnityEngine
         }
 
         internal Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
-
-        public Vector3 right => rotation * new Vector3(1, 0, 0);
-        public Vector3 up => rotation * Vector3.up;
 
         public Transform parent
         {
@@ -167,18 +162,8 @@ namespace UnityEngine
             return new Vector3(s.x != 0 ? v.x / s.x : v.x, s.y != 0 ? v.y / s.y : v.y, s.z != 0 ? v.z / s.z : v.z);
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-                localRotation = m_localRotation * q;
-            else
-                rotation = q * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) =>
+            localRotation = m_localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 
         public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
 
@@ -188,8 +173,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // The objects of this subtree, parents before children; inactive ones (and what is under
         // them) only when asked for.
@@ -218,10 +201,6 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException()
-        {
-        }
-
         public UnityException(string message) : base(message)
         {
         }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UI (UnityEngine.UI, Canvas, CanvasGroup; the engine does not run here):
 // components hold their values (texts, sprites, fill amounts, slider values...) and raise their
-// events (Button.onClick on a click, Slider.onValueChanged on a change, InputField.onEndEdit);
-// nothing is drawn.
+// events (Slider.onValueChanged on a change, InputField.onEndEdit); nothing is drawn.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -17,20 +16,17 @@ namespace UnityEngine
         public float alpha = 1;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
 
-        // Whether a group on t or above it turns raycasts (or interaction) off.
-        internal static bool Blocks(Transform t, bool interaction)
+        // Whether a group on t or above it turns raycasts off.
+        internal static bool Blocks(Transform t)
         {
             for (; t != null; t = t.parent)
             {
                 CanvasGroup g = t.GetComponent<CanvasGroup>();
                 if (g == null || !g.enabled)
                     continue;
-                if (!(interaction ? g.interactable : g.blocksRaycasts))
+                if (!g.blocksRaycasts)
                     return true;
-                if (g.ignoreParentGroups)
-                    break;
             }
             return false;
         }
@@ -74,9 +70,6 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        // Interactable and not under a CanvasGroup that turns interaction off.
-        public virtual bool IsInteractable() => interactable && !CanvasGroup.Blocks(transform, true);
-
         public virtual void OnPointerDown(PointerEventData eventData)
         {
         }
@@ -96,17 +89,8 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
-                onClick.Invoke();
         }
     }
 

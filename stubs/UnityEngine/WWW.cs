@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             task = Task.Run(async () =>
             {
                 try
@@ -37,7 +36,6 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; }
         public bool isDone => task.IsCompleted;
         public string error => isDone ? m_error : null;
         public string text => isDone ? Encoding.UTF8.GetString(data) : "";
