@@ -70,6 +70,18 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
+        // Interactable, and under no CanvasGroup that turns interaction off.
+        public bool IsInteractable()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g != null && g.enabled && !g.interactable)
+                    return false;
+            }
+            return interactable;
+        }
+
         public virtual void OnPointerDown(PointerEventData eventData)
         {
         }
