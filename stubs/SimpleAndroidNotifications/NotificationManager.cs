@@ -18,7 +18,7 @@ namespace Assets.SimpleAndroidNotifications
         public static int SendCustom(NotificationParams notificationParams)
         {
             Scheduled.Add(notificationParams);
-            Debug.Log("Notification scheduled: " + notificationParams.Title + " in " + notificationParams.Delay);
+            Debug.Log("Notification scheduled: " + notificationParams.Title + ", " + notificationParams.Message + ", in " + notificationParams.Delay);
             return notificationParams.Id;
         }
 
