@@ -15,6 +15,40 @@ public class RaceTests : GameTest
         Type("tap Play", "wait 2", "tap Championship_1", "wait 1", "tap RaceButton", "wait 3", "touch", "wait 1");
     }
 
+    // Starts the first championship race with the pedal held down all through the countdown
+    // (floored) or in the perfect zone, shifts on the light into third and leaves for the garage
+    // (the race stays unplayed); returns the screen at the start and the distance 3 s after it.
+    (string, float) LaunchAndLeave(bool floored)
+    {
+        StartTheFirstChampionshipRace();
+        if (floored)
+        {
+            var watch = Stopwatch.StartNew();
+            Type("down Accelerate");
+            while (!Type("show").Contains("speedMetricText=") && watch.Elapsed.TotalSeconds < 20)
+            {
+                Type("wait 0.02");
+            }
+            Type("up Accelerate");
+        }
+        else
+        {
+            HoldThePedalInThePerfectZoneUntilTheStart();
+        }
+        string start = Type("show");
+        LevelManager level = LevelManager.Instance;
+        float at3 = 0;
+        DriveUntil("gearNumberText=3rd", s =>
+        {
+            if (at3 == 0 && level.GetPlayerTime() >= 3)
+            {
+                at3 = level.GetPlayerDistance() - (level.GetPlayerTime() - 3) * level.playerCarScript.carEngine.Velocity;
+            }
+        });
+        Type("tap Menu", "wait 1", "tap GarageButton", "wait 3");
+        return (start, at3);
+    }
+
     [Fact]
     public void TheFirstRunTutorialRaceEndsInTheGarageWithTheTutorialsSeen()
     {
@@ -148,6 +182,25 @@ public class RaceTests : GameTest
         int shown = Social.AchievementsUIShown + Social.LeaderboardUIShown;
         Type("tap AchievementsButton", "tap LeaderboardsButton");
         Assert.Equal(shown + 2, Social.AchievementsUIShown + Social.LeaderboardUIShown);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AWheelspinStartLosesGroundToAPerfectStart()
+    {
+        StartInUpgradedCar();
+        (string spun, float spunAt3) = LaunchAndLeave(true);
+        // Held in the zone the revs may still end just out of it at the start: again until perfect.
+        (string start, float perfectAt3) = LaunchAndLeave(false);
+        for (int tries = 1; tries < 4 && !start.Contains("StartLaunchText=PERFECT START"); tries++)
+        {
+            (start, perfectAt3) = LaunchAndLeave(false);
+        }
+
+        // Floored, the revs run past the zone and the tyres spin: 3 s in, the car is behind.
+        Assert.Contains("StartLaunchText=WHEELSPIN START", spun);
+        Assert.Contains("StartLaunchText=PERFECT START", start);
+        Assert.True(perfectAt3 > spunAt3, perfectAt3 + " m after a perfect start, " + spunAt3 + " m after a wheelspin");
         Assert.Empty(Engine.Exceptions);
     }
 }
