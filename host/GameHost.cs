@@ -119,8 +119,8 @@ public static class GameHost
     static void Slide(string arg)
     {
         int space = arg.LastIndexOf(' ');
-        Slider slider = space < 0 ? null : Target(arg.Substring(0, space), false)?.GetComponentInChildren<Slider>();
-        if (slider != null && slider.IsInteractable())
+        Slider slider = space < 0 ? null : Control<Slider>(arg.Substring(0, space));
+        if (slider != null)
         {
             slider.value = float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture);
         }
@@ -141,12 +141,19 @@ public static class GameHost
     static void TypeText(string arg)
     {
         string[] words = arg.Split(new[] { ' ' }, 2);
-        InputField input = Target(words[0], false)?.GetComponentInChildren<InputField>();
-        if (input != null && input.IsInteractable())
+        InputField input = Control<InputField>(words[0]);
+        if (input != null)
         {
             input.text = words.Length > 1 ? words[1] : "";
             input.onEndEdit.Invoke(input.text);
         }
+    }
+
+    // The control of the object named, where a touch reaches it and it takes input; else null.
+    static T Control<T>(string name) where T : Selectable
+    {
+        T control = Target(name, false)?.GetComponentInChildren<T>();
+        return control != null && control.IsInteractable() ? control : null;
     }
 
     // The popups in front of the interface, front-most last: what PopupCanvas holds but the loading curtain.
@@ -270,9 +277,8 @@ public static class GameHost
             var texts = root.GetComponentsInChildren<Text>(false).Where(t => !string.IsNullOrEmpty(t.text));
             sb.Append("  ").Append(root.name).Append(" texts: ")
                 .Append(string.Join(" | ", texts.Select(t => t.name + "=" + t.text.Replace("\n", " ")))).Append('\n');
-            var values = root.GetComponentsInChildren<Slider>(false).Select(s => ((Selectable)s, s.value.ToString(CultureInfo.InvariantCulture)))
-                .Concat(root.GetComponentsInChildren<InputField>(false).Select(f => ((Selectable)f, f.text)))
-                .Select(v => v.Item1.name + (v.Item1.interactable ? "" : "(off)") + "=" + v.Item2).ToList();
+            var values = root.GetComponentsInChildren<Selectable>(false).Where(s => s is Slider || s is InputField)
+                .Select(s => s.name + (s.interactable ? "" : "(off)") + "=" + (s is Slider slider ? slider.value.ToString(CultureInfo.InvariantCulture) : ((InputField)s).text)).ToList();
             if (values.Count > 0)
             {
                 sb.Append("  ").Append(root.name).Append(" values: ").Append(string.Join(", ", values)).Append('\n');
