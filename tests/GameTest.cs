@@ -66,13 +66,19 @@ public abstract class GameTest : IDisposable
                 Status.AddTutorialSequence(tutorial);
             }
         }
-        var white = new CustomColor(1, 1, 1, 1);
-        Status.MyCars.Add(new MyCar("VolkswagenGolfGTI", 1, new UpgradeVisual(white, white, white, "Wheel1"), false));
+        Status.MyCars.Add(StockCar("VolkswagenGolfGTI", 1));
         Status.SelectedCar = "VolkswagenGolfGTI";
         seed?.Invoke();
         Status.SaveGameStatus(true);
         StartGame();
         Type("wait 3");
+    }
+
+    // A car as the dealer hands it over: white, the first rims.
+    protected static MyCar StockCar(string name, int tier, bool manual = false)
+    {
+        var white = new CustomColor(1, 1, 1, 1);
+        return new MyCar(name, tier, new UpgradeVisual(white, white, white, "Wheel1"), manual);
     }
 
     // The player's Golf (or the car given) with the first nitro stage the tutorials buy and two
@@ -82,8 +88,7 @@ public abstract class GameTest : IDisposable
     {
         StartInGarage(() =>
         {
-            var white = new CustomColor(1, 1, 1, 1);
-            Status.MyCars[0] = new MyCar(car, 1, new UpgradeVisual(white, white, white, "Wheel1"), false);
+            Status.MyCars[0] = StockCar(car, 1);
             Status.SelectedCar = car;
             List<UpgradeMechanic> upgrades = Status.MyCars[0].upgradeMechanic;
             upgrades[(int)UpgradeType.Nitro].UpgradeNumber = 1;

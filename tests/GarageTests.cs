@@ -34,8 +34,7 @@ public class GarageTests : GameTest
     [Fact]
     public void TheChosenCarIsSavedAndShownInTheGarage()
     {
-        var white = new CustomColor(1, 1, 1, 1);
-        StartInGarage(() => Status.MyCars.Add(new MyCar("HondaCivicTypeR", 1, new UpgradeVisual(white, white, white, "Wheel1"), true)));
+        StartInGarage(() => Status.MyCars.Add(StockCar("HondaCivicTypeR", 1, true)));
         Type("tap MyCars", "wait 2", "tap Tier_1", "tap TopCar_HondaCivicTypeR", "tap SelectCar", "wait 2");
         Assert.Contains("interface: TopBar > GarageHomeInterface", Type("show"));
         // Home puts the selected car on the garage floor.
@@ -92,10 +91,9 @@ public class GarageTests : GameTest
     [Fact]
     public void ADeliveryIsTimedByItsOwnCarsTier()
     {
-        var white = new CustomColor(1, 1, 1, 1);
         StartInGarage(() =>
         {
-            Status.MyCars.Add(new MyCar("Alfa4C", 2, new UpgradeVisual(white, white, white, "Wheel1"), false));
+            Status.MyCars.Add(StockCar("Alfa4C", 2));
             Status.SelectedCar = "Alfa4C";
             Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeNumber = 3;
             Status.GetOneCarUpgrade(UpgradeType.Engine).UpgradeStatus = UpgradeStatus.InProgress;

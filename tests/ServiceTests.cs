@@ -123,10 +123,9 @@ public class ServiceTests : GameTest
     public void ATier99CarRacesForTheLastMultiplayerPrize()
     {
         // A player who drives an exclusive car and subscribes in the store.
-        var white = new CustomColor(1, 1, 1, 1);
         StartInGarage(() =>
         {
-            Status.MyCars.Add(new MyCar("KoenigseggRegera", 99, new UpgradeVisual(white, white, white, "Wheel1"), false));
+            Status.MyCars.Add(StockCar("KoenigseggRegera", 99));
             Status.SelectedCar = "KoenigseggRegera";
         });
         StandardPurchasingModule.TestPaid = true;
