@@ -114,7 +114,8 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
         else
         {
             FbFunctions.logMessage += ("\nAlready logged in");
-            CompleteMethodLogin();
+            if(CompleteMethodLogin!=null)
+                CompleteMethodLogin();
         }
     }
 
@@ -130,9 +131,9 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
     private void LoginResult(IResult result)
     {
         // Order matters: a null result is tested before its Error or Cancelled fields are read.
-        // Given this first test, the later branches that check the raw result and permissions are
-        // only reached when earlier tests fall through.
-        if (result != null && string.IsNullOrEmpty(result.Error) && !result.Cancelled)
+        // This first test takes only a clean result with no raw data; one carrying data goes on
+        // to the branch below that checks the permissions.
+        if (result != null && string.IsNullOrEmpty(result.Error) && !result.Cancelled && string.IsNullOrEmpty(result.RawResult))
         {
             if(CompleteMethodLogin!=null)
                 CompleteMethodLogin();
@@ -222,17 +223,18 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
         else
         {
             FbFunctions.logMessage += ("\nFb Feed-> not logged in");
-            // Falls back to the parameterless login, which reuses earlier login callbacks; the
-            // share is not retried after login succeeds.
-            CallFBLogin();
+            // Logs in first; the share is retried with the stored CompleteMethodShare once login
+            // succeeds.
+            CallFBLogin(() => ShareOnFacebook(this.CompleteMethodShare), null);
         }
     }
 
     protected void CallbackFBFeed(IResult result)
     {
-        // result is dereferenced without a null check. On success, CompleteMethodShare is called
-        // without a null check, so ShareOnFacebook must always be given a non-null callback.
-        if (!string.IsNullOrEmpty(result.Error))
+        // result is dereferenced without a null check. A cancelled share counts as a failure. On
+        // success, CompleteMethodShare is called without a null check, so ShareOnFacebook must
+        // always be given a non-null callback.
+        if (!string.IsNullOrEmpty(result.Error) || result.Cancelled)
         {
             FbFunctions.logMessage += "\nFb Feed Error:\n" + result.Error;
         }
@@ -290,10 +292,11 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
             // KeyNotFoundException.
             var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
-            // Only fills the shared userInfo; CompleteMethodUserInfo is stored but never called
-            // from this handler.
+            // Fills the shared userInfo and hands it to the caller's CompleteMethodUserInfo.
             userInfo.name = dict["name"].ToString();
             userInfo.id = dict["id"].ToString(); ;
+            if (CompleteMethodUserInfo != null)
+                CompleteMethodUserInfo(userInfo);
         }
     }
     private delegate void LoadPictureCallback(Texture texture, string id);
@@ -500,8 +503,7 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
 
 
 
-            // In the empty branch below, the callback is invoked without a null check, unlike in
-            // the non-empty branch.
+            // Both branches below check the callback for null before invoking it.
             if (objFriendsList.Count > 0)
             {
                 for (int i = 0; i < objFriendsList.Count; i++)
@@ -520,7 +522,8 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
             else
             {
                 FbFunctions.logMessage += "no friends";
-                CompleteMethodUserFriendsInfo(userFriends);
+                if (CompleteMethodUserFriendsInfo != null)
+                    CompleteMethodUserFriendsInfo(userFriends);
             }
         }
     }

@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
+using Facebook.Unity;
 using PlayFab;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
 // Jobs 18-20 and 23: settings, cloud save and load, the multiplayer lobby and race,
-// notifications.
+// notifications; the Facebook sign-in and share.
 public class ServiceTests : GameTest
 {
     [Fact]
@@ -75,6 +76,33 @@ public class ServiceTests : GameTest
         {
             PlayFabClientAPI.TestUnreachable = false;
         }
+    }
+
+    [Fact]
+    public void FacebookSignInAsksToPublishACancelledShareIsNoSuccessAndUserInfoComesBack()
+    {
+        StartInGarage();
+        Type("tap SettingsButton", "wait 1", "tap CloudButton", "wait 1", "tap LoginButton", "wait 1", "tap CloseButton", "wait 1", "tap CloseButton", "wait 1");
+        Assert.Contains("publish_actions", AccessToken.CurrentAccessToken.Permissions);
+
+        // The player closes the share dialog without sharing, then shares.
+        FB.TestShareCancelled = true;
+        try
+        {
+            Type("tap FacebookButton", "wait 1");
+        }
+        finally
+        {
+            FB.TestShareCancelled = false;
+        }
+        Assert.DoesNotContain("Fb Feed Success", FbFunctions.logMessage);
+        Type("tap FacebookButton", "wait 1");
+        Assert.Contains("Fb Feed Success", FbFunctions.logMessage);
+
+        FbUser user = null;
+        GameManager.Instance.FbFunctions.GetUserInfo(info => user = info);
+        Assert.Equal("Player", user?.name);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity, Facebook.Unity (FB, AccessToken, the result interfaces)
 // (Facebook is not available here): Init calls back at once; login succeeds as one local user with a
-// fixed access token; shares and Graph API calls are answered as successful; app events are accepted.
+// fixed access token; shares and Graph API calls are answered as successful (a share as cancelled while
+// a test sets TestShareCancelled); app events are accepted.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,6 +79,11 @@ namespace Facebook.Unity
 
         public static string AppId { get; } = "000000000000000";
 
+        /// <summary>
+        /// Set by a test (false again at its end): the player closes the share dialog without sharing.
+        /// </summary>
+        public static bool TestShareCancelled;
+
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
             IsInitialized = true;
@@ -105,7 +111,7 @@ namespace Facebook.Unity
         {
             if (callback != null)
             {
-                callback(new Result("{\"postId\":\"" + LocalUserId + "_1\"}"));
+                callback(TestShareCancelled ? new Result("{\"cancelled\":true}", true) : new Result("{\"postId\":\"" + LocalUserId + "_1\"}"));
             }
         }
 
@@ -155,13 +161,14 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// A successful answer carrying its raw JSON.
+        /// A successful (or cancelled) answer carrying its raw JSON.
         /// </summary>
         private class Result : ILoginResult, IShareResult, IGraphResult
         {
-            public Result(string rawResult)
+            public Result(string rawResult, bool cancelled = false)
             {
                 RawResult = rawResult;
+                Cancelled = cancelled;
             }
 
             public string Error
@@ -169,10 +176,7 @@ namespace Facebook.Unity
                 get { return null; }
             }
 
-            public bool Cancelled
-            {
-                get { return false; }
-            }
+            public bool Cancelled { get; private set; }
 
             public string RawResult { get; private set; }
         }
