@@ -291,6 +291,9 @@ public class MultiplayerInterface : GenericInterfaceController
             if (roomHolder.GetChild(i).gameObject.activeSelf)
             {
                 Destroy(roomHolder.GetChild(i).gameObject);
+                // Gives back the height SetScroolRectDimmension added for this row.
+                RectTransform holderRect = roomHolder.GetComponent<RectTransform>();
+                holderRect.sizeDelta = new Vector2(holderRect.sizeDelta.x, holderRect.sizeDelta.y - carsButtonHolderDimmension);
             }
 
         }
@@ -421,6 +424,8 @@ public class MultiplayerInterface : GenericInterfaceController
         Debug.Log("DISCONNECTED");
         logImage.color = Color.red;
         log.text = TextLoaderManager.GetText(TextIds.Disconnected.ToString());
+        joinedLobby = false;
+        UpdateButtons();
         ClearRooms();
     }
 
