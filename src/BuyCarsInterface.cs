@@ -83,8 +83,7 @@ public class BuyCarsInterface : GenericInterfaceController
 	private List<int> tiers;
 	private List<CarsXMLColumns> selectedTierCars;
 	/// <summary>
-	/// Kept in the same order as tiers. CheckCarForNotification indexes it as tier j at j - 1,
-	/// which only holds while tiers are numbered 1, 2, 3... in list order.
+	/// Kept in the same order as tiers. CheckCarForNotification indexes both at j - 1.
 	/// </summary>
 	private List<GameObject> tierListObj = new List<GameObject>();
 	/// <summary>
@@ -666,7 +665,7 @@ public class BuyCarsInterface : GenericInterfaceController
         
         SpecialOfferProperties props = Singleton<GameManager>.Instance.SpecialOfferManager.GetSpecialOfferProperties(GameStatus.SpecialOfferInfo.tier);
 
-        if (props.content.carName == selectedCar.CarName)
+        if (selectedCar != null && props.content.carName == selectedCar.CarName)
         {
             buyButtonImage.gameObject.SetActive(false);
             buyNowButtonImage.gameObject.SetActive(false);
@@ -767,11 +766,10 @@ public class BuyCarsInterface : GenericInterfaceController
 
 	private void CheckCarForNotification()
 	{
-		// This assumes the tiers are exactly 1..tiers.Count. A tier 99 button would be checked
-		// with the cars of tier tiers.Count instead.
+		// Each tier button is checked with the cars of its own tier, tier 99 included.
 		for (int j = 1; j <= tiers.Count; j++)
 		{
-		    List<CarsXMLColumns> tierCars = GetSelectedTierCars(j);
+		    List<CarsXMLColumns> tierCars = GetSelectedTierCars(tiers[j - 1]);
 
 			tierListObj[j - 1].GetComponent<TierButtonMyCars>().ShowNotification(false);
 

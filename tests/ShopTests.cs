@@ -218,6 +218,22 @@ public class ShopTests : GameTest
         Assert.Equal(first, second);
     }
 
+    // The dealer opens on a tier whose cars are all owned while a special offer runs.
+    [Fact]
+    public void TheDealerOpensOnATierAllOwnedWhileASpecialOfferRuns()
+    {
+        StartInGarage(() =>
+        {
+            Status.MyCars.AddRange(Status.CarInfo.Where(c => c.Tier == 1 && c.CarName != "VolkswagenGolfGTI").Select(c => StockCar(c.CarName, 1)));
+            Status.SpecialOfferInfo.state = SpecialOfferState.InProgress;
+            Status.SpecialOfferInfo.tier = 3;
+        });
+        string dealer = Type("tap BuyCars", "wait 2", "show");
+        Assert.Contains("ownedAllCarText=ALL CARS OWNED", dealer);
+        Assert.DoesNotContain("SpecialOfferButton", dealer);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // The first car of the table has its blueprint total.
     [Fact]
     public void TheFirstCarOfTheTableHasItsBlueprintTotal()
