@@ -187,21 +187,21 @@ public class PrizeManager
                 // roll.
                 if (tier < this.tierMultiplicatorDollars.Length)
                 {
-                    // Unity's int Random.Range excludes the max, so coins and dollars roll min to
-                    // max - 1. Blueprint counts below add 1 to make the max inclusive.
-                    result.Add(new Prize(boxContents[i].prizeType, (int)(Random.Range(boxContents[i].minValue, boxContents[i].maxValue) * this.tierMultiplicatorCoins[tier]), string.Empty));
+                    // Unity's int Random.Range excludes the max, so 1 is added to it here, as for
+                    // the dollars and the blueprint counts below, to make the max inclusive.
+                    result.Add(new Prize(boxContents[i].prizeType, (int)(Random.Range(boxContents[i].minValue, boxContents[i].maxValue + 1) * this.tierMultiplicatorCoins[tier]), string.Empty));
                 }
                 else
                 {
-                    result.Add(new Prize(boxContents[i].prizeType, Random.Range(boxContents[i].minValue, boxContents[i].maxValue), string.Empty));
+                    result.Add(new Prize(boxContents[i].prizeType, Random.Range(boxContents[i].minValue, boxContents[i].maxValue + 1), string.Empty));
                 }
             }
             else if (boxContents[i].prizeType == PrizeType.Dollars)
             {
-                int boxvalue = Random.Range(boxContents[i].minValue, boxContents[i].maxValue);
+                int boxvalue = Random.Range(boxContents[i].minValue, boxContents[i].maxValue + 1);
                 if (tier < this.tierMultiplicatorDollars.Length)
                 {
-                    // Example: a Valuable box rolls 1000 to 1199 dollars. At tier 3 (x3.5) a roll
+                    // Example: a Valuable box rolls 1000 to 1200 dollars. At tier 3 (x3.5) a roll
                     // of 1100 becomes 3850. Tier 0 has a multiplier of 0, so it gives 0.
                     boxvalue = (int)(boxvalue * this.tierMultiplicatorDollars[tier]);
                 }
@@ -264,7 +264,7 @@ public class PrizeManager
                     else if (categoryIterator == 2)
                     {
                         tmpNumberOfBlueprintsTier = Mathf.CeilToInt((numberOfBlueprints * blueprintsFromInferiorTiers) / 100f);
-                        CreateCarList(1, step - 1, boxContents[i].prizeType);
+                        CreateCarList(1, step, boxContents[i].prizeType);
                     }
                     else
                     {
@@ -452,7 +452,7 @@ public class PrizeManager
                 else if (categoryIterator == 2)
                 {
                     tmpNumberOfBlueprintsTier = Mathf.CeilToInt((numberOfBlueprints * blueprintsFromInferiorTiers) / 100f);
-                    CreateCarList(1, step - 1, _prizeType);
+                    CreateCarList(1, step, _prizeType);
                 }
                 else
                 {
@@ -620,7 +620,7 @@ public class PrizeManager
     private void CreateCarList(int min, int max, PrizeType prizeType)
     {
         // Cars in tiers from min (inclusive) up to max (exclusive). An empty or reversed range, as
-        // with step - 1 at tier 0, gives an empty list.
+        // with the lower band at tier 0, gives an empty list.
         carInfo = GameStatus.CarInfo.Where((cond => cond.Tier >= min && cond.Tier < max)).ToList<CarsXMLColumns>();
 
         // A new list is built for each band. Cars removed in the last band come back here, which
@@ -657,12 +657,12 @@ public class PrizeManager
                     }
                     else
                     {
-                        // For owned cars, the player's remaining blueprints are used as they
-                        // stand. Grants already in this result are not subtracted here; the merge
-                        // step caps them instead.
-                        if (playerCar.remainingBlueprints > 0)
+                        // For owned cars, blueprints already given in this result count against
+                        // the player's remaining blueprints, as for cars not owned.
+                        int remainingBlueprints = playerCar.remainingBlueprints - (CheckIfCarExistInResult(playerCar.carName) ? GetPrizeValue(playerCar.carName) : 0);
+                        if (remainingBlueprints > 0)
                         {
-                            localCarList.Add(new DealerCar(playerCar.carName, playerCar.remainingBlueprints, false));
+                            localCarList.Add(new DealerCar(playerCar.carName, remainingBlueprints, false));
                         }
                     }
                 }
@@ -691,9 +691,10 @@ public class PrizeManager
                     }
                     else
                     {
-                        if (playerCar.remainingBlueprints > 0)
+                        int remainingBlueprints = playerCar.remainingBlueprints - (CheckIfCarExistInResult(playerCar.carName) ? GetPrizeValue(playerCar.carName) : 0);
+                        if (remainingBlueprints > 0)
                         {
-                            localCarList.Add(new DealerCar(playerCar.carName, playerCar.remainingBlueprints, false));
+                            localCarList.Add(new DealerCar(playerCar.carName, remainingBlueprints, false));
                         }
                     }
                 }
@@ -722,9 +723,10 @@ public class PrizeManager
                     }
                     else
                     {
-                        if (playerCar.remainingBlueprints > 0)
+                        int remainingBlueprints = playerCar.remainingBlueprints - (CheckIfCarExistInResult(playerCar.carName) ? GetPrizeValue(playerCar.carName) : 0);
+                        if (remainingBlueprints > 0)
                         {
-                            localCarList.Add(new DealerCar(playerCar.carName, playerCar.remainingBlueprints, false));
+                            localCarList.Add(new DealerCar(playerCar.carName, remainingBlueprints, false));
                         }
                     }
                 }

@@ -218,6 +218,19 @@ public class ShopTests : GameTest
         Assert.Equal(first, second);
     }
 
+    // A daily reward's blueprints all go to cars while they can take them: a car already given
+    // its last blueprints in this reward takes none of the rest.
+    [Fact]
+    public void ADailyRewardsBlueprintsAllGoToCarsThatCanTakeThem()
+    {
+        StartGame();
+        Status.DealerCars = Status.CarInfo.Where(c => c.Type == CarTypes.Rare && c.CarName != "LamborghiniAventador").Select(c => new DealerCar(c.CarName, 1)).ToList();
+        for (int i = 0; i < 10; i++)
+        {
+            Assert.Equal(20, new PrizeManager().GenerateDailyRewardPrize(PrizeType.Rare, 20).Sum(p => p.value));
+        }
+    }
+
     // The dealer opens on a tier whose cars are all owned while a special offer runs.
     [Fact]
     public void TheDealerOpensOnATierAllOwnedWhileASpecialOfferRuns()
