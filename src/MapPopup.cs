@@ -410,13 +410,13 @@ public class MapPopup : GenericPopup
 	}
 
 	/// <summary>
-	/// Stops the ShowRemainingTime repeat started in Start and restores the multiplier label that
-	/// the countdown had replaced.
+	/// Stops the ShowRemainingTime repeat started in Start, restores the multiplier label that
+	/// the countdown had replaced, and unlocks the button only if some car can take the prize.
 	/// </summary>
 	private void MapPopup_onCanPlayForBlueprint()
 	{
 		CancelInvoke();
-		this.blueprintPrizeButton.GetComponent<Button>().interactable = true;
+		this.blueprintPrizeButton.GetComponent<Button>().interactable = CanGiveBlueprintsPrize();
 
 		if (GameStatus.TierCompleteChampionship >= 7)
 		{

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // Job 1's texts and tables, and the race card of job 9 with its gate: what the screens show comes
@@ -40,5 +42,17 @@ public class TextAndTableTests : GameTest
         card = Type("tap CloseButton", "wait 1", "tap PilotChallenge_1", "wait 1", "show");
         Assert.Contains("MANUAL CAR REQUIRED", card);
         Assert.Contains("scene: Map", Type("tap RaceButton", "wait 3", "show"));
+    }
+
+    // The quick race's blueprint prize stays locked when its cooldown ends and no car can take it.
+    [Fact]
+    public void TheQuickRaceBlueprintPrizeStaysLockedWhenNoCarCanTakeIt()
+    {
+        StartInGarage(() => Status.DealerCars = Status.CarInfo.Where(c => c.Tier == 2).Select(c => new DealerCar(c.CarName, 0)).ToList());
+        Type("tap Play", "wait 3");
+        Status.AddTimeToTimeHolder("QuickRace_Time", DateTime.Now.ToBinary().ToString(), TimeSpan.FromSeconds(1).ToString());
+        Assert.Contains("BlueprintButton(off)", Type("tap QuickRace", "wait 3", "show"));
+        Type("tap BlueprintButton", "wait 0.5");
+        Assert.Empty(Engine.Exceptions);
     }
 }
