@@ -104,11 +104,12 @@ public class BoxManager : MonoBehaviour
                     {
 
                         // The number is saved first because RemoveBox removes the entry being
-                        // read.
+                        // read; the index steps back so the slot moved into its place is read.
                         int nr = slotInfo[i].slotNumber;
                         Debug.Log(slotInfo[i].slotNumber);
                         RemoveBox(slotInfo[i].slotNumber);
                         ChangeSlotState(nr, SlotState.Empty);
+                        i--;
 
                     }else
                     {

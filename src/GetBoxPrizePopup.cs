@@ -133,6 +133,7 @@ public class GetBoxPrizePopup : GenericPopup
                 boxTierText.text = "T" + GameStatus.CurrentTier;
             }
             boxImage.sprite = boxInfo2.openSprite;
+            boxTypeReceived = (BoxType)GameStatus.ReceivedBox;
             prizeReceived = prizeManager.GeneratePrize((BoxType)GameStatus.ReceivedBox, GameStatus.CurrentTier);
             totalPrizes = prizeReceived.Count;
             SavePrize();
@@ -221,7 +222,7 @@ public class GetBoxPrizePopup : GenericPopup
         {
             if (string.Compare(localDealerCars[i].carName, carName) == 0)
             {
-                localDealerCars[i].remainingBlueprints -= val;
+                localDealerCars[i].remainingBlueprints = Mathf.Max(0, localDealerCars[i].remainingBlueprints - val);
             }
         }
     }

@@ -300,7 +300,7 @@ public class GetDailyRewardPrizePopup : GenericPopup
     {
         for (int i = 0; i < localDealerCars.Count; i++)
             if (string.Compare(localDealerCars[i].carName, carName) == 0)
-                localDealerCars[i].remainingBlueprints -= val;
+                localDealerCars[i].remainingBlueprints = Mathf.Max(0, localDealerCars[i].remainingBlueprints - val);
     }
 
     //------------------------------------------------------------------------//

@@ -121,8 +121,8 @@ public class GetVideoRewardBoxPrizePopup : GenericPopup
             if (dealerCar == null)
             {
                 int blueprintsFromCSV = GameStatus.GetCarBlueprintsFromXML(prizeReceived[i].name);
-                // A new car's remaining count is clamped at 0, but decrements of existing cars are
-                // not.
+                // A new car's remaining count is clamped at 0, and so are decrements of existing
+                // cars.
                 int remainingBlueprints = blueprintsFromCSV - prizeReceived[i].value;
                 if (remainingBlueprints < 0)
                     remainingBlueprints = 0;
@@ -185,7 +185,7 @@ public class GetVideoRewardBoxPrizePopup : GenericPopup
     {
         for (int i = 0; i < localDealerCars.Count; i++)
             if (string.Compare(localDealerCars[i].carName, carName) == 0)
-                localDealerCars[i].remainingBlueprints -= val;
+                localDealerCars[i].remainingBlueprints = Mathf.Max(0, localDealerCars[i].remainingBlueprints - val);
     }
 
     //------------------------------------------------------------------------//

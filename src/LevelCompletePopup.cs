@@ -521,7 +521,7 @@ public class LevelCompletePopup : GenericPopup
 				else
 				{
 					// A dealer car that already exists keeps counting down its remaining
-					// blueprints, and that count is not clamped here.
+					// blueprints, clamped at 0 as above.
 					SetDealerCarBlueprints(temp.carName, totalBlueprintsValue); // Update dealear car blueprints
 				}
 				
@@ -615,7 +615,7 @@ public class LevelCompletePopup : GenericPopup
 		{
 			if (string.Compare (localDealerCars [i].carName, carName) == 0) {
 				// Every entry with a matching name is reduced, not only the first one.
-				localDealerCars [i].remainingBlueprints -= val;
+				localDealerCars [i].remainingBlueprints = Mathf.Max(0, localDealerCars [i].remainingBlueprints - val);
 			}
 		}
 	}
