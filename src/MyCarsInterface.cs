@@ -75,12 +75,14 @@ public class MyCarsInterface : GenericInterfaceController {
         selectedTier = GameStatus.CurrentTier;
 
         // Tier 99 is the premium tier. Without subscriptions shown, or without a subscription, a
-        // saved current tier of 99 falls back to tier 1, so tier 1 must have a button.
+        // saved current tier of 99 falls back to tier 1 and its first car, as the garage home
+        // does, so tier 1 must have a button.
         if (!GameStatus.showSubscription)
         {
             if(selectedTier == 99)
             {
                 selectedTier = 1;
+                GameStatus.SelectedCar = GameStatus.MyCars.FirstOrDefault(cond => cond.tier == 1).carName;
             }
         }
         else
@@ -90,6 +92,7 @@ public class MyCarsInterface : GenericInterfaceController {
                 if (selectedTier == 99)
                 {
                     selectedTier = 1;
+                    GameStatus.SelectedCar = GameStatus.MyCars.FirstOrDefault(cond => cond.tier == 1).carName;
                 }
             }
         }

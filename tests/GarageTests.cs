@@ -45,6 +45,21 @@ public class GarageTests : GameTest
         Assert.Equal("HondaCivicTypeR", Status.SelectedCar);
     }
 
+    // The store answers late that the subscription has lapsed: the exclusive car the player
+    // drives gives way to a tier-1 car on the car list as it does at home.
+    [Fact]
+    public void ALapsedSubscriptionsCarListOpensOnTierOne()
+    {
+        StartInGarage(() => Status.MyCars.Add(StockCar("KoenigseggRegera", 99)));
+        Status.UserHaveSubscription = true;
+        Type("tap MyCars", "wait 2", "tap Tier_99", "tap TopCar_KoenigseggRegera", "tap SelectCar", "wait 2");
+        Assert.Equal("KoenigseggRegera", Status.SelectedCar);
+        Status.UserHaveSubscription = false;
+        Assert.Contains("tierName=T1", Type("tap MyCars", "wait 2", "show"));
+        Assert.Equal("VolkswagenGolfGTI", Status.SelectedCar);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void EarlyStagesInstallAtOnceLaterOnesAreDeliveredOrPaidWithCoins()
     {
