@@ -131,11 +131,11 @@ public class TutorialManager : MonoBehaviour {
 		if (!TutorialCanBeActivated (id) && id != TutorialTypes.TutorialOpenUltimateCratePopup) {
 			return;
 		}
-		// The speed is changed before the target lookup. Only DestroyInterfaceAnimation sets it
-		// back to 1.
-		Time.timeScale = timeScale;
+		// The speed is changed only once the target is found and the overlay shown. Only
+		// DestroyInterfaceAnimation sets it back to 1.
 		GameObject focusedObject = GameObject.Find (name);
 		if (focusedObject) {
+			Time.timeScale = timeScale;
 			interfaceAnimation = Instantiate (Resources.Load<GameObject> ("Loading/TutorialBg")) as GameObject;
 			interfaceAnimation.name = id.ToString ();
 			interfaceAnimation.transform.SetParent (GameObject.Find ("PopupCanvas").transform, false);

@@ -28,6 +28,16 @@ public class ScreenTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    // A tutorial whose button is not on screen shows no overlay, so it leaves the game's speed
+    // alone: nothing would set it back.
+    [Fact]
+    public void ATutorialWithNoButtonToPointAtLeavesTheSpeedAlone()
+    {
+        StartGame();
+        GameManager.Instance.TutorialManager.LoadInterfaceTutorial(TutorialTypes.TutorialOpenUltimateCratePopup, "Slot_9", HandDirection.Left, true, 0.5f);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
     [Fact]
     public void TheOtherPopupsOpenDoWhatTheySayAndClose()
     {
