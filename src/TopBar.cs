@@ -361,6 +361,13 @@ public class TopBar : GenericInterfaceController
 
 	public void MoveCameraToHomePosition(string animationDoneFunction = "")
 	{
+		currentGarageCameraPositions = GetGarageCameraPositions ();
+
+		// No camera data for the current car means the camera stays where it is.
+		if (currentGarageCameraPositions == null || currentGarageCameraPositions.homePosition == null) {
+			return;
+		}
+
 		Vector3 pos = currentGarageCameraPositions.homePosition.position;
 		Vector3 rot = currentGarageCameraPositions.homePosition.eulerAngles;
 
