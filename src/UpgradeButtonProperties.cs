@@ -109,12 +109,14 @@ public class UpgradeButtonProperties : MonoBehaviour
         SetUpgradeTitle(TextLoaderManager.GetText(TextIds.Stage.ToString(), true) + " " + currentNumber.ToString());
         SetUpgradeFrameImage(GetFrameUpgradeSprite(currentNumber, false));
         SetUpgradeImage(GetUpgradeIconSprite(_type));
-        // Defaults are reset first so a reused panel drops the selection, notification, price and
-        // time left by its previous state.
+        // Defaults are reset first so a reused panel drops the selection, notification, price,
+        // time, countdown and locked background left by its previous state.
         SelectedImageShow(false);
         notificationImage.gameObject.SetActive(false);
         EnableDisablePrice(false);
+        CancelInvoke("ShowDeliveryTime");
         SetTimeText(string.Empty);
+        bgImage.GetComponent<MyButton>().interactable = true;
 
         // Example: with upgradeNumber 2, steps 1 and 2 land here, step 3 uses _status, and step 4
         // onward is locked.
@@ -156,8 +158,7 @@ public class UpgradeButtonProperties : MonoBehaviour
                     SetButtonText(TextLoaderManager.GetText(TextIds.Deliver.ToString(), true));
                     remainingTimeManager = upgradeManager.GetTimeManagerForUpgrade(_type);
                     // Refreshes the countdown every 0.3 seconds from the upgrade's TimeManager,
-                    // starting at once; InitUpgrade does not cancel it, so it keeps running on
-                    // this component.
+                    // starting at once, until InitUpgrade is called again.
                     InvokeRepeating("ShowDeliveryTime", 0, 0.3f);
                     break;
                 case UpgradeStatus.ReadyToInstall:

@@ -116,6 +116,16 @@ public class GarageTests : GameTest
         });
         Type("tap MyCars", "wait 2", "tap Tier_2", "tap TopCar_Alfa4C", "tap SelectCar", "wait 2", "tap Upgrades", "wait 2");
         Assert.Contains("timeText=00:29:5", Type("show"));
+
+        // The panel shown again for the stage installed drops its countdown; shown again as the
+        // next stage to buy, its background takes touches again.
+        var panel = GameObject.Find("Upgrade_4").GetComponent<UpgradeButtonProperties>();
+        panel.InitUpgrade(UpgradeType.Engine, UpgradeStatus.Available, 4, 4, 0);
+        string installed = Type("wait 0.5", "show");
+        Assert.DoesNotContain("timeText=00:", installed);
+        Assert.Contains("Upgrade_4(off)", installed);
+        panel.InitUpgrade(UpgradeType.Engine, UpgradeStatus.Available, 3, 4, 0);
+        Assert.Contains("Upgrade_4, BuyButton,", Type("show"));
         Assert.Empty(Engine.Exceptions);
     }
 
