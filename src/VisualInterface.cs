@@ -204,8 +204,9 @@ public class VisualInterface : GenericInterfaceController
 	{
 		base.EnableButtons();
 
-		// When the screen becomes active, the picker is bound to the body again.
-		SetColorPickerListener(BodyColorChange, defaultBodyColor);
+		// When the screen becomes active, the picker is bound again to the selected part, from the
+		// saved colors.
+		RevertChanges();
 	}
 
 	public override void PerformClickActions(GameObject button)

@@ -167,6 +167,9 @@ public class GarageTests : GameTest
         Assert.Contains("interface: TopBar > VisualInterface", Type("show"));
         Type("color 255 0 0", "tap ApplyButton", "wait 0.5");
         Assert.Equal(3000, Status.TotalDollars);
+        // The rims chosen, a look at the dollar shop leaves the picker on the rims.
+        Type("tap RimsColorButton", "tap DollarsShopButton", "wait 1", "tap CloseButton", "wait 1", "color 0 0 255", "tap ApplyButton", "wait 0.5");
+        Assert.Equal(2000, Status.TotalDollars);
 
         Type("tap BackButton", "wait 2", "tap Visual", "wait 2", "tap RimsButton", "wait 2", "tap Wheel3_Button", "tap BuyButton", "wait 0.5");
         Assert.Equal(40, Status.TotalCoins);
@@ -174,9 +177,10 @@ public class GarageTests : GameTest
         StartGame();
         UpgradeVisual visual = Status.GetMyCarVisualUpgrade("VolkswagenGolfGTI");
         Assert.Equal((1f, 0f, 0f), (visual.bodyColor.r, visual.bodyColor.g, visual.bodyColor.b));
+        Assert.Equal((0f, 0f, 1f), (visual.rimsColor.r, visual.rimsColor.g, visual.rimsColor.b));
         Assert.Contains("Wheel3", visual.rimsOwned);
         Assert.Equal("Wheel3", visual.rimsSelected);
-        Assert.Equal((3000, 40), (Status.TotalDollars, Status.TotalCoins));
+        Assert.Equal((2000, 40), (Status.TotalDollars, Status.TotalCoins));
         Assert.Empty(Engine.Exceptions);
     }
 }
