@@ -272,9 +272,9 @@ public class MapInterface : GenericInterfaceController
 				} else {
 						mirrorChallengeTimeManager.TimeExipre ();
 						mirrorChallenge.GetComponent<Button> ().interactable = true;
-						// The prize table is indexed by next tier (TierCompleteChampionship + 1),
-						// so it needs an entry for every value that index can reach.
-						mirrorChallengePinProps.SetPrizeValue (possibleMoneyPrizeMirrorChallenge [GameStatus.TierCompleteChampionship + 1]);
+						// The prize table is indexed by next tier (TierCompleteChampionship + 1);
+						// past its end the last entry is used.
+						mirrorChallengePinProps.SetPrizeValue (possibleMoneyPrizeMirrorChallenge [Mathf.Min (GameStatus.TierCompleteChampionship + 1, possibleMoneyPrizeMirrorChallenge.Length - 1)]);
 				}
 		}
 
@@ -305,10 +305,10 @@ public class MapInterface : GenericInterfaceController
 
 		void MapInterface_onWeeklySubsriptionExpire ()
 		{
-				// CancelInvoke stops every repeating call on this component, including the other
-				// subscription countdown and the mirror countdown, which is why both subscription
-				// timers are restarted below.
-				CancelInvoke ();
+				// Both subscription countdowns stop and are restarted below; the mirror countdown
+				// keeps running.
+				CancelInvoke ("ShowRemainingTimeWeeklySubscription");
+				CancelInvoke ("ShowRemainingTimeMonthlySubscription");
 				weeklySubscriptionTimeManager.TimeExipre ();
 
 				CheckTimeForWeeklySubscription ();
@@ -344,9 +344,10 @@ public class MapInterface : GenericInterfaceController
 
 		void MapInterface_onMonthlySubsriptionExpire ()
 		{
-				// Same as the weekly handler: all repeating calls stop, so both countdowns are
-				// rebuilt before the monthly progress is reset.
-				CancelInvoke ();
+				// Same as the weekly handler: both subscription countdowns stop and are rebuilt
+				// before the monthly progress is reset.
+				CancelInvoke ("ShowRemainingTimeWeeklySubscription");
+				CancelInvoke ("ShowRemainingTimeMonthlySubscription");
 				monthlySubscriptionTimeManager.TimeExipre ();
 
 				CheckTimeForWeeklySubscription ();
@@ -370,9 +371,9 @@ public class MapInterface : GenericInterfaceController
 
 		void MapInterface_onCanPlayMirrorChallenge ()
 		{
-				CancelInvoke ();
+				CancelInvoke ("ShowRemainingTime");
 				mirrorChallenge.GetComponent<Button> ().interactable = true;
-				mirrorChallengePinProps.SetPrizeValue (possibleMoneyPrizeMirrorChallenge [GameStatus.TierCompleteChampionship + 1]);
+				mirrorChallengePinProps.SetPrizeValue (possibleMoneyPrizeMirrorChallenge [Mathf.Min (GameStatus.TierCompleteChampionship + 1, possibleMoneyPrizeMirrorChallenge.Length - 1)]);
 		}
 
 		private void ReadyToPlayMirrorChallenge (string _name)

@@ -28,6 +28,15 @@ public class ScreenTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    // Past the last tier the mirror challenge offers the prize table's last prize.
+    [Fact]
+    public void TheMapPastTheLastTierOffersTheLastMirrorPrize()
+    {
+        StartInGarage(() => Status.TierCompleteChampionship = 8);
+        Assert.Contains("prizeValue=16,000", Type("tap Play", "wait 3", "show"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // A tutorial whose button is not on screen shows no overlay, so it leaves the game's speed
     // alone: nothing would set it back.
     [Fact]
