@@ -153,13 +153,13 @@ public class TuneInterface : GenericInterfaceController {
             if (currentStats != null)
             {
                 originalTuning = new FineTuning(transmissionSlider.slider.value, tireSlider.slider.value, nitroSlider.slider.value);
-                // The dyno result becomes the new baseline, so later comparisons start from the
-                // applied tuning.
-                originalStats = currentStats;
+                // The applied tuning's stats become the new baseline, so later comparisons start
+                // from the applied tuning.
+                originalStats = EngineSimulator.SimulateEngine(Singleton<GarageManager>.Instance.GetCarSettings().carProperties, GameStatus.GetMyCarUpgrades(GameStatus.SelectedCar), originalTuning);
                 Debug.Log("Gearbox " + originalTuning.gearboxTuning);
                 GameStatus.SetTuningValues(originalTuning);
                 GameStatus.SaveGameStatus(false);
-                UpdateStats(currentStats);
+                UpdateStats(originalStats);
             }
         }
         if (button.name == "Discard")

@@ -147,11 +147,14 @@ public class GarageTests : GameTest
         Assert.Contains("values: TransmissionSlider=1.2, NitroSlider=0, TireSlider=0", Type("slide TransmissionSlider 1.2", "slide NitroSlider 0", "slide TireSlider 0", "show"));
         Type("tap Dyno", "wait 0.5");
         Assert.NotEqual(stock, Power);
-        Type("tap Apply", "wait 0.5");
+        // The gearbox moved again after the dyno run: what is applied is what the screen shows.
+        Type("slide TransmissionSlider 0.8", "tap Apply", "wait 0.5");
+        string applied = Type("show");
 
         StartGame();
         FineTuning tuning = Status.GetTuningValues;
-        Assert.Equal((1.2f, 0f, 0f), (tuning.gearboxTuning, tuning.nitroTuning, tuning.tireTuning));
+        Assert.Equal((0.8f, 0f, 0f), (tuning.gearboxTuning, tuning.nitroTuning, tuning.tireTuning));
+        Assert.Equal(applied, Type("wait 3", "tap Tune", "wait 2", "show"));
         Assert.Empty(Engine.Exceptions);
     }
 
