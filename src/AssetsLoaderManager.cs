@@ -235,6 +235,8 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
             // prevPopup is captured so the lambda still sees the closing popup after currentPopup
             // is replaced.
             prevPopup.GetComponent<GenericPopup>().ClosePopup(false, () => LoadPopup(popupName, prevPopup));
+            // The new popup is created, and its opened event raised, in the callback.
+            return;
         }
             else
             {
@@ -246,8 +248,6 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
                 currentPopup.name = popupName.ToString();
                 currentPopup.GetComponent<CanvasGroup>().interactable = false;
             }
-            // In the close-then-open path this fires with the old popup's name, since the new one
-            // is created later in the callback.
             TriggerPopupWasOpenedEvent(currentPopup.name);
 	}
 
@@ -273,6 +273,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
             currentPopup.transform.localRotation = Quaternion.identity;
             currentPopup.GetComponent<GenericPopup>().SetParent(prevPopup.GetComponent<GenericPopup>().parent);
             currentPopup.GetComponent<CanvasGroup>().interactable = false;
+            TriggerPopupWasOpenedEvent(currentPopup.name);
         }catch
         {
             prevPopup.GetComponent<GenericPopup>().ClosePopup(true, null);

@@ -14,9 +14,8 @@ public class AutoResizeGrid : MonoBehaviour
     {
         RectTransform parentRect = gameObject.GetComponent<RectTransform>();
         GridLayoutGroup grid = gameObject.GetComponent<GridLayoutGroup>();
-        // Subtracts a spacing per cell, not per gap, so one extra spacing is left over. Example:
-        // width 400, col 4, spacing 10 gives (400 - 40) / 4 = 90. A row or col of zero divides by
-        // zero.
-        grid.cellSize = new Vector2((parentRect.rect.width - (col * grid.spacing.x)) / col, (parentRect.rect.height - (row * grid.spacing.y)) / row);
+        // Subtracts a spacing per gap between cells. Example: width 400, col 4, spacing 10 gives
+        // (400 - 30) / 4 = 92.5. A row or col of zero divides by zero.
+        grid.cellSize = new Vector2((parentRect.rect.width - ((col - 1) * grid.spacing.x)) / col, (parentRect.rect.height - ((row - 1) * grid.spacing.y)) / row);
     }
 }

@@ -287,7 +287,9 @@ public class GarageManager : Singleton<GarageManager>
         this.cameraTransform.GetComponent<Camera>().enabled = true;
         engineLowLoopSound.StopSound();
         engineStartSound.StopSound();
-        // Clears every intro flag so Update stops moving the car and the door.
+        // Clears every intro flag so Update stops moving the car and the door, and stops a
+        // pending AllowLoopSound from setting the loop flag again after this.
+        StopAllCoroutines();
         goToGarage = doorIsOpening = canEngineLoopSound = false;
     }
 

@@ -31,6 +31,11 @@ public class LanguageXMLManager
         for (int i = 0; i < docNode.ChildNodes.Count; i++)
         {
             XmlAttributeCollection attributes = docNode.ChildNodes[i].Attributes;
+            // A comment or other non-element node among the rows has no attributes and is no row.
+            if (attributes == null)
+            {
+                continue;
+            }
 
             XMLColumns columns = new XMLColumns();
 
