@@ -772,9 +772,9 @@ public class MapPopup : GenericPopup
 
 		GameStatus.playerTierNumber = tier;
 
-		// This reads index TierCompleteChampionship + 1 without a cap, unlike the prize tables in
-		// this class.
-		GameStatus.levelPrize = mapInterface.possibleMoneyPrizeMirrorChallenge[GameStatus.TierCompleteChampionship + 1];
+		// This reads index TierCompleteChampionship + 1; past the table's end the last entry is
+		// used, as on the map's pin.
+		GameStatus.levelPrize = mapInterface.possibleMoneyPrizeMirrorChallenge[Mathf.Min(GameStatus.TierCompleteChampionship + 1, mapInterface.possibleMoneyPrizeMirrorChallenge.Length - 1)];
 
 		GameStatus.blueprintPrize = 0;
 		GameStatus.carWillReceiveBlueprint = string.Empty;

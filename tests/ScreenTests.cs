@@ -34,6 +34,8 @@ public class ScreenTests : GameTest
     {
         StartInGarage(() => Status.TierCompleteChampionship = 8);
         Assert.Contains("prizeValue=16,000", Type("tap Play", "wait 3", "show"));
+        Type("tap MirrorChallenge", "wait 1", "tap RaceButton", "wait 3");
+        Assert.Equal(16000, Status.levelPrize);
         Assert.Empty(Engine.Exceptions);
     }
 
