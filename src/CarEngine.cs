@@ -246,7 +246,6 @@ public class CarEngine {
 	}
 
 	public bool ShiftGear(int shiftDirection, bool manual = false) {
-		manualGearbox = manual;
 		// Only one shift can be pending; further requests are refused until ChangeGear runs.
 		if(startShift) {
 			return false;
@@ -254,6 +253,7 @@ public class CarEngine {
 		if(gearNumber + shiftDirection > nrOfGears || gearNumber + shiftDirection < 1) {
 			return false;
 		}
+		manualGearbox = manual;
 		this.shiftDirection = shiftDirection;
 		startShift = true;
 		if(!manual) {

@@ -203,4 +203,26 @@ public class RaceTests : GameTest
         Assert.True(perfectAt3 > spunAt3, perfectAt3 + " m after a perfect start, " + spunAt3 + " m after a wheelspin");
         Assert.Empty(Engine.Exceptions);
     }
+
+    // The pilot challenge's gear knob asks for a manual shift; no typed touch drags it, so the
+    // engine is asked straight: a shift asked while another is pending is refused and leaves the
+    // pending one as it was, which still completes and drives on.
+    [Fact]
+    public void AShiftAskedWhileAnotherIsPendingLeavesThePendingOneToComplete()
+    {
+        StartGame();
+        CarProperties golf = Resources.Load<GameObject>("Cars/Tier1/VolkswagenGolfGTI").GetComponent<CarSettings>().carProperties;
+        var engine = new CarEngine(golf);
+        Assert.True(engine.ShiftGear(1));
+        Assert.False(engine.ShiftGear(1, true));
+        engine.Move(1);
+        Assert.Equal(2, engine.GearNumber);
+        Assert.True(engine.Acceleration > 0);
+
+        // A manual shift waits for the knob's release, even when an automatic one is asked meanwhile.
+        Assert.True(engine.ShiftGear(1, true));
+        Assert.False(engine.ShiftGear(1));
+        engine.Move(1);
+        Assert.Equal(2, engine.GearNumber);
+    }
 }
