@@ -456,7 +456,7 @@ public class CarEngine {
 
 	public void SlowBrake(float brakeForce = -18000) {
 		brake = true;
-		this.brakeForce = -15000;
+		this.brakeForce = brakeForce;
 	}
 
 	public void StartEngine() {
