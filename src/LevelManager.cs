@@ -261,7 +261,7 @@ public class LevelManager : Singleton<LevelManager>
         {
             GameObject myFinish = Instantiate(finishPrefab);
             myFinish.transform.position = new Vector3(0, 0, raceDistance);
-            finish.transform.rotation = Quaternion.identity;
+            myFinish.transform.rotation = Quaternion.identity;
         }
 
         cameraManager = GameObject.Find("CameraManager").GetComponent<CameraManager>();
@@ -1017,7 +1017,7 @@ public class LevelManager : Singleton<LevelManager>
     /// </summary>
     bool CanWatchOpponent()
     {
-        if (allowToWatchAtTheOpponent)
+        if (allowToWatchAtTheOpponent || GetBotDistance() - GetPlayerDistance() < -10)
         {
             if (GetPlayerDistance() > 30 && !PlayerWin() && !BotWin())
             {
