@@ -20,7 +20,7 @@ public class HUDFPS : MonoBehaviour
         timeleft -= Time.deltaTime;
         // Sums instantaneous frame rates scaled by timeScale, so a paused game reports 0 and the
         // result is their average, not frames per second of wall time.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         // Interval ended - update GUI text and start new interval

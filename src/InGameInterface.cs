@@ -231,6 +231,7 @@ public class InGameInterface : GenericInterfaceController
         // Buttons are re-enabled only for the manual-shift tutorial popup opened in StartRace.
         if (manualPopupActive)
         {
+            manualPopupActive = false;
             EnableButtons();
         }
     }

@@ -122,6 +122,8 @@ public class InteriorCamera : GenericCameraScript {
     public override void StartNitroEffect()
     {
         base.StartNitroEffect();
+        // An easing back from the last nitro would pull against the widening.
+        StopAllCoroutines();
         nitroEffect = true;
     }
 

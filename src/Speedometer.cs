@@ -88,8 +88,8 @@ public class Speedometer : MonoBehaviour {
 
 			if (i < nrOfLines) {
 				float smallLineRotation = (minRotation + (i + 1) * partition - angleRotation) / (nrOfSmallLines + 1);
-				// Five small lines fill each gap, the fifth landing on the next major line.
-				for (int j = 0; j < 5; j++) {
+				// nrOfSmallLines small lines fill each gap, evenly spaced between the major lines.
+				for (int j = 0; j < nrOfSmallLines; j++) {
 					GameObject smallLine = Instantiate (this.smallLine);
 					smallLine.transform.SetParent (this.smallLine.transform.parent,false);
 					smallLine.SetActive (true);
