@@ -52,6 +52,15 @@ public class MapInterface : GenericInterfaceController
 		internal int[] possibleMoneyPrizeMirrorChallenge = new int[]{ 0, 0, 0, 5600, 6000, 9000, 12000, 16000, 16000};
 		//Tier 			  0, 1, 2, 3, 4, 5, 6, 7
 
+		/// <summary>
+		/// The mirror challenge's prize: the table is indexed by next tier
+		/// (TierCompleteChampionship + 1); past its end the last entry is used.
+		/// </summary>
+		internal int GetMirrorChallengePrize ()
+		{
+				return possibleMoneyPrizeMirrorChallenge [Mathf.Min (GameStatus.TierCompleteChampionship + 1, possibleMoneyPrizeMirrorChallenge.Length - 1)];
+		}
+
 		public static event CanPlayMirrorChallenge onCanPlayMirrorChallenge;
 		public static void TriggerCanPlayMirrorChallengeEvent ()
 		{
@@ -272,9 +281,7 @@ public class MapInterface : GenericInterfaceController
 				} else {
 						mirrorChallengeTimeManager.TimeExipre ();
 						mirrorChallenge.GetComponent<Button> ().interactable = true;
-						// The prize table is indexed by next tier (TierCompleteChampionship + 1);
-						// past its end the last entry is used.
-						mirrorChallengePinProps.SetPrizeValue (possibleMoneyPrizeMirrorChallenge [Mathf.Min (GameStatus.TierCompleteChampionship + 1, possibleMoneyPrizeMirrorChallenge.Length - 1)]);
+						mirrorChallengePinProps.SetPrizeValue (GetMirrorChallengePrize ());
 				}
 		}
 
@@ -373,7 +380,7 @@ public class MapInterface : GenericInterfaceController
 		{
 				CancelInvoke ("ShowRemainingTime");
 				mirrorChallenge.GetComponent<Button> ().interactable = true;
-				mirrorChallengePinProps.SetPrizeValue (possibleMoneyPrizeMirrorChallenge [Mathf.Min (GameStatus.TierCompleteChampionship + 1, possibleMoneyPrizeMirrorChallenge.Length - 1)]);
+				mirrorChallengePinProps.SetPrizeValue (GetMirrorChallengePrize ());
 		}
 
 		private void ReadyToPlayMirrorChallenge (string _name)

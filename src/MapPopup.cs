@@ -772,9 +772,8 @@ public class MapPopup : GenericPopup
 
 		GameStatus.playerTierNumber = tier;
 
-		// This reads index TierCompleteChampionship + 1; past the table's end the last entry is
-		// used, as on the map's pin.
-		GameStatus.levelPrize = mapInterface.possibleMoneyPrizeMirrorChallenge[Mathf.Min(GameStatus.TierCompleteChampionship + 1, mapInterface.possibleMoneyPrizeMirrorChallenge.Length - 1)];
+		// The same prize as on the map's pin.
+		GameStatus.levelPrize = mapInterface.GetMirrorChallengePrize();
 
 		GameStatus.blueprintPrize = 0;
 		GameStatus.carWillReceiveBlueprint = string.Empty;
