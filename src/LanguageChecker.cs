@@ -9,9 +9,9 @@ public class LanguageChecker : MonoBehaviour
     public bool cutText = false;
     public bool autoChangeLanguage = true;
 
-    bool auto;
+    bool cyclingStarted;
     public int speed = 1;
-    int nr;
+    int languageIndex;
 
     void Start()
     {
@@ -19,16 +19,16 @@ public class LanguageChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// InvokeRepeating is started once, guarded by 'auto'. It first fires after 'speed' seconds and
+    /// InvokeRepeating is started once, guarded by 'cyclingStarted'. It first fires after 'speed' seconds and
     /// repeats every 'speed' seconds.
     /// </summary>
     void Update()
     {
         if (autoChangeLanguage == true)
         {
-            if (auto == false)
+            if (cyclingStarted == false)
             {
-                auto = true;
+                cyclingStarted = true;
                 InvokeRepeating("ChangeLanguage", speed, speed);
             }
         }
@@ -41,13 +41,13 @@ public class LanguageChecker : MonoBehaviour
 
     void ChangeLanguage()
     {
-        nr++;
+        languageIndex++;
         // Cycles the enum index 1, 2 … 13, 0, 1.
-        if ((int)nr > 13)
+        if ((int)languageIndex > 13)
         {
-            nr = 0;
+            languageIndex = 0;
         }
-        TextLoaderManager.SetCurrentLanguage((SuportedLanguages)nr);
+        TextLoaderManager.SetCurrentLanguage((SuportedLanguages)languageIndex);
         currentLanguage = TextLoaderManager.GetCurrentLanguage();
 
     }
