@@ -40,7 +40,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
         // Closing a popup also wipes the back-stack, so a later ParentPopup request after this has
         // nothing to return to.
         currentPopup = null;
-        previosPopup = new List<string>();
+        previousPopups = new List<string>();
         if (onPopupWasClosed != null)
         {
             onPopupWasClosed(name);
@@ -180,7 +180,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
     }
 
 
-    static List<string> previosPopup = new List<string>();
+    static List<string> previousPopups = new List<string>();
 
 	/// <summary>
 	/// Three paths: with a parent, a child popup is created; with a popup already open, that one
@@ -205,12 +205,12 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
             // reopens that popup instead.
             if (popupName == PopupNames.ParentPopup.ToString())
             {
-                if (previosPopup.Count > 0)
+                if (previousPopups.Count > 0)
                 {
-                    popupName = previosPopup[previosPopup.Count - 1];
+                    popupName = previousPopups[previousPopups.Count - 1];
                     // Remove drops the first equal name, which is the top only because duplicates
                     // are never pushed.
-                    previosPopup.Remove(popupName);
+                    previousPopups.Remove(popupName);
                 }
             }
             else
@@ -218,9 +218,9 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
                 bool exists = false;
                 // Pushes the popup being closed once, so going back never lists the same popup
                 // twice.
-                for (int i = 0; i < previosPopup.Count; i++)
+                for (int i = 0; i < previousPopups.Count; i++)
                 {
-                    if (previosPopup[i] == currentPopup.name)
+                    if (previousPopups[i] == currentPopup.name)
                     {
                         exists = true;
                         break;
@@ -228,7 +228,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
                 }
                 if (!exists)
                 {
-                    previosPopup.Add(currentPopup.name);
+                    previousPopups.Add(currentPopup.name);
                 }
             }
             GameObject prevPopup = currentPopup;
@@ -253,7 +253,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
 
 	public void RemoveParentPopup(string name)
     {
-        previosPopup.Remove(name);
+        previousPopups.Remove(name);
     }
 
 
@@ -287,7 +287,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
 		// back-stack cleared before the new prefab appears.
 		Destroy(currentInterface);
 		Destroy (currentPopup);
-        previosPopup = new List<string>();
+        previousPopups = new List<string>();
         currentPopup = null;
         // Spawned far off-screen at y 10000 and non-interactable until its Show animation
         // finishes.
@@ -346,7 +346,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
 	private void BeginLoadingLevelProcess(){
 		Destroy(currentPopup);
 		Destroy(currentInterface);
-        previosPopup = new List<string>();
+        previousPopups = new List<string>();
         currentPopup = null;
         
         // Subscribed before LoadScene so the sceneLoaded callback cannot be missed.
