@@ -289,8 +289,8 @@ public class GameManager : Singleton<GameManager>
 			PromoURL = promoData[1];
 
 			Debug.Log("TextLoaded");
-			WWW lwww = new WWW("http://www.selvonex.com/adandroid.png");
-			StartCoroutine(WaitForTexture(lwww));
+			WWW imageWww = new WWW("http://www.selvonex.com/adandroid.png");
+			StartCoroutine(WaitForTexture(imageWww));
 		}
     }
 
