@@ -300,8 +300,8 @@ public class GameStatusTracker
     {
         if (type != RaceTypes.TimeTrial)
         {
-            List<RaceXMLColumns> xmlFirst = xmlChamiponship.First(cond => cond.raceType == type).championshipData;
-            return xmlFirst.First(conditions => conditions.Tier == tier && conditions.RaceNumber == raceNumber).WinPrize;
+            List<RaceXMLColumns> raceRows = xmlChamiponship.First(cond => cond.raceType == type).championshipData;
+            return raceRows.First(conditions => conditions.Tier == tier && conditions.RaceNumber == raceNumber).WinPrize;
         }
         else
         {
@@ -319,8 +319,8 @@ public class GameStatusTracker
     {
         if (type != RaceTypes.TimeTrial)
         {
-            List<RaceXMLColumns> xmlFirst = xmlChamiponship.First(cond => cond.raceType == type).championshipData;
-            return xmlFirst.Where(conditions => conditions.Tier == tier).Count();
+            List<RaceXMLColumns> raceRows = xmlChamiponship.First(cond => cond.raceType == type).championshipData;
+            return raceRows.Where(conditions => conditions.Tier == tier).Count();
         }
         else
         {
@@ -493,12 +493,12 @@ public class GameStatusTracker
     /// Reads the field directly, so CarInfo must have been accessed once before or this throws on
     /// null.
     /// </summary>
-    public int TotalNumberOfCarType(CarTypes _carType)
+    public int TotalNumberOfCarType(CarTypes carType)
     {
         int total = 0;
         for (int i = 0; i < carInfo.Count; i++)
         {
-            if (carInfo[i].Type == _carType)
+            if (carInfo[i].Type == carType)
             {
                 total++;
             }
@@ -1050,21 +1050,21 @@ public class GameStatusTracker
     /// Unlocked when the number of dealer cars of this type with no blueprints left equals the
     /// number of cars of this type.
     /// </summary>
-    public bool CarTypeDealerUnlocked(CarTypes _carType)
+    public bool CarTypeDealerUnlocked(CarTypes carType)
     {
         int count = 0;
-        List<CarsXMLColumns> c = CarInfo.Where(cond => cond.Type == _carType).ToList();
+        List<CarsXMLColumns> carsOfType = CarInfo.Where(cond => cond.Type == carType).ToList();
 
         var dealerCars = DealerCars;
 
         for (int i = 0; i < dealerCars.Count; i++)
         {
-            if (dealerCars[i].remainingBlueprints == 0 && c.Any(car => car.CarName == dealerCars[i].carName))
+            if (dealerCars[i].remainingBlueprints == 0 && carsOfType.Any(car => car.CarName == dealerCars[i].carName))
             {
                 count++;
             }
         }
-        if (count == c.Count)
+        if (count == carsOfType.Count)
         {
             return true;
         }
@@ -1205,13 +1205,13 @@ public class GameStatusTracker
     /// </summary>
     private bool saveRequested = false;
     /// <summary>
-    /// Writes only when something changed since the last successful save, unless saveBool forces
-    /// it. Calling it with nothing pending and no force does nothing.
+    /// Writes only when something changed since the last successful save, unless forceSave is
+    /// set. Calling it with nothing pending and no force does nothing.
     /// </summary>
-    public void SaveGameStatus(bool saveBool = false)
+    public void SaveGameStatus(bool forceSave = false)
     {
 
-        if (saveRequested || saveBool)
+        if (saveRequested || forceSave)
         {
             SaveManager.Instance.Save<SavedProperties>(userSavedProperties, Application.persistentDataPath + "/" + fileName, SaveComplete,encrypted);
         }
