@@ -106,17 +106,17 @@ public class SettingsManager : MonoBehaviour
         {   
             deviceValues = GetDeviceValues();
             
-            SettingsProperties _settings = new SettingsProperties(1, GetMirrorValueAtStart(), false, Metrics.Metric, new DeviceResolution(Screen.width, Screen.height), new Quality(false, GetShadowValueAtStart(), GraphicQualityLevelAtStart(), ResolutionLevelAtStart()), SetDefaultLanguage());
-            GameStatus.Settings = _settings;
+            SettingsProperties newSettings = new SettingsProperties(1, GetMirrorValueAtStart(), false, Metrics.Metric, new DeviceResolution(Screen.width, Screen.height), new Quality(false, GetShadowValueAtStart(), GraphicQualityLevelAtStart(), ResolutionLevelAtStart()), GetDefaultLanguage());
+            GameStatus.Settings = newSettings;
             GameStatus.SaveGameStatus();
 
-            return _settings;  
+            return newSettings;  
         }
 
         return GameStatus.Settings;
     }
 
-    private SuportedLanguages SetDefaultLanguage()
+    private SuportedLanguages GetDefaultLanguage()
     {
         return LanguageDetection.GetDeviceLanguage();
     }
@@ -145,12 +145,12 @@ public class SettingsManager : MonoBehaviour
     ///
     private DeviceValues GetDeviceValues()
     {
-        DeviceValues _deviceValues;
-        _deviceValues.ram = SystemInfo.systemMemorySize;
-        _deviceValues.vram = SystemInfo.graphicsMemorySize;
-        _deviceValues.shaderLevel = SystemInfo.graphicsShaderLevel;
+        DeviceValues values;
+        values.ram = SystemInfo.systemMemorySize;
+        values.vram = SystemInfo.graphicsMemorySize;
+        values.shaderLevel = SystemInfo.graphicsShaderLevel;
 
-        return _deviceValues;
+        return values;
     }
 
     private QualityLevel ResolutionLevelAtStart()
