@@ -15,16 +15,16 @@ public class LanguageXMLManager
     public static void Load(string xmlName)
     {
         TextAsset textFile = Resources.Load<TextAsset>("XML/" + xmlName);
-        XmlDocument XmlDoc = new XmlDocument();
+        XmlDocument xmlDoc = new XmlDocument();
         // Stops the parser from fetching external DTDs or entities.
-        XmlDoc.XmlResolver = null;
+        xmlDoc.XmlResolver = null;
 
         SavedItems = new List<XMLColumns>();
 
-        XmlDoc.LoadXml(textFile.text);
+        xmlDoc.LoadXml(textFile.text);
         // FirstChild is taken as the row container, so that element must come first in the file,
         // with no declaration before it.
-        XmlNode docNode = XmlDoc.FirstChild;
+        XmlNode docNode = xmlDoc.FirstChild;
 
         string[] suportedLanguages = Enum.GetNames(typeof(SuportedLanguages));
 
