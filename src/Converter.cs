@@ -9,7 +9,7 @@ public class Converter : MonoBehaviour {
 	private static float dollarsToCoin = 100f;
 	private static float blueprintRegularToCoin = 1f;
 	private static float blueprintRareToCoin = 2f;
-	private static float BlueprintLegendaryToCoin = 5f;
+	private static float blueprintLegendaryToCoin = 5f;
 
 	public static int ConvertMinutesToCoins(float minutes){
         // One coin per 5 minutes, e.g. 6 minutes gives 2 coins.
@@ -39,6 +39,6 @@ public class Converter : MonoBehaviour {
 	}
 
 	public static int ConvertBlueprintsLegendaryToCoin(float blueprints){
-		return Mathf.CeilToInt(blueprints * BlueprintLegendaryToCoin);
+		return Mathf.CeilToInt(blueprints * blueprintLegendaryToCoin);
 	}
 }
