@@ -93,7 +93,7 @@ public class LoadingAnimationManager : MonoBehaviour
 		}
 	}
 	
-	private void GetFinalPositionTween()
+	private void StartFinalPositionTween()
 	{
 		switch (dir)
 		{
@@ -114,7 +114,7 @@ public class LoadingAnimationManager : MonoBehaviour
 		}
         else
         {
-			GetFinalPositionTween();
+			StartFinalPositionTween();
 		}
 	}
 	
