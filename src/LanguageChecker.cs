@@ -43,7 +43,7 @@ public class LanguageChecker : MonoBehaviour
     {
         languageIndex++;
         // Cycles the enum index 1, 2 … 13, 0, 1.
-        if ((int)languageIndex > 13)
+        if (languageIndex > 13)
         {
             languageIndex = 0;
         }
