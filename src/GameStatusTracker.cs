@@ -899,8 +899,7 @@ public class GameStatusTracker
     {
         get
         {
-            var enumNames = System.Enum.GetNames(typeof(UpgradeType));
-            return enumNames.Length;
+            return System.Enum.GetNames(typeof(UpgradeType)).Length;
         }
     }
 

@@ -77,16 +77,14 @@ public static class GeneralFunctions {
     }
 
     public static Vector2 WorldToScreen(Vector3 point3D, Camera _camera) {
-        Vector2 returnScreenPoint = _camera.WorldToScreenPoint(point3D);
-        return returnScreenPoint;
+        return _camera.WorldToScreenPoint(point3D);
     }
 
     public static Vector3 ScreenToWorld(Vector2 point2D, Camera _camera) {
         // Using the camera's negated z as depth maps the point onto the z = 0 plane when the
         // camera looks along the z axis.
         Vector3 point3D = new Vector3(point2D.x, point2D.y, -_camera.transform.position.z);
-        Vector3 returnWorldPoint = _camera.ScreenToWorldPoint(point3D);
-        return returnWorldPoint;
+        return _camera.ScreenToWorldPoint(point3D);
     }
 
     public static string ConvertMatrixToString<T>(T[][] matrix) {
