@@ -55,14 +55,14 @@ public class CloudPopup : GenericPopup
 
         if (button.name == "LoginButton")
         {
-            Singleton<GameManager>.Instance.FbFunctions.CallFBLogin(Func, FailFunc);
+            Singleton<GameManager>.Instance.FbFunctions.CallFBLogin(OnLoginComplete, OnLoginFailed);
         }
     }
 
-    void Func()
+    void OnLoginComplete()
     {}
 
-    void FailFunc()
+    void OnLoginFailed()
     {
 
     }
