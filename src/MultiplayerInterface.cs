@@ -26,7 +26,7 @@ public class MultiplayerInterface : GenericInterfaceController
     /// <summary>
     /// Counts failed room creations so each retry gets a new name suffix; it is never reset here.
     /// </summary>
-    private int nrOffails;
+    private int nrOfFails;
     private bool joinedLobby;
     private InputField.SubmitEvent submitEvent;
     private InputField.SubmitEvent submitRoomNameEvent;
@@ -34,7 +34,7 @@ public class MultiplayerInterface : GenericInterfaceController
     /// <summary>
     /// True only for a join typed in the private field, so a failure of a list join shows no popup.
     /// </summary>
-    private bool joinButton;
+    private bool joiningPrivateRoom;
 
     public Text yourNameTitleText;
     public Text yourNameText;
@@ -48,7 +48,7 @@ public class MultiplayerInterface : GenericInterfaceController
     public Sprite enableJoinPrivateButtonSprite;
     public Sprite disableJoinPrivateButtonSprite;
 
-    private float carsButtonHolderDimmension;
+    private float roomRowHeight;
     private string oldString = string.Empty;
 
     // Use this for initialization
@@ -139,7 +139,7 @@ public class MultiplayerInterface : GenericInterfaceController
 
         if (button.name == "Join")
         {
-            joinButton = false;
+            joiningPrivateRoom = false;
             // The room list row's parent holds the RaceRoom with the target room name.
             JoinRoom(button.transform.parent.GetComponent<RaceRoom>().GetRoomName());
         }
@@ -152,7 +152,7 @@ public class MultiplayerInterface : GenericInterfaceController
 
         if (button.name == "JoinPrivate")
         {
-            joinButton = true;
+            joiningPrivateRoom = true;
             if (roomNameText.text != string.Empty)
             {
                 JoinRoom(roomNameText.text);
@@ -169,11 +169,11 @@ public class MultiplayerInterface : GenericInterfaceController
             UpdateName("Player_" + UnityEngine.Random.Range(1000, 9999));
         }
         // First try is "Name_Room"; after two failures it is "Name_Room_2".
-        if (nrOffails == 0)
+        if (nrOfFails == 0)
         {
             return GameStatus.PlayerName + "_Room";
         }
-        return GameStatus.PlayerName + "_Room_" + nrOffails;
+        return GameStatus.PlayerName + "_Room_" + nrOfFails;
     }
 
     private void SetPlayerData()
@@ -293,7 +293,7 @@ public class MultiplayerInterface : GenericInterfaceController
                 Destroy(roomHolder.GetChild(i).gameObject);
                 // Gives back the height SetScroolRectDimmension added for this row.
                 RectTransform holderRect = roomHolder.GetComponent<RectTransform>();
-                holderRect.sizeDelta = new Vector2(holderRect.sizeDelta.x, holderRect.sizeDelta.y - carsButtonHolderDimmension);
+                holderRect.sizeDelta = new Vector2(holderRect.sizeDelta.x, holderRect.sizeDelta.y - roomRowHeight);
             }
 
         }
@@ -334,10 +334,10 @@ public class MultiplayerInterface : GenericInterfaceController
     {
         float height = roomElement.GetComponent<RectTransform>().rect.height;
         float verticalSpacing = roomHolder.GetComponent<VerticalLayoutGroup>().spacing;
-        carsButtonHolderDimmension = height + verticalSpacing;
+        roomRowHeight = height + verticalSpacing;
         roomHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(
             roomHolder.GetComponent<RectTransform>().sizeDelta.x,
-            roomHolder.GetComponent<RectTransform>().sizeDelta.y + carsButtonHolderDimmension
+            roomHolder.GetComponent<RectTransform>().sizeDelta.y + roomRowHeight
         );
     }
 
@@ -352,16 +352,16 @@ public class MultiplayerInterface : GenericInterfaceController
     private void OnPhotonCreateRoomFailed(object[] codeAndMsg)
     {
         // Usually the name is taken; retry with the next numbered name.
-        nrOffails++;
+        nrOfFails++;
         CreateRoom(false);
     }
 
     private void OnPhotonJoinRoomFailed(object[] codeAndMsg)
     {
-        if (joinButton)
+        if (joiningPrivateRoom)
         {
             AssetsLoader.Load(PopupNames.PrivateRoomErrorPopup.ToString(), this);
-            joinButton = false;
+            joiningPrivateRoom = false;
         }
     }
 
