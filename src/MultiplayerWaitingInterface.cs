@@ -192,9 +192,9 @@ public class MultiplayerWaitingInterface : GenericInterfaceController
 
         if (button.name == "ShareButton")
         {
-            String textTosShare = textToShare + " " + playerRoomNameText.text;
-            Debug.Log(textTosShare);
-            NativeShare.Share(textTosShare, null, null, string.Empty, "text/html", false, "Select sharing app");
+            String shareMessage = textToShare + " " + playerRoomNameText.text;
+            Debug.Log(shareMessage);
+            NativeShare.Share(shareMessage, null, null, string.Empty, "text/html", false, "Select sharing app");
         }
     }
 
