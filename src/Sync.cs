@@ -135,7 +135,7 @@ public class Sync : MonoBehaviour
             else
             {
                 // Only stored and flagged here; the bot position is not moved by this method.
-                newPoz = (float)stream.ReceiveNext();
+                newDistance = (float)stream.ReceiveNext();
                 updateRequired = true;
             }
         }
@@ -160,7 +160,7 @@ public class Sync : MonoBehaviour
     private float velocity;
     private float RPM;
     private bool updateRequired;
-    private float newPoz;
+    private float newDistance;
     private float step = 0.01f;
 
     [PunRPC]
