@@ -42,7 +42,7 @@ public class PlayFabManager : MonoBehaviour
 
 		PlayFabClientAPI.LinkFacebookAccount(request,
 			result => { }, 
-			obj => { });
+			error => { });
 	}
 
 	private void LoginOnPlayFabWithFacebook()
@@ -54,14 +54,14 @@ public class PlayFabManager : MonoBehaviour
 			var request = new LoginWithFacebookRequest()
 			              {TitleId = PlayFabSettings.TitleId, CreateAccount = true, AccessToken = AccessToken.CurrentAccessToken.TokenString};
 			PlayFabClientAPI.LoginWithFacebook(request,
-				obj =>
+				result =>
 				{
-					LoginFacebookSucces(obj);
+					LoginFacebookSucces(result);
 					print("LOGAT CU SUCCES PE PLAYFAB");
-				}, obj =>
+				}, error =>
 				{
 					print("FAIL LA LOGIN PE PLAYFAB");
-					LoginFacebookFail(obj);
+					LoginFacebookFail(error);
 				});
 		}
 		else
@@ -75,15 +75,15 @@ public class PlayFabManager : MonoBehaviour
 		TriggerCloudOperation(Operation.Login, ResultOperation.Fail);
 	}
 
-	private void LoginFacebookFail(PlayFabError obj)
+	private void LoginFacebookFail(PlayFabError error)
 	{
-		print(obj.ErrorMessage);
+		print(error.ErrorMessage);
 		TriggerCloudOperation(Operation.Login, ResultOperation.Fail);
 	}
 
-	private void LoginFacebookSucces(LoginResult obj)
+	private void LoginFacebookSucces(LoginResult result)
 	{
-		playFabID = obj.PlayFabId;
+		playFabID = result.PlayFabId;
 
 		if (currentOperation == Operation.Save)
 		{
@@ -101,16 +101,16 @@ public class PlayFabManager : MonoBehaviour
 		currentOperation = Operation.Save;
 		if (playFabID != null)
 		{
-			var playFabPlayerStatisticsList =
+			var serializedSave =
 				MultiplayerSerialization.SerializeBinary<SavedProperties>(
 					GameManager.Instance.GameStatus.GetUserSavedProperties());
 
-			print(Encoding.ASCII.GetByteCount(playFabPlayerStatisticsList));
+			print(Encoding.ASCII.GetByteCount(serializedSave));
 			var request = new UpdateUserDataRequest()
 			              {
 				              Data = new Dictionary<string, string>()
 				                     {
-					                     {saveCloudFileName, playFabPlayerStatisticsList}
+					                     {saveCloudFileName, serializedSave}
 				                     }
 			              };
 			PlayFabClientAPI.UpdateUserData(request, SaveOnCloudSuccess, SaveOnCloudError);
@@ -121,14 +121,14 @@ public class PlayFabManager : MonoBehaviour
 		}
 	}
 
-	private void SaveOnCloudError(PlayFabError obj)
+	private void SaveOnCloudError(PlayFabError error)
 	{
 		TriggerCloudOperation(Operation.Save, ResultOperation.Fail);
 		print("SAVE ON CLOUD FAILLLLLLLLLLLL");
-		print(obj.ErrorMessage);
+		print(error.ErrorMessage);
 	}
 
-	private void SaveOnCloudSuccess(UpdateUserDataResult obj)
+	private void SaveOnCloudSuccess(UpdateUserDataResult result)
 	{
 		TriggerCloudOperation(Operation.Save, ResultOperation.Success);
 		print("SAVE ON CLOUD SUCCESSSSSSSS");
@@ -161,7 +161,7 @@ public class PlayFabManager : MonoBehaviour
 				}
 
 				LoadFromCloudSuccess(result);
-			}, obj => { LoadFromCloudFail(obj); });
+			}, error => { LoadFromCloudFail(error); });
 		}
 		else
 		{
@@ -169,11 +169,11 @@ public class PlayFabManager : MonoBehaviour
 		}
 	}
 
-	private void LoadFromCloudFail(PlayFabError obj)
+	private void LoadFromCloudFail(PlayFabError error)
 	{
 		TriggerCloudOperation(Operation.Load, ResultOperation.Fail);
 		print("LOAD FROM CLOUD FAILLLLLLLLLLLLLL");
-		print(obj.ErrorMessage);
+		print(error.ErrorMessage);
 	}
 
 	private void LoadFromCloudSuccess(GetUserDataResult result)
