@@ -142,15 +142,15 @@ public class TopBar : GenericInterfaceController
 	{
 		if(popUpIsActive == false)
 		{
-			AssetsLoader.Load(((PopupNames)PopupNames.SpecialOfferPopup).ToString (), this);
+			AssetsLoader.Load(PopupNames.SpecialOfferPopup.ToString (), this);
 		}
 
 	}
 
 	private void RefreshTexts()
 	{
-		crateShopText.text = TextLoaderManager.GetText(((TextIds)TextIds.CrateShop).ToString(), true);
-		dailyRewardsText.text = TextLoaderManager.GetText(((TextIds)TextIds.DailyRewards).ToString(), true);
+		crateShopText.text = TextLoaderManager.GetText(TextIds.CrateShop.ToString(), true);
+		dailyRewardsText.text = TextLoaderManager.GetText(TextIds.DailyRewards.ToString(), true);
 	}
 
 	private void AnimatorManager_onDoneAnimationForTutorial(AnimatorStateInfo stateinfo)
@@ -324,7 +324,7 @@ public class TopBar : GenericInterfaceController
 		}
 		else if (freeRotationActive == false && GameStatus.currentMenuInterface == MenuInterface.GarageHomeInterface)
 		{
-			AssetsLoader.Load(((PopupNames)PopupNames.ExitPopup).ToString (), this);
+			AssetsLoader.Load(PopupNames.ExitPopup.ToString (), this);
 
 		}
 		else
@@ -452,14 +452,14 @@ public class TopBar : GenericInterfaceController
 		{
 			SoundLoader.AddFxSound(SoundNames.ButtonGenericTap);
 
-			AssetsLoader.Load(((PopupNames)PopupNames.SettingsPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.SettingsPopup.ToString(), this);
 		}
 
 		if(button.name == "DollarsShopButton")
 		{
 			SoundLoader.AddFxSound(SoundNames.ButtonOpenShopsAndDailyReward);
 
-			AssetsLoader.Load(((PopupNames)PopupNames.DollarsShopPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.DollarsShopPopup.ToString(), this);
 
 		}
 
@@ -467,14 +467,14 @@ public class TopBar : GenericInterfaceController
 		{
 			SoundLoader.AddFxSound(SoundNames.ButtonOpenShopsAndDailyReward);
 
-			AssetsLoader.Load(((PopupNames)PopupNames.CoinsShopPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.CoinsShopPopup.ToString(), this);
 		}
 
 		if(button.name == "BoxShopButton")
 		{
 			SoundLoader.AddFxSound(SoundNames.ButtonOpenShopsAndDailyReward);
 
-			AssetsLoader.Load(((PopupNames)PopupNames.BoxShopPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.BoxShopPopup.ToString(), this);
 		}
 
 		if(button.name == "DailyRewardButton")
@@ -486,7 +486,7 @@ public class TopBar : GenericInterfaceController
 			{
 				TutorialManager.TriggerInterfaceTutorialDone();
 			}
-			AssetsLoader.Load(((PopupNames)PopupNames.DailyRewardPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.DailyRewardPopup.ToString(), this);
 		}
 
 		if(button.name == "FreeCameraButton")
@@ -528,7 +528,7 @@ public class TopBar : GenericInterfaceController
 			if(boxManager.CanAddBox())
 			{
 				// Muestro el popup de caja recibida
-				AssetsLoader.Load(((PopupNames)PopupNames.BoxReceivedPopup).ToString(), this);
+				AssetsLoader.Load(PopupNames.BoxReceivedPopup.ToString(), this);
 				
 			}
 			// SI los slots están llenos
@@ -536,11 +536,11 @@ public class TopBar : GenericInterfaceController
 			{
 				if(GameStatus.ReceivedBox != 0)
 				{
-					AssetsLoader.Load(((PopupNames)PopupNames.SlotsFullPopup).ToString(), this);
+					AssetsLoader.Load(PopupNames.SlotsFullPopup.ToString(), this);
 				}
 				else
 				{
-					AssetsLoader.Load(((PopupNames)PopupNames.BoxReceivedPopup).ToString(), this);
+					AssetsLoader.Load(PopupNames.BoxReceivedPopup.ToString(), this);
 				}
 			}
 		}
@@ -548,7 +548,7 @@ public class TopBar : GenericInterfaceController
 		{
 			GameStatus.showCongratulationsPopup = false;
 
-			AssetsLoader.Load(((PopupNames)PopupNames.CongratulationsPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.CongratulationsPopup.ToString(), this);
 		}
 		else
 		{
@@ -566,7 +566,7 @@ public class TopBar : GenericInterfaceController
 
 					GameStatus.SaveGameStatus (false);
 
-					AssetsLoader.Load(((PopupNames)PopupNames.RatePopup).ToString(), this);
+					AssetsLoader.Load(PopupNames.RatePopup.ToString(), this);
 				}
 				else
 				{
@@ -591,7 +591,7 @@ public class TopBar : GenericInterfaceController
 	{
 		if (GameManager.Instance.PromoImage != null)
 		{
-			AssetsLoader.Load(((PopupNames)PopupNames.CrossPromoPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.CrossPromoPopup.ToString(), this);
 		}
 	}
 
@@ -674,7 +674,7 @@ public class TopBar : GenericInterfaceController
 		else if(boxReceive == BoxType.Ultimate && GameStatus.TutorialWasSeen(TutorialTypes.TutorialOpenUltimateCratePopup) == false && giveSomeCoins == false)
 		{
 			giveSomeCoins = true;
-			AssetsLoader.Load(((PopupNames)PopupNames.TutorialGiveSomeCoinsPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.TutorialGiveSomeCoinsPopup.ToString(), this);
 		}
 		else if(GameStatus.TutorialWasSeen(TutorialTypes.TutorialRatePopup) == false)
 		{
@@ -685,12 +685,12 @@ public class TopBar : GenericInterfaceController
 
 			if(totalWins >= 7)
 			{
-				AssetsLoader.Load(((PopupNames)PopupNames.RatePopup).ToString(), this);
+				AssetsLoader.Load(PopupNames.RatePopup.ToString(), this);
 			}
 		}
 		else if(GameStatus.SpecialOfferInfo.state == SpecialOfferState.LastChance)
 		{
-			AssetsLoader.Load(((PopupNames)PopupNames.SpecialOfferPopup).ToString(), this);
+			AssetsLoader.Load(PopupNames.SpecialOfferPopup.ToString(), this);
 		}
 		else if(GameStatus.TierCompleteChampionship >= 1 && GameStatus.TierCompleteChampionship < 6 && GameStatus.SpecialOfferInfo.state == SpecialOfferState.Available)
 		{
@@ -701,7 +701,7 @@ public class TopBar : GenericInterfaceController
 	private void TryToActivateSpecialOffer()
 	{
 		GameManager.Instance.SpecialOfferManager.ActivateSpecialOffer();
-		AssetsLoader.Load(((PopupNames)PopupNames.SpecialOfferPopup).ToString(), this);
+		AssetsLoader.Load(PopupNames.SpecialOfferPopup.ToString(), this);
 	}
 
 	public override void DisableButtons()
