@@ -64,7 +64,7 @@ public class MyCarsInterface : GenericInterfaceController {
 		// One button per distinct tier, named "Tier_<n>" so that TierButtonClicked can parse the
 		// tier back out of the name and Start can find it with GameObject.Find.
 		for (int i = 0; i < myCarTiers.Count; i++) {
-			var carTierButtonTemp = Instantiate (tierButton.gameObject) as GameObject;
+			var carTierButtonTemp = Instantiate (tierButton.gameObject);
             tierListObj.Add(carTierButtonTemp);
             carTierButtonTemp.transform.SetParent(tierButton.transform.parent, false);
             carTierButtonTemp.GetComponent<TierButtonMyCars> ().Initialize(myCarTiers[i]);
@@ -197,7 +197,7 @@ public class MyCarsInterface : GenericInterfaceController {
         carListObj = new List<GameObject>();
 		for (int i = 0; i < selectedTierCars.Count; i++)
         {
-			var carButtonTemp = Instantiate (carButton.gameObject) as GameObject;
+			var carButtonTemp = Instantiate (carButton.gameObject);
             carListObj.Add(carButtonTemp);
             var carButtonTempScript = carButtonTemp.GetComponent<CarButtonMyCars> ();
 
@@ -212,7 +212,7 @@ public class MyCarsInterface : GenericInterfaceController {
 			// throws.
 			carButtonTempScript.carBgImage.color = bgColor.First (cond => cond.type == selectedCarForType.Type).color;
 
-			Sprite sprite = Instantiate (Resources.Load<Sprite> ("CarBlueprints/" + selectedTierCars [i].carName)) as Sprite;
+			Sprite sprite = Instantiate (Resources.Load<Sprite> ("CarBlueprints/" + selectedTierCars [i].carName));
 			carButtonTempScript.carImage.sprite = sprite;
 
 			carButtonTemp.SetActive (true);

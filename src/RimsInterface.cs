@@ -70,14 +70,14 @@ public class RimsInterface : GenericInterfaceController {
 		rimsHolder.GetComponent<RectTransform> ().sizeDelta = new Vector2 (rimsButtonHolderDimmension, rimsHolder.GetComponent<RectTransform> ().sizeDelta.y);
 
 		for (int i = 0; i < rimsFromResources.Length; i++) {
-            GameObject rimButtonTemp = Instantiate(rimObject) as GameObject;
+            GameObject rimButtonTemp = Instantiate(rimObject);
 			rimButtonTemp.transform.SetParent(rimsHolder, false);
 
 			// Names and sprites follow the index (Wheel1, Wheel2, ...), not the loaded prefab's
 			// name, so RimsSprite must hold one WheelN sprite for each prefab in Rims.
 			rimButtonTemp.name = "Wheel" + (i+1).ToString() + "_Button";
 
-			Sprite sprite = Instantiate (Resources.Load<Sprite> ("RimsSprite/Wheel" + (i + 1))) as Sprite;
+			Sprite sprite = Instantiate (Resources.Load<Sprite> ("RimsSprite/Wheel" + (i + 1)));
             rimButtonTemp.transform.GetChild(0).GetComponent<Image>().sprite = sprite;
             
 			rimButtonTemp.SetActive (true);

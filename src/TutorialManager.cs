@@ -136,7 +136,7 @@ public class TutorialManager : MonoBehaviour {
 		GameObject focusedObject = GameObject.Find (name);
 		if (focusedObject) {
 			Time.timeScale = timeScale;
-			interfaceAnimation = Instantiate (Resources.Load<GameObject> ("Loading/TutorialBg")) as GameObject;
+			interfaceAnimation = Instantiate (Resources.Load<GameObject> ("Loading/TutorialBg"));
 			interfaceAnimation.name = id.ToString ();
 			interfaceAnimation.transform.SetParent (GameObject.Find ("PopupCanvas").transform, false);
 			// Each id needs a prefab at Popups/Tutorials/<id>.
@@ -148,7 +148,7 @@ public class TutorialManager : MonoBehaviour {
 			if (showBg) {
 				// The copy is a child of the overlay, so it draws above the dimmed background at
 				// the original's position.
-				bgObject = Instantiate (focusedObject) as GameObject;
+				bgObject = Instantiate (focusedObject);
 				bgObject.name = name;
 				bgObject.transform.SetParent (interfaceAnimation.transform, false);
 				bgObject.transform.position = focusedObject.transform.position;
