@@ -149,7 +149,6 @@ public class GarageManager : Singleton<GarageManager>
 
         if (goToGarage)
         {
-            float engineLowVolume = 0;
             if (canEngineLoopSound)
             {
                 if (engineStartSound.GetVolume() > 0)
@@ -157,8 +156,7 @@ public class GarageManager : Singleton<GarageManager>
                     // Frame-rate-dependent exponential fade. At 60 fps each frame keeps about 96%
                     // of the volume, so the sound never reaches exactly zero and GetVolume stays
                     // above 0.
-                    float engineStartVolume = Mathf.Lerp(engineStartSound.GetVolume(), 0f, Time.deltaTime * 2.5f);
-                    engineStartSound.SetVolume(engineStartVolume);
+                    engineStartSound.SetVolume(Mathf.Lerp(engineStartSound.GetVolume(), 0f, Time.deltaTime * 2.5f));
                 }
 
                 if (!engineLowLoopSound.IsPlaying())
@@ -169,8 +167,7 @@ public class GarageManager : Singleton<GarageManager>
                     engineLowLoopSound.SetVolume(0);
                 }
 
-                engineLowVolume = Mathf.Lerp(engineLowLoopSound.GetVolume(), 0.7f, Time.deltaTime * 2.5f);
-                engineLowLoopSound.SetVolume(engineLowVolume);
+                engineLowLoopSound.SetVolume(Mathf.Lerp(engineLowLoopSound.GetVolume(), 0.7f, Time.deltaTime * 2.5f));
             }
             else
             {

@@ -212,8 +212,7 @@ public class MyCarsInterface : GenericInterfaceController {
 			// throws.
 			carButtonTempScript.carBgImage.color = bgColor.First (cond => cond.type == selectedCarForType.Type).color;
 
-			Sprite sprite = Instantiate (Resources.Load<Sprite> ("CarBlueprints/" + selectedTierCars [i].carName));
-			carButtonTempScript.carImage.sprite = sprite;
+			carButtonTempScript.carImage.sprite = Instantiate (Resources.Load<Sprite> ("CarBlueprints/" + selectedTierCars [i].carName));
 
 			carButtonTemp.SetActive (true);
 		}
@@ -239,7 +238,7 @@ public class MyCarsInterface : GenericInterfaceController {
 
     private void UpdateCar()
     {        
-        var newCarSetting = topBarScript.garageManager.ChangeCar(selectedTier, selectedCar.carName);
+        topBarScript.garageManager.ChangeCar(selectedTier, selectedCar.carName);
         
         carInfoPanel.SetCarProperties ();
 
@@ -252,8 +251,7 @@ public class MyCarsInterface : GenericInterfaceController {
 		    
         // currentCar indexes carListObj, so it must match the position of selectedCar in
         // selectedTierCars, which is the order the buttons were created in.
-        var carsButtonTemp = carListObj[currentCar].GetComponent<CarButtonMyCars>();
-		lastSelectedCarButton = carsButtonTemp;
+		lastSelectedCarButton = carListObj[currentCar].GetComponent<CarButtonMyCars>();
 		lastSelectedCarButton.SelectedCar (true, carsInfoTemp.Type);
 
     }

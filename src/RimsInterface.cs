@@ -77,8 +77,7 @@ public class RimsInterface : GenericInterfaceController {
 			// name, so RimsSprite must hold one WheelN sprite for each prefab in Rims.
 			rimButtonTemp.name = "Wheel" + (i+1).ToString() + "_Button";
 
-			Sprite sprite = Instantiate (Resources.Load<Sprite> ("RimsSprite/Wheel" + (i + 1)));
-            rimButtonTemp.transform.GetChild(0).GetComponent<Image>().sprite = sprite;
+            rimButtonTemp.transform.GetChild(0).GetComponent<Image>().sprite = Instantiate (Resources.Load<Sprite> ("RimsSprite/Wheel" + (i + 1)));
             
 			rimButtonTemp.SetActive (true);
 		}

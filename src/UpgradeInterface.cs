@@ -292,8 +292,7 @@ public class UpgradeInterface : GenericInterfaceController
             lastUpgradeStageClicked = button.GetComponent<UpgradeButtonProperties>();
             lastUpgradeStageClicked.SelectedImageShow(true);
 
-            string upgradeNumber = button.name.Split('_')[1];
-            int upgradeN = int.Parse(upgradeNumber);
+            int upgradeN = int.Parse(button.name.Split('_')[1]);
 
             UpdateUpgradeInfo(upgradeN);
         }
