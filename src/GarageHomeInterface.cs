@@ -132,14 +132,14 @@ public class GarageHomeInterface : GenericInterfaceController
     /// </summary>
     bool CheckIfBoxInProgress()
     {
-        int countSlotsEmpty = 0;
+        int availableSlots = 0;
         for (int i = 1; i < slotsProperties.Length; i++)
         {
             if (slotsProperties[i].state == SlotState.Available)
-                countSlotsEmpty++;
+                availableSlots++;
         }
 
-        if (countSlotsEmpty == 4)
+        if (availableSlots == 4)
         {
             GameStatus.numberOfRoundsWithoutBoxInProgress++;
             if (GameStatus.numberOfRoundsWithoutBoxInProgress == 3)
@@ -185,14 +185,14 @@ public class GarageHomeInterface : GenericInterfaceController
     void CheckIfTuneIsAvailable()
     {
         tuneButton.interactable = false;
-        List<UpgradeMechanic> myRuningCarUpgrades = GameStatus.GetMyCarUpgrades(GameStatus.SelectedCar, false);
-        for (int i = 0; i < myRuningCarUpgrades.Count; i++)
+        List<UpgradeMechanic> selectedCarUpgrades = GameStatus.GetMyCarUpgrades(GameStatus.SelectedCar, false);
+        for (int i = 0; i < selectedCarUpgrades.Count; i++)
         {
-            if (myRuningCarUpgrades[i].upgradeType == UpgradeType.Nitro ||
-                    myRuningCarUpgrades[i].upgradeType == UpgradeType.Transmission ||
-                    myRuningCarUpgrades[i].upgradeType == UpgradeType.Tire)
+            if (selectedCarUpgrades[i].upgradeType == UpgradeType.Nitro ||
+                    selectedCarUpgrades[i].upgradeType == UpgradeType.Transmission ||
+                    selectedCarUpgrades[i].upgradeType == UpgradeType.Tire)
             {
-                if (myRuningCarUpgrades[i].UpgradeNumber >= 4)
+                if (selectedCarUpgrades[i].UpgradeNumber >= 4)
                 {
                     tuneButton.interactable = true;
                     break;
@@ -219,19 +219,19 @@ public class GarageHomeInterface : GenericInterfaceController
     void CheckUpgradeForNotification()
     {
         bool showNotification = false;
-        List<UpgradeMechanic> myRuningCarUpgrades = GameStatus.GetMyCarUpgrades(GameStatus.SelectedCar, false);
-        for (int i = 0; i < myRuningCarUpgrades.Count; i++)
+        List<UpgradeMechanic> selectedCarUpgrades = GameStatus.GetMyCarUpgrades(GameStatus.SelectedCar, false);
+        for (int i = 0; i < selectedCarUpgrades.Count; i++)
         {
-            int totalUpgrades = GameStatus.GetNumberOfUpgrades(myRuningCarUpgrades[i].upgradeType);
-            if (myRuningCarUpgrades[i].UpgradeNumber < totalUpgrades)
+            int totalUpgrades = GameStatus.GetNumberOfUpgrades(selectedCarUpgrades[i].upgradeType);
+            if (selectedCarUpgrades[i].UpgradeNumber < totalUpgrades)
             {
-                int priceOfUpgrade = GameStatus.GetPriceOfUpgrade(myRuningCarUpgrades[i].upgradeType, myRuningCarUpgrades[i].UpgradeNumber + 1);
+                int priceOfUpgrade = GameStatus.GetPriceOfUpgrade(selectedCarUpgrades[i].upgradeType, selectedCarUpgrades[i].UpgradeNumber + 1);
                 if (GameStatus.TotalDollars >= priceOfUpgrade ||
-                      myRuningCarUpgrades[i].UpgradeStatus == UpgradeStatus.ReadyToInstall)
+                      selectedCarUpgrades[i].UpgradeStatus == UpgradeStatus.ReadyToInstall)
                 {
                     showNotification = true;
                     // Setting i to Count ends the loop after the first match.
-                    i = myRuningCarUpgrades.Count;
+                    i = selectedCarUpgrades.Count;
                 }
             }
         }

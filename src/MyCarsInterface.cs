@@ -37,11 +37,11 @@ public class MyCarsInterface : GenericInterfaceController {
 	private TierButtonMyCars lastSelectedTierButton;
 
 	private int currentCar;
-	private float carsButtonHolderDimmension;
+	private float carsButtonHolderWidth;
 	private ScrollRect scrollRect;
 
     int val = 0;
-    List<CarsXMLColumns> allcars;
+    List<CarsXMLColumns> allCars;
     CarsXMLColumns selectedCarForType;
     List<GameObject> tierListObj = new List<GameObject> ();
     List<GameObject> carListObj = new List<GameObject>();
@@ -54,7 +54,7 @@ public class MyCarsInterface : GenericInterfaceController {
 
 		base.Start ();
 
-		allcars = GameStatus.CarInfo;
+		allCars = GameStatus.CarInfo;
 		carsButtonHolder = carButton.transform.parent;
 		myCars = GameStatus.MyCars;
         scrollRect = carsButtonHolder.transform.parent.GetComponent<ScrollRect>();
@@ -190,8 +190,8 @@ public class MyCarsInterface : GenericInterfaceController {
 		float spacing = carsButtonHolder.GetComponent<HorizontalLayoutGroup> ().spacing;
 		// Holder width fits every button plus the gaps between them, for example 3 cars of width
 		// 200 with spacing 10 give 3*200 + 2*10 = 620.
-		carsButtonHolderDimmension = carButtonWidth * selectedTierCars.Count + spacing * (selectedTierCars.Count - 1);
-		carsButtonHolder.GetComponent<RectTransform> ().sizeDelta = new Vector2 (carsButtonHolderDimmension, carsButtonHolder.GetComponent<RectTransform> ().sizeDelta.y);
+		carsButtonHolderWidth = carButtonWidth * selectedTierCars.Count + spacing * (selectedTierCars.Count - 1);
+		carsButtonHolder.GetComponent<RectTransform> ().sizeDelta = new Vector2 (carsButtonHolderWidth, carsButtonHolder.GetComponent<RectTransform> ().sizeDelta.y);
 
 		scrollRect.horizontalScrollbar.value = 0;
         carListObj = new List<GameObject>();
@@ -207,7 +207,7 @@ public class MyCarsInterface : GenericInterfaceController {
 
             carButtonTempScript.ShowNotification(false);
 
-            selectedCarForType = allcars.First (cond1 => cond1.CarName == selectedTierCars [i].carName);
+            selectedCarForType = allCars.First (cond1 => cond1.CarName == selectedTierCars [i].carName);
 			// Every car type in the car list must have an entry in bgColor, otherwise First
 			// throws.
 			carButtonTempScript.carBgImage.color = bgColor.First (cond => cond.type == selectedCarForType.Type).color;
@@ -242,7 +242,7 @@ public class MyCarsInterface : GenericInterfaceController {
         
         carInfoPanel.SetCarProperties ();
 
-        CarsXMLColumns carsInfoTemp = allcars.First(cond => cond.CarName == selectedCar.carName);
+        CarsXMLColumns carsInfoTemp = allCars.First(cond => cond.CarName == selectedCar.carName);
         manualGearbox.SetActive(selectedCar.manualGearbox);
 
         if (lastSelectedCarButton != null) {
@@ -263,27 +263,27 @@ public class MyCarsInterface : GenericInterfaceController {
 
 	private List<int> GetDistinctTiers()
 	{
-		List<int> temp = new List<int> ();
+		List<int> tiers = new List<int> ();
         
         for (int i = 0; i < myCars.Count; i++) {
 
-			if(!temp.Contains(myCars[i].tier))
+			if(!tiers.Contains(myCars[i].tier))
             {
                 if (!GameStatus.showSubscription)
                 {
                     if(myCars[i].tier != 99)
                     {
-                        temp.Add(myCars[i].tier);
+                        tiers.Add(myCars[i].tier);
                     }
                 }
                 else
                 {
-                    temp.Add(myCars[i].tier);
+                    tiers.Add(myCars[i].tier);
                 }               
 			}
 		}
 
-		return temp.OrderBy (cond => cond).ToList ();
+		return tiers.OrderBy (cond => cond).ToList ();
 	}
 
 	private List<MyCar> GetSelectedTierCars(int tier)

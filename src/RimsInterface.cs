@@ -28,7 +28,7 @@ public class RimsInterface : GenericInterfaceController {
 	private GameObject selectButton;
 	private int rimPrice = 10;
 
-	private float rimsButtonHolderDimmension;
+	private float rimsHolderWidth;
 	private GameObject[] rimsFromResources;
 
 	private UpgradeVisual carVisualUpgrades;
@@ -46,7 +46,7 @@ public class RimsInterface : GenericInterfaceController {
 		carVisualUpgrades = GameStatus.GetMyCarVisualUpgrade (GameStatus.SelectedCar);
 		rimsFromResources = Resources.LoadAll<GameObject> ("Rims");
 		selectedRim = carVisualUpgrades.rimsSelected;
-		UpdateRimsColection ();
+		UpdateRimsCollection ();
 
 		CheckButtons (selectedRim);
 
@@ -54,20 +54,20 @@ public class RimsInterface : GenericInterfaceController {
         {
             lastSelectedButton.sprite = unselectedSprite;
         }
-        // Relies on button names "Wheel<n>_Button" from UpdateRimsColection, so the saved rim must
+        // Relies on button names "Wheel<n>_Button" from UpdateRimsCollection, so the saved rim must
         // use the "Wheel<n>" naming.
         lastSelectedButton = GameObject.Find (selectedRim + "_Button").GetComponent<Image> ();
         lastSelectedButton.sprite = selectedSprite;
 	}
 
-	private void UpdateRimsColection()
+	private void UpdateRimsCollection()
 	{
 		float rimSize = rimObject.GetComponent<RectTransform> ().rect.width;
 		float spacing = rimsHolder.GetComponent<HorizontalLayoutGroup> ().spacing;
 		// The holder is sized to fit all rims plus the gaps, for example 4 rims of width 150 with
 		// spacing 20 give 4*150 + 3*20 = 660.
-		rimsButtonHolderDimmension = rimSize * rimsFromResources.Length + spacing * (rimsFromResources.Length - 1);
-		rimsHolder.GetComponent<RectTransform> ().sizeDelta = new Vector2 (rimsButtonHolderDimmension, rimsHolder.GetComponent<RectTransform> ().sizeDelta.y);
+		rimsHolderWidth = rimSize * rimsFromResources.Length + spacing * (rimsFromResources.Length - 1);
+		rimsHolder.GetComponent<RectTransform> ().sizeDelta = new Vector2 (rimsHolderWidth, rimsHolder.GetComponent<RectTransform> ().sizeDelta.y);
 
 		for (int i = 0; i < rimsFromResources.Length; i++) {
             GameObject rimButtonTemp = Instantiate(rimObject);
