@@ -164,7 +164,7 @@ public class MapInterface : GenericInterfaceController
 
 		}
 
-		private TierButtonMyCars lastButtonPress;
+		private TierButtonMyCars lastSelectedTierButton;
 
 		private void AddTiers ()
 		{
@@ -178,19 +178,19 @@ public class MapInterface : GenericInterfaceController
 			
 						btn.transform.SetParent (tierButton.transform.parent, false);
 			
-						TierButtonMyCars pressController = btn.GetComponent<TierButtonMyCars> ();
-						pressController.Initialize (i + 1);
+						TierButtonMyCars tierButtonScript = btn.GetComponent<TierButtonMyCars> ();
+						tierButtonScript.Initialize (i + 1);
 			
 						btn.name = "Tier_" + (i + 1);
 			
-						// The button for the tier chosen in Start becomes lastButtonPress, which
+						// The button for the tier chosen in Start becomes lastSelectedTierButton, which
 						// the Tier_ click handler later deselects, so that tier must have a button
 						// here.
 						if (i + 1 == mapSelectedTier) {
-								pressController.SelectedTier (true, mapSelectedTier);
-								lastButtonPress = pressController;
+								tierButtonScript.SelectedTier (true, mapSelectedTier);
+								lastSelectedTierButton = tierButtonScript;
 						} else {
-								pressController.SelectedTier (false, i + 1);
+								tierButtonScript.SelectedTier (false, i + 1);
 						}
 			
 						btn.SetActive (true);
@@ -212,28 +212,28 @@ public class MapInterface : GenericInterfaceController
 										// the selected one.
 										if (mapSelectedTier == (j + 1) && GameStatus.TierCompleteChampionship + 1 == mapSelectedTier) {
 
-												PinProperties pro = raceHolders [i].GetChild (j).GetComponent<PinProperties> ();
+												PinProperties pin = raceHolders [i].GetChild (j).GetComponent<PinProperties> ();
 												// Progress is latest race over max races, e.g. 2 of
 												// 5 gives 0.4; the cast to float keeps it from
 												// truncating to 0.
-												pro.SetProgressBar ((float)latestRaceNumber / (float)GameStatus.GetMaxRaceNumber (RaceTypes.Championship, GameStatus.TierCompleteChampionship + 1));
-												pro.SetPrizeValue (GameStatus.GetRacePrize (RaceTypes.Championship, GameStatus.TierCompleteChampionship + 1, latestRaceNumber));
+												pin.SetProgressBar ((float)latestRaceNumber / (float)GameStatus.GetMaxRaceNumber (RaceTypes.Championship, GameStatus.TierCompleteChampionship + 1));
+												pin.SetPrizeValue (GameStatus.GetRacePrize (RaceTypes.Championship, GameStatus.TierCompleteChampionship + 1, latestRaceNumber));
 												raceHolders [i].GetChild (j).gameObject.SetActive (true);
 										} else {
 												raceHolders [i].GetChild (j).gameObject.SetActive (false);
 										}
 								} else {
 										if (raceHolders [i].name.Contains ("Ladder") || raceHolders [i].name.Contains ("Multicar") || raceHolders [i].name.Contains ("TimeTrial") || raceHolders [i].name.Contains ("PilotChallenge")) {
-												RaceTypes typeRace;
+												RaceTypes raceType;
 
 												if (raceHolders [i].name.Contains ("Ladder")) {
-														typeRace = RaceTypes.Ladder;
+														raceType = RaceTypes.Ladder;
 												} else if (raceHolders [i].name.Contains ("Multicar")) {
-														typeRace = RaceTypes.Multicar;
+														raceType = RaceTypes.Multicar;
 												} else if (raceHolders [i].name.Contains ("TimeTrial")) {
-														typeRace = RaceTypes.TimeTrial;
+														raceType = RaceTypes.TimeTrial;
 												} else {
-														typeRace = RaceTypes.PilotChallenge;
+														raceType = RaceTypes.PilotChallenge;
 												}
 
 												// Race pins must be named "<something>_<tier>"; the
@@ -243,17 +243,17 @@ public class MapInterface : GenericInterfaceController
 												if (mapSelectedTier != tierOfButton) {
 														raceHolders [i].GetChild (j).gameObject.SetActive (false);
 												} else {
-														int latestRaceNumber = GameStatus.GetLatestRaceNUmber (typeRace, tierOfButton);
+														int latestRaceNumber = GameStatus.GetLatestRaceNUmber (raceType, tierOfButton);
 														// A latest race number above the tier's maximum
 														// means every race of this type in the tier is done,
 														// so the pin is hidden instead of showing a full
 														// bar.
-														if (latestRaceNumber > GameStatus.GetMaxRaceNumber (typeRace, tierOfButton)) {
+														if (latestRaceNumber > GameStatus.GetMaxRaceNumber (raceType, tierOfButton)) {
 																raceHolders [i].GetChild (j).gameObject.SetActive (false);
 														} else {
-																PinProperties pro = raceHolders [i].GetChild (j).GetComponent<PinProperties> ();
-																pro.SetProgressBar ((float)latestRaceNumber / (float)GameStatus.GetMaxRaceNumber (typeRace, tierOfButton));
-																pro.SetPrizeValue (GameStatus.GetRacePrize (typeRace, tierOfButton, latestRaceNumber));
+																PinProperties pin = raceHolders [i].GetChild (j).GetComponent<PinProperties> ();
+																pin.SetProgressBar ((float)latestRaceNumber / (float)GameStatus.GetMaxRaceNumber (raceType, tierOfButton));
+																pin.SetPrizeValue (GameStatus.GetRacePrize (raceType, tierOfButton, latestRaceNumber));
 
 																raceHolders [i].GetChild (j).gameObject.SetActive (true);
 														}
@@ -474,11 +474,11 @@ public class MapInterface : GenericInterfaceController
 
 						// The old button is deselected before mapSelectedTier changes, so it is
 						// passed its own tier value.
-						lastButtonPress.SelectedTier (false, mapSelectedTier);
+						lastSelectedTierButton.SelectedTier (false, mapSelectedTier);
 
 						mapSelectedTier = newSelectedTier;
-						lastButtonPress = button.GetComponent<TierButtonMyCars> ();
-						lastButtonPress.SelectedTier (true, mapSelectedTier);
+						lastSelectedTierButton = button.GetComponent<TierButtonMyCars> ();
+						lastSelectedTierButton.SelectedTier (true, mapSelectedTier);
 
 						GameStatus.SaveGameStatus (false);
 						// Rebuilding the race pins shows only the pins that belong to the newly

@@ -462,15 +462,15 @@ public class MapPopup : GenericPopup
 					index = GameStatus.TierCompleteChampionship + 1;
 				}
 
-				DealerCar dealCar = GameStatus.GetDealerCar(carInfo[i].CarName);
-				if (dealCar == null)
+				DealerCar dealerCar = GameStatus.GetDealerCar(carInfo[i].CarName);
+				if (dealerCar == null)
 				{
 					// A car with no dealer entry yet is counted with its full NrOfParts.
 					this.localCarList.Add(new DealerCar(carInfo[i].CarName, carInfo[i].NrOfParts, false));
 				}
-				else if (dealCar.remainingBlueprints > possibleBlueprintsPrize * possibleBlueprintsMultiplicator[index])
+				else if (dealerCar.remainingBlueprints > possibleBlueprintsPrize * possibleBlueprintsMultiplicator[index])
 				{
-					this.localCarList.Add(new DealerCar(dealCar.carName, dealCar.remainingBlueprints, false));
+					this.localCarList.Add(new DealerCar(dealerCar.carName, dealerCar.remainingBlueprints, false));
 				}
 			}
 		}
@@ -611,9 +611,9 @@ public class MapPopup : GenericPopup
 		if (button.name == "GetCarButton")
 		{
 			//find if player already have a car in that tier
-			MyCar auxCar = GameStatus.MyCars.FirstOrDefault(cond => cond.tier == this.selectedTier);
+			MyCar ownedCarInTier = GameStatus.MyCars.FirstOrDefault(cond => cond.tier == this.selectedTier);
 
-			if (auxCar != null)
+			if (ownedCarInTier != null)
 			{
 				GameStatus.currentMenuInterface = MenuInterface.MyCarsInterface;
 			}
@@ -659,8 +659,8 @@ public class MapPopup : GenericPopup
 	/// </summary>
 	private void LoadData(RaceTypes type, int tier, int raceNumber)
 	{
-		List<RaceXMLColumns>	aux = XMLReader.LoadRaceData(type.ToString());
-		RaceXMLColumns raceInfo = aux.First(conditions => conditions.Tier == tier && conditions.RaceNumber == raceNumber);
+		List<RaceXMLColumns>	raceData = XMLReader.LoadRaceData(type.ToString());
+		RaceXMLColumns raceInfo = raceData.First(conditions => conditions.Tier == tier && conditions.RaceNumber == raceNumber);
 
 		GameStatus.playerCarName = GameStatus.SelectedCar;
 
@@ -685,7 +685,7 @@ public class MapPopup : GenericPopup
 		GameStatus.RaceDistance = raceInfo.Distance;
 
 		// Takes the prize of the last race in the tier to show as the tier's final prize.
-		finalPrizeDollarsValue = aux.First(conditions => conditions.Tier == tier && conditions.RaceNumber == GameStatus.GetMaxRaceNumber(type, tier)).WinPrize;
+		finalPrizeDollarsValue = raceData.First(conditions => conditions.Tier == tier && conditions.RaceNumber == GameStatus.GetMaxRaceNumber(type, tier)).WinPrize;
 
 	}
 
@@ -740,8 +740,8 @@ public class MapPopup : GenericPopup
 
 			// localCarList must hold at least one car here, which the locked blueprint button is
 			// meant to ensure.
-			int rngCar = UnityEngine.Random.Range(0, localCarList.Count);
-			GameStatus.carWillReceiveBlueprint = localCarList[rngCar].carName;
+			int randomCarIndex = UnityEngine.Random.Range(0, localCarList.Count);
+			GameStatus.carWillReceiveBlueprint = localCarList[randomCarIndex].carName;
 		}
 		
 		GameStatus.lastRaceTier = tier;
@@ -785,8 +785,8 @@ public class MapPopup : GenericPopup
 
 	private void LoadTimeTrialData(RaceTypes type, int tier, int raceNumber)
 	{
-		List<TimeTrialXML>		aux = XMLReader.LoadTimeTrialData("TimeTrial");
-		TimeTrialXML raceInfo = aux.First(conditions => conditions.tier == tier && conditions.raceNumber == raceNumber);
+		List<TimeTrialXML>		timeTrialData = XMLReader.LoadTimeTrialData("TimeTrial");
+		TimeTrialXML raceInfo = timeTrialData.First(conditions => conditions.tier == tier && conditions.raceNumber == raceNumber);
 
 		GameStatus.playerCarName = GameStatus.SelectedCar;
 
@@ -804,7 +804,7 @@ public class MapPopup : GenericPopup
 		GameStatus.RaceDistance = raceInfo.distance;
 
 
-		finalPrizeDollarsValue = aux.First(conditions => conditions.tier == tier && conditions.raceNumber == GameStatus.GetMaxRaceNumber(type, tier)).winPrize;
+		finalPrizeDollarsValue = timeTrialData.First(conditions => conditions.tier == tier && conditions.raceNumber == GameStatus.GetMaxRaceNumber(type, tier)).winPrize;
 
 	}
 
