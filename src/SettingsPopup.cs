@@ -233,7 +233,7 @@ public class SettingsPopup : GenericPopup
 	/// </summary>
 	private void UpdateLanguageValue(int val)
 	{
-		int maxLengthValues = Enum.GetValues(typeof(SuportedLanguages)).Length;
+		int maxLanguageValues = Enum.GetValues(typeof(SuportedLanguages)).Length;
 
 		SuportedLanguages currentValue = SettingsManager.Language;
 		
@@ -241,13 +241,13 @@ public class SettingsPopup : GenericPopup
 		
 		index += val;
 		
-		if (index >= maxLengthValues)
+		if (index >= maxLanguageValues)
 		{
 			index = 0;
 		} 
 		else if(index < 0)
 		{
-			index = maxLengthValues - 1;
+			index = maxLanguageValues - 1;
 		}
 
 		currentValue = (SuportedLanguages) index;

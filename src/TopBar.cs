@@ -56,8 +56,8 @@ public class TopBar : GenericInterfaceController
 	private bool startTouch;
 	private bool isMoving;
 	private Vector2 touchPosition;
-	private float posY;
-	private float posX;
+	private float yawStep;
+	private float pitchStep;
 	private Vector2 posMouse;
 
 	public static BannerView bannerView;
@@ -68,7 +68,7 @@ public class TopBar : GenericInterfaceController
 	[SerializeField]
 	private Text dailyRewardsText;
 
-	private BoxType boxReceive;
+	private BoxType receivedBox;
 	public bool carWasBuyied;
 
 	private bool giveSomeCoins;
@@ -93,7 +93,7 @@ public class TopBar : GenericInterfaceController
 		garageManager = GameObject.Find ("GarageScriptsHolder").GetComponent<GarageManager> ();
 		cameraObject = garageManager.cameraTransform.gameObject;
 
-		boxReceive = (BoxType)GameStatus.ReceivedBox;
+		receivedBox = (BoxType)GameStatus.ReceivedBox;
 		onMoneyChanged += UpdateTopBar;
 		dailyRewardManager.onDailyRewardReady += DailyRewardManager_onDailyRewardReady;
 
@@ -636,13 +636,13 @@ public class TopBar : GenericInterfaceController
 		{
 			// GetLatestRaceNUmber returns the next race to run, so subtracting 1 gives the number
 			// of completed races.
-			int remaining = GameStatus.GetLatestRaceNUmber(RaceTypes.Championship, GameStatus.TierCompleteChampionship+1) - 1;
-			int total = GameStatus.GetMaxRaceNumber(RaceTypes.Championship, GameStatus.TierCompleteChampionship+1);
+			int completedRaces = GameStatus.GetLatestRaceNUmber(RaceTypes.Championship, GameStatus.TierCompleteChampionship+1) - 1;
+			int totalRaces = GameStatus.GetMaxRaceNumber(RaceTypes.Championship, GameStatus.TierCompleteChampionship+1);
 
 			// The special offer becomes available once at least 80% of the races in the next
-			// championship tier are done. Example: with 10 races in the tier, remaining must be at
+			// championship tier are done. Example: with 10 races in the tier, completedRaces must be at
 			// least 8. The tier check stops it from reopening for a tier it was already used for.
-			if( remaining >= total * 80/100f && GameStatus.SpecialOfferInfo.state == SpecialOfferState.Unavailable && GameStatus.SpecialOfferInfo.tier != GameStatus.TierCompleteChampionship+2)
+			if( completedRaces >= totalRaces * 80/100f && GameStatus.SpecialOfferInfo.state == SpecialOfferState.Unavailable && GameStatus.SpecialOfferInfo.tier != GameStatus.TierCompleteChampionship+2)
 			{
 				print(GameStatus.TierCompleteChampionship);
 				GameStatus.SpecialOfferInfo.state = SpecialOfferState.Available;
@@ -671,7 +671,7 @@ public class TopBar : GenericInterfaceController
 				GameManager.Instance.TutorialManager.ShowInterfaceTutorial(TutorialTypes.TutorialDailyRewardPopup, false);
 			}
 		}
-		else if(boxReceive == BoxType.Ultimate && GameStatus.TutorialWasSeen(TutorialTypes.TutorialOpenUltimateCratePopup) == false && giveSomeCoins == false)
+		else if(receivedBox == BoxType.Ultimate && GameStatus.TutorialWasSeen(TutorialTypes.TutorialOpenUltimateCratePopup) == false && giveSomeCoins == false)
 		{
 			giveSomeCoins = true;
 			AssetsLoader.Load(PopupNames.TutorialGiveSomeCoinsPopup.ToString(), this);
@@ -780,7 +780,7 @@ public class TopBar : GenericInterfaceController
 		freeRotationActive = true;
 
 		// Clears leftover inertia so rotation starts still.
-		posY = 0;
+		yawStep = 0;
 	}
 
 	public void HideShowInterface(bool show)
@@ -819,8 +819,8 @@ public class TopBar : GenericInterfaceController
 			if(Input.GetButtonDown("Fire1")){
 				startTouch = true;
 				touchPosition = Input.mousePosition;
-				posY = 0;
-				posX = 0;
+				yawStep = 0;
+				pitchStep = 0;
 				posMouse = Input.mousePosition;
 			}
 
@@ -848,31 +848,31 @@ public class TopBar : GenericInterfaceController
 				// Horizontal drag maps to yaw: a drag across the full screen width gives angleMaxX
 				// (360) degrees. Example: on a 1080 px wide screen, a 30 px drag in one frame
 				// gives 30 * 360 / 1080 = 10.
-				posY = (touchPosition.x - Input.mousePosition.x) * angleMaxX / Screen.width;
+				yawStep = (touchPosition.x - Input.mousePosition.x) * angleMaxX / Screen.width;
 				touchPosition.x = Input.mousePosition.x;
 
 				// Vertical drag maps to at most angleMaxY (10) degrees over the full screen
 				// height.
-				posX = (touchPosition.y - Input.mousePosition.y) * angleMaxY / Screen.height;
+				pitchStep = (touchPosition.y - Input.mousePosition.y) * angleMaxY / Screen.height;
 				touchPosition.y = Input.mousePosition.y;
 
 			}else{
 				// After release the last yaw step decays by 1% per frame, which gives an inertial
 				// spin. Below 0.05 it snaps to zero so the camera stops fully. The decay is per
 				// frame, so the spin lasts longer at higher frame rates.
-				if(Mathf.Abs(posY) > 0.05f){
-					posY *=0.99f;
+				if(Mathf.Abs(yawStep) > 0.05f){
+					yawStep *=0.99f;
 				}else{
-					posY = 0;
+					yawStep = 0;
 				}
-				posX = 0;
+				pitchStep = 0;
 
 			}
 
-			// Drag only rotates around the vertical axis; posX is computed but never feeds the
-			// rotation. Dividing by 7 scales the drag, so a full screen-width drag (posY 360)
+			// Drag only rotates around the vertical axis; pitchStep is computed but never feeds the
+			// rotation. Dividing by 7 scales the drag, so a full screen-width drag (yawStep 360)
 			// turns the camera about 51 degrees.
-			cameraObject.transform.RotateAround(currentGarageCameraPositions.freeCameraPosition.position, Vector3.up, -posY / 7);
+			cameraObject.transform.RotateAround(currentGarageCameraPositions.freeCameraPosition.position, Vector3.up, -yawStep / 7);
 		}
 	}
 	#endregion
