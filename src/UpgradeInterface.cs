@@ -167,11 +167,11 @@ public class UpgradeInterface : GenericInterfaceController
     /// Takes the category name as a string so that button names can be passed in directly. The type
     /// is stored on both this screen and the manager before the buttons are rebuilt.
     /// </summary>
-    private void UpgradeCategoriesClicked(string categories)
+    private void UpgradeCategoriesClicked(string category)
     {
         upgradeManager.CheckUpgrades();
 
-        UpgradeType type = (UpgradeType)Enum.Parse(typeof(UpgradeType), categories);
+        UpgradeType type = (UpgradeType)Enum.Parse(typeof(UpgradeType), category);
         currentUpgradeType = type;
         upgradeManager.CurrentUpgrade = type;
 
@@ -292,9 +292,9 @@ public class UpgradeInterface : GenericInterfaceController
             lastUpgradeStageClicked = button.GetComponent<UpgradeButtonProperties>();
             lastUpgradeStageClicked.SelectedImageShow(true);
 
-            int upgradeN = int.Parse(button.name.Split('_')[1]);
+            int upgradeNumber = int.Parse(button.name.Split('_')[1]);
 
-            UpdateUpgradeInfo(upgradeN);
+            UpdateUpgradeInfo(upgradeNumber);
         }
     }
 
@@ -317,7 +317,7 @@ public class UpgradeInterface : GenericInterfaceController
     /// </summary>
     private void CheckForAchievements()
     {
-        int upgradesInstalled = GameStatus.GetNumberOfUpgrades(UpgradeType.Body)
+        int totalUpgradeStages = GameStatus.GetNumberOfUpgrades(UpgradeType.Body)
             + GameStatus.GetNumberOfUpgrades(UpgradeType.Engine)
             + GameStatus.GetNumberOfUpgrades(UpgradeType.Exhaust)
             + GameStatus.GetNumberOfUpgrades(UpgradeType.Nitro)
@@ -325,7 +325,7 @@ public class UpgradeInterface : GenericInterfaceController
             + GameStatus.GetNumberOfUpgrades(UpgradeType.Transmission)
             + GameStatus.GetNumberOfUpgrades(UpgradeType.Turbo);
 
-        if (upgradesInstalled == GameStatus.GetMyUpgradesNumber())
+        if (totalUpgradeStages == GameStatus.GetMyUpgradesNumber())
         {
             Singleton<GameManager>.Instance.AchievementsManager.SumbitAchievement(AchievementName.achievement_performance_junkie);
         }
@@ -353,41 +353,41 @@ public class UpgradeInterface : GenericInterfaceController
         float transmissionWeightIncrease = carSettings.carProperties.mass * carSettings.carProperties.TransmissionUpgradepercent / 100f;
         float bodyUpgradeWeightDecrease = carSettings.carProperties.mass * carSettings.carProperties.BodyUpgradePercent / 100f;
 
-        float hp = 0f;
-        float wt = 0f;
+        float statChange = 0f;
+        float weightChange = 0f;
 
         switch (currentUpgradeType)
         {
             case UpgradeType.Engine:
                 // Rounded up per category. For example, maxTorque 300 at 5 percent is 15 per
                 // stage, so two stages ahead shows 30.
-                hp = Mathf.CeilToInt(engineIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
+                statChange = Mathf.CeilToInt(engineIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
                 break;
             case UpgradeType.Turbo:
-                hp = Mathf.CeilToInt(turboIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
+                statChange = Mathf.CeilToInt(turboIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
                 break;
             case UpgradeType.Exhaust:
-                hp = Mathf.CeilToInt(exhaustIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
+                statChange = Mathf.CeilToInt(exhaustIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
                 break;
             case UpgradeType.Transmission:
                 // The transmission value is shown as a reduction and is not rounded. It also
-                // reports a weight change through wt.
-                hp = -transmissionIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber);
+                // reports a weight change through weightChange.
+                statChange = -transmissionIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber);
 
-                wt = Mathf.CeilToInt(-transmissionWeightIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
+                weightChange = Mathf.CeilToInt(-transmissionWeightIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
                 break;
             case UpgradeType.Tire:
                 // Multiplied by 100 so the friction change displays as a whole number. For
                 // example, friction 1.0 at 2 percent for one stage gives 2.
-                hp = Mathf.CeilToInt(tireIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber) * 100f);
+                statChange = Mathf.CeilToInt(tireIncrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber) * 100f);
                 break;
             case UpgradeType.Body:
-                // The body weight reduction is passed through hp, not wt. Turbo, Nitro and other
+                // The body weight reduction is passed through statChange, not weightChange. Turbo, Nitro and other
                 // unlisted types keep their zero values.
-                hp = Mathf.CeilToInt(-bodyUpgradeWeightDecrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
+                statChange = Mathf.CeilToInt(-bodyUpgradeWeightDecrease * (upgradeNumber - GameStatus.GetOneCarUpgrade(currentUpgradeType).UpgradeNumber));
                 break;
         }
-        carInfo.SetCarPropsWithUpgrades(currentUpgradeType, hp, wt);
+        carInfo.SetCarPropsWithUpgrades(currentUpgradeType, statChange, weightChange);
     }
 
     public override void PopupWasClosed(string name)
@@ -410,11 +410,11 @@ public class UpgradeInterface : GenericInterfaceController
     /// </summary>
     private void CheckUpgradeForNotification()
     {
-        bool val = false;
+        bool showNotification = false;
 
         for (int i = 0; i < categoryHolder.childCount; i++)
         {
-            val = false;
+            showNotification = false;
 
             UpgradeType type = (UpgradeType)Enum.Parse(typeof(UpgradeType), categoryHolder.GetChild(i).gameObject.name);
             int numberOfAvailableUpgrades = GameStatus.GetNumberOfUpgrades(type);
@@ -425,17 +425,17 @@ public class UpgradeInterface : GenericInterfaceController
 
                 if (GameStatus.TotalDollars >= priceOfUpgrade || GameStatus.GetOneCarUpgrade(type).UpgradeStatus == UpgradeStatus.ReadyToInstall)
                 {
-                    val = true;
-                    ShowUpgradeNotification(categoryHolder.GetChild(i), val);
+                    showNotification = true;
+                    ShowUpgradeNotification(categoryHolder.GetChild(i), showNotification);
                 }
                 else
                 {
-                    ShowUpgradeNotification(categoryHolder.GetChild(i), val);
+                    ShowUpgradeNotification(categoryHolder.GetChild(i), showNotification);
                 }
             }
             else
             {
-                ShowUpgradeNotification(categoryHolder.GetChild(i), val);
+                ShowUpgradeNotification(categoryHolder.GetChild(i), showNotification);
             }
         }
     }

@@ -70,13 +70,13 @@ public class UpgradeManager : MonoBehaviour
                     // The level being built is one above the installed one. For example, installed
                     // 2 reads upgradeTimes[3].
                     TimeSpan timeForNextUpgrade = GetTimeForUpgrades(myCars[i].tier, myCars[i].upgradeMechanic[j].upgradeType, myCars[i].upgradeMechanic[j].UpgradeNumber + 1); 
-                    var timemanager = upgradesInProgress.FirstOrDefault(cond => cond.carName == myCars[i].carName && cond.upgradeType == myCars[i].upgradeMechanic[j].upgradeType);
-                    if (timemanager == null)
+                    var trackedUpgrade = upgradesInProgress.FirstOrDefault(cond => cond.carName == myCars[i].carName && cond.upgradeType == myCars[i].upgradeMechanic[j].upgradeType);
+                    if (trackedUpgrade == null)
                     {
                         // The timer name is "carName_upgradeType", and UpgradeReadyToInstall
                         // splits it apart again.
-                        TimeManager manager = GameManager.Instance.TimeManagerWrapper.CreateNewTimeManager(myCars[i].carName + "_" + myCars[i].upgradeMechanic[j].upgradeType, timeForNextUpgrade, UpgradeReadyToInstall);
-                        upgradesInProgress.Add(new UpgradesInProgress(myCars[i].carName, myCars[i].upgradeMechanic[j].upgradeType, manager));
+                        TimeManager timeManager = GameManager.Instance.TimeManagerWrapper.CreateNewTimeManager(myCars[i].carName + "_" + myCars[i].upgradeMechanic[j].upgradeType, timeForNextUpgrade, UpgradeReadyToInstall);
+                        upgradesInProgress.Add(new UpgradesInProgress(myCars[i].carName, myCars[i].upgradeMechanic[j].upgradeType, timeManager));
                     }
                 }
             }
@@ -106,14 +106,14 @@ public class UpgradeManager : MonoBehaviour
 
     public UpgradeType CurrentUpgrade { get { return currentUpgrade; } set { currentUpgrade = value; } }
 
-    void UpgradeReadyToInstall(string upgradeReady)
+    void UpgradeReadyToInstall(string timerName)
     {
         // Index 0 is taken as the car and index 1 as the type, so car names must contain no
         // underscore.
-        UpgradeType upgradeInstalled = (UpgradeType)Enum.Parse(typeof(UpgradeType), upgradeReady.Split('_')[1]);
-        string carUpgraded = upgradeReady.Split('_')[0];
+        UpgradeType readyUpgradeType = (UpgradeType)Enum.Parse(typeof(UpgradeType), timerName.Split('_')[1]);
+        string carUpgraded = timerName.Split('_')[0];
 
-        ChangeUpgradeState(carUpgraded, upgradeInstalled, UpgradeStatus.ReadyToInstall);
+        ChangeUpgradeState(carUpgraded, readyUpgradeType, UpgradeStatus.ReadyToInstall);
 
         TriggerUpgradeArrivedEvent();
     }
