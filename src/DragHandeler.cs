@@ -89,8 +89,8 @@ public class DragHandeler : MonoBehaviour, IBeginDragHandler, IEndDragHandler, I
 					xValue = this.transform.position.x;
 				}
 
-				float bestValue = Mathf.Max (Mathf.Abs (xValue - startPosition.x), Mathf.Abs (yValue - startPosition.y));
-				this.transform.position = new Vector3(startPosition.x + bestValue, startPosition.y + bestValue, startPosition.z);
+				float diagonalStep = Mathf.Max (Mathf.Abs (xValue - startPosition.x), Mathf.Abs (yValue - startPosition.y));
+				this.transform.position = new Vector3(startPosition.x + diagonalStep, startPosition.y + diagonalStep, startPosition.z);
 			}
 		}else
 		{
@@ -104,11 +104,11 @@ public class DragHandeler : MonoBehaviour, IBeginDragHandler, IEndDragHandler, I
 		this.GetComponent<CanvasGroup>().blocksRaycasts = true;
 		if (gearNr < gearHolder.childCount) 
 		{
-			float xAbs = this.transform.position.x - targetGearPosition.x;
-			float yAbs = this.transform.position.y - targetGearPosition.y;
+			float xOffset = this.transform.position.x - targetGearPosition.x;
+			float yOffset = this.transform.position.y - targetGearPosition.y;
 			// The shift counts only when the knob is released within one world unit of the next
 			// marker on both axes; otherwise it goes back and the shift is reported as failed.
-			if (xAbs >= -1 && xAbs <= 1 && yAbs >= -1 && yAbs <= 1) 
+			if (xOffset >= -1 && xOffset <= 1 && yOffset >= -1 && yOffset <= 1) 
 			{
 				this.transform.position = targetGearPosition;
 				gearHolder.GetChild(gearNr - 1).GetComponent<Image>().enabled = false;

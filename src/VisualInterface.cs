@@ -130,7 +130,7 @@ public class VisualInterface : GenericInterfaceController
 	{
 		// Passing true enables Buy and Discard, so they become usable only once the player has
 		// moved the picker.
-		DisableButtons(true);
+		SetBuyAndDiscardInteractable(true);
 
 		defaultBodyColor = new CustomColor(color.r,color.g,color.b,color.a);
 
@@ -139,7 +139,7 @@ public class VisualInterface : GenericInterfaceController
 
 	private void RimsColorChange(Color color)
 	{
-		DisableButtons(true);
+		SetBuyAndDiscardInteractable(true);
 
 		defaultRimsColor = new CustomColor(color.r,color.g,color.b,color.a);
 
@@ -151,7 +151,7 @@ public class VisualInterface : GenericInterfaceController
 
 	private void ClipsColorChange(Color color)
 	{
-		DisableButtons(true);
+		SetBuyAndDiscardInteractable(true);
 
 		defaultClipsColor = new CustomColor(color.r,color.g,color.b,color.a);
 		
@@ -165,13 +165,13 @@ public class VisualInterface : GenericInterfaceController
 	/// Listeners are cleared first so that only one part reacts to the picker. Setting hsv and
 	/// color can raise OnChange, so the new listener is added only after they are set.
 	/// </summary>
-	private void SetColorPickerListener(UnityAction<Color> functionName, CustomColor defaultColor)
+	private void SetColorPickerListener(UnityAction<Color> onColorChange, CustomColor defaultColor)
 	{
 		colorPicker.OnChange.RemoveAllListeners();
 		
 		colorPicker.hsv = new HSV(defaultColor.r,defaultColor.g,defaultColor.b);
 		colorPicker.color = new Color(defaultColor.r,defaultColor.g,defaultColor.b,defaultColor.a);
-		colorPicker.OnChange.AddListener(functionName);
+		colorPicker.OnChange.AddListener(onColorChange);
 		
 		// The picker UI is refreshed and the buttons are disabled in LateUpdate, after this
 		// frame's change events have run.
@@ -190,11 +190,11 @@ public class VisualInterface : GenericInterfaceController
 		{
 			disableButtons = false;
 			// Passing false disables Buy and Discard until the next picker change.
-			DisableButtons(false);
+			SetBuyAndDiscardInteractable(false);
 		}
 	}
 
-	private void DisableButtons(bool val)
+	private void SetBuyAndDiscardInteractable(bool val)
 	{
 		buyButton.interactable = val;
 		discardButton.interactable = val;
