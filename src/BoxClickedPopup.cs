@@ -64,7 +64,7 @@ public class BoxClickedPopup : GenericPopup
 
 	private GarageHomeInterface garageHomeInterface;
 
-	private BoxTextures boxInfos;
+	private BoxTextures boxInfo;
 
 	private int slotNumber;
 
@@ -87,7 +87,7 @@ public class BoxClickedPopup : GenericPopup
 
 		slotNumber = boxManager.BoxClicked;
 
-		boxInfos = garageHomeInterface.GetBoxInfo(boxManager.GetBoxType(slotNumber));
+		boxInfo = garageHomeInterface.GetBoxInfo(boxManager.GetBoxType(slotNumber));
 
 		SetupThePopup();
 	}
@@ -109,11 +109,11 @@ public class BoxClickedPopup : GenericPopup
 	{
 		currentPopupSkin = GetCurrentPopupSkin(boxManager.GetSlotState(slotNumber));
 
-		boxNameText.text = TextLoaderManager.GetText (boxInfos.boxName.ToString(), true) + " " + TextLoaderManager.GetText (TextIds.Crate.ToString (), true);
+		boxNameText.text = TextLoaderManager.GetText (boxInfo.boxName.ToString(), true) + " " + TextLoaderManager.GetText (TextIds.Crate.ToString (), true);
 		boxTierText.text = "T" + boxManager.GetBoxTire (slotNumber).ToString ();
 		
 		boxBgImage.sprite = currentPopupSkin.boxBgSprite;
-		boxImage.sprite = boxInfos.closeSprite;
+		boxImage.sprite = boxInfo.closeSprite;
 		timeBgImage.sprite = currentPopupSkin.timeBgSprite;
 		openButtonImage.sprite = currentPopupSkin.openButtonBgSprite;
 		openNowButtonImage.sprite = currentPopupSkin.openNowButtonBgSprite;

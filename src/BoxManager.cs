@@ -165,17 +165,17 @@ public class BoxManager : MonoBehaviour
     public bool CanOpenABox()
     {
         bool canOpen = true;
-        int inprogesscount = 0;
+        int inProgressCount = 0;
         for (int i = 0; i < slotInfo.Count; i++)
         {
             if(slotInfo[i].state == SlotState.InProgress)
             {
-                inprogesscount++;
+                inProgressCount++;
             }
         }
 
         // Uses equality, so a saved count above the limit would still allow another box to start.
-        if(inprogesscount == maxNumberOfBoxInProgress)
+        if(inProgressCount == maxNumberOfBoxInProgress)
         {
             canOpen = false;
         }

@@ -31,7 +31,7 @@ public class BoxReceivedPopup : GenericPopup
 	[SerializeField]
 	private SoundNames[] soundsForCrates;
 
-	private bool tut;
+	private bool boxStored;
 
 	public override void Start ()
 	{
@@ -59,9 +59,9 @@ public class BoxReceivedPopup : GenericPopup
 
 		Singleton<GameManager>.Instance.Analytics.NewDesignEvent("Box Received:" + GameStatus.ReceivedBox);
 
-		BoxTextures boxInfos = garageHomeInterface.GetBoxInfo ((BoxType)GameStatus.ReceivedBox);
+		BoxTextures boxInfo = garageHomeInterface.GetBoxInfo ((BoxType)GameStatus.ReceivedBox);
 
-		boxImage.sprite = boxInfos.closeSprite;
+		boxImage.sprite = boxInfo.closeSprite;
 
 		// These crate types show no name or tier.
 		if (GameStatus.ReceivedBox == (int)BoxType.WeeklySubscription || GameStatus.ReceivedBox == (int)BoxType.MonthlySubscription) 
@@ -71,7 +71,7 @@ public class BoxReceivedPopup : GenericPopup
 		}
 		else 
 		{
-			boxName.text = TextLoaderManager.GetText (boxInfos.boxName.ToString (), true) + " " + TextLoaderManager.GetText (TextIds.Crate.ToString (), true);
+			boxName.text = TextLoaderManager.GetText (boxInfo.boxName.ToString (), true) + " " + TextLoaderManager.GetText (TextIds.Crate.ToString (), true);
 			boxTierText.text = "T" + GameStatus.CurrentTier.ToString ();
 		}
 
@@ -117,7 +117,7 @@ public class BoxReceivedPopup : GenericPopup
 				// restart does not grant the box twice.
 				GameStatus.ReceivedBox = -1;
 				GameStatus.SaveGameStatus ();
-				tut = true;
+				boxStored = true;
 				ClosePopup (true);
 
 			}
@@ -130,7 +130,7 @@ public class BoxReceivedPopup : GenericPopup
 		
 		// Shows the tutorial only after the crate was stored through Claim, once this popup is
 		// destroyed.
-		if (tut) 
+		if (boxStored) 
 		{
 			if(!GameStatus.TutorialWasSeen(TutorialTypes.TutorialOpenCrateOnTime))
 			{

@@ -81,13 +81,13 @@ public class BoxShopPopup : GenericPopup
             boxPrize[i].boxPriceText.text = boxPrize[i].boxPrice.ToString("N0");
             // The content at the current tier, the one a bought crate opens at; each prizeText slot
             // j must exist for every content entry j or indexing throws.
-            BoxContent[] temp = prizeManager.GetBoxContent(boxPrize[i].type, GameStatus.CurrentTier);
-            for (int j = 0; j < temp.Length; j++)
+            BoxContent[] boxContent = prizeManager.GetBoxContent(boxPrize[i].type, GameStatus.CurrentTier);
+            for (int j = 0; j < boxContent.Length; j++)
             {
-                boxPrize[i].prizeText[j].text = "x" + temp[j].minValue.ToString("N0");
+                boxPrize[i].prizeText[j].text = "x" + boxContent[j].minValue.ToString("N0");
                 // A crate is disabled as soon as any one of its prize kinds has no blueprints left
                 // to give.
-                if (!CanBuyBlueprintsBox(temp[j].prizeType))
+                if (!CanBuyBlueprintsBox(boxContent[j].prizeType))
                     buttons[i].interactable = false;
             }
         }
@@ -97,12 +97,12 @@ public class BoxShopPopup : GenericPopup
     /// True when at least one tier 1 to 7 car of the matching type still has blueprints left. Any
     /// prize type other than Regular or Rare counts as Legendary.
     /// </summary>
-    bool CanBuyBlueprintsBox(PrizeType _type)
+    bool CanBuyBlueprintsBox(PrizeType prizeType)
     {
         CarTypes type;
-        if (_type == PrizeType.Regular)
+        if (prizeType == PrizeType.Regular)
             type = CarTypes.Regular;
-        else if (_type == PrizeType.Rare)
+        else if (prizeType == PrizeType.Rare)
             type = CarTypes.Rare;
         else
             type = CarTypes.Legendary;
@@ -183,13 +183,13 @@ public class BoxShopPopup : GenericPopup
     void BuyItem(BoxType boxType)
     {
         // First throws if no configured crate has this type.
-        int prize = boxPrize.First(cond => cond.type == boxType).boxPrice;
+        int price = boxPrize.First(cond => cond.type == boxType).boxPrice;
 
         // Coins are taken and saved before the prize popup opens, so closing the app afterwards
         // does not refund the price.
-        if (prize <= GameStatus.TotalCoins)
+        if (price <= GameStatus.TotalCoins)
         {
-            GameStatus.TotalCoins -= prize;
+            GameStatus.TotalCoins -= price;
             Singleton<GameManager>.Instance.Analytics.NewDesignEvent("CoinsSpend:BoxShop");
             // The prize popup reads which crate to open from this field.
             GameStatus.ReceivedBox = (int)boxType;

@@ -100,16 +100,16 @@ public class GetBoxPrizePopup : GenericPopup
         boxManager = GameManager.Instance.BoxManager;
         // A BoxClicked of 0 or more is a crate slot from the box manager. A negative value means a
         // crate granted through GameStatus.ReceivedBox, opened at the current tier.
-        int iD = boxManager.BoxClicked;
+        int slotNumber = boxManager.BoxClicked;
         garageHomeInterface = parent.GetComponent<TopBar>().garageHomeInterfaceController;
         localDealerCars = GameStatus.DealerCars;
-        if (iD >= 0)
+        if (slotNumber >= 0)
         {
-            boxTypeReceived = boxManager.GetBoxType(iD);
-            BoxTextures boxInfo = garageHomeInterface.GetBoxInfo(boxManager.GetBoxType(iD));
-            prizeReceived = prizeManager.GeneratePrize(boxManager.GetBoxType(iD), boxManager.GetBoxTire(iD));
+            boxTypeReceived = boxManager.GetBoxType(slotNumber);
+            BoxTextures boxInfo = garageHomeInterface.GetBoxInfo(boxManager.GetBoxType(slotNumber));
+            prizeReceived = prizeManager.GeneratePrize(boxManager.GetBoxType(slotNumber), boxManager.GetBoxTire(slotNumber));
             boxTitle.text = TextLoaderManager.GetText(boxInfo.boxName.ToString()) + " " + TextLoaderManager.GetText(TextIds.Crate.ToString());
-            boxTierText.text = "T" + boxManager.GetBoxTire(iD);
+            boxTierText.text = "T" + boxManager.GetBoxTire(slotNumber);
             boxImage.sprite = boxInfo.openSprite;
             totalPrizes = prizeReceived.Count;
             // SavePrize must run before ShowAPrize. ShowAPrize removes each prize as it is shown,
@@ -117,11 +117,11 @@ public class GetBoxPrizePopup : GenericPopup
             // Crediting first also means leaving early loses nothing.
             SavePrize();
             ShowAPrize();
-            boxManager.OpenBox(iD);
+            boxManager.OpenBox(slotNumber);
         }
         else
         {
-            BoxTextures boxInfo2 = garageHomeInterface.GetBoxInfo((BoxType)GameStatus.ReceivedBox);
+            BoxTextures boxInfo = garageHomeInterface.GetBoxInfo((BoxType)GameStatus.ReceivedBox);
             if (GameStatus.ReceivedBox == 12 || GameStatus.ReceivedBox == 11)
             {
                 boxTitle.text = string.Empty;
@@ -129,10 +129,10 @@ public class GetBoxPrizePopup : GenericPopup
             }
             else
             {
-                boxTitle.text = TextLoaderManager.GetText(boxInfo2.boxName.ToString()) + " " + TextLoaderManager.GetText(TextIds.Crate.ToString());
+                boxTitle.text = TextLoaderManager.GetText(boxInfo.boxName.ToString()) + " " + TextLoaderManager.GetText(TextIds.Crate.ToString());
                 boxTierText.text = "T" + GameStatus.CurrentTier;
             }
-            boxImage.sprite = boxInfo2.openSprite;
+            boxImage.sprite = boxInfo.openSprite;
             boxTypeReceived = (BoxType)GameStatus.ReceivedBox;
             prizeReceived = prizeManager.GeneratePrize((BoxType)GameStatus.ReceivedBox, GameStatus.CurrentTier);
             totalPrizes = prizeReceived.Count;
@@ -198,12 +198,12 @@ public class GetBoxPrizePopup : GenericPopup
                     // The first blueprints for a car create its entry from the total in the XML,
                     // never below 0. For example, a total of 30 with a prize of 5 gives 25
                     // remaining.
-                    int num = GameStatus.GetCarBlueprintsFromXML(prizeReceived[i].name) - prizeReceived[i].value;
-                    if (num < 0)
+                    int remainingBlueprints = GameStatus.GetCarBlueprintsFromXML(prizeReceived[i].name) - prizeReceived[i].value;
+                    if (remainingBlueprints < 0)
                     {
-                        num = 0;
+                        remainingBlueprints = 0;
                     }
-                    localDealerCars.Add(new DealerCar(prizeReceived[i].name, num));
+                    localDealerCars.Add(new DealerCar(prizeReceived[i].name, remainingBlueprints));
                 }
                 else
                 {
@@ -340,8 +340,8 @@ public class GetBoxPrizePopup : GenericPopup
         // prize.
         DealerCar dealerCar = GetDealerCar(prizeReceived[0].name);
         int carBlueprintsFromXML = GameStatus.GetCarBlueprintsFromXML(prizeReceived[0].name);
-        int num = carBlueprintsFromXML - dealerCar.remainingBlueprints;
-        blueprintsStatsText.text = num + "/" + carBlueprintsFromXML;
+        int collectedBlueprints = carBlueprintsFromXML - dealerCar.remainingBlueprints;
+        blueprintsStatsText.text = collectedBlueprints + "/" + carBlueprintsFromXML;
     }
 
     public override void EnablePopup()

@@ -155,8 +155,8 @@ public class GetDailyRewardPrizePopup : GenericPopup
                     // A car that is not yet in the dealer list starts from its full blueprint
                     // count and subtracts this prize. The result is clamped at 0, so a prize of 15
                     // on a 10-blueprint car leaves 0.
-                    int blueprintsFromCSV = GameStatus.GetCarBlueprintsFromXML(prizeReceived[i].name);
-                    int remainingBlueprints = blueprintsFromCSV - prizeReceived[i].value;
+                    int blueprintsFromXML = GameStatus.GetCarBlueprintsFromXML(prizeReceived[i].name);
+                    int remainingBlueprints = blueprintsFromXML - prizeReceived[i].value;
                     if (remainingBlueprints < 0)
                         remainingBlueprints = 0;
                     localDealerCars.Add(new DealerCar(prizeReceived[i].name, remainingBlueprints, false));
@@ -278,11 +278,11 @@ public class GetDailyRewardPrizePopup : GenericPopup
     private void WriteBlueprintsStats()
     {
         DealerCar dealerCar = GetDealerCar(prizeReceived[0].name);
-        int blueprintsFromCSV = GameStatus.GetCarBlueprintsFromXML(prizeReceived[0].name);
+        int blueprintsFromXML = GameStatus.GetCarBlueprintsFromXML(prizeReceived[0].name);
         // Unlocked equals the total minus the remaining count. For example, a total of 10 with 3
         // remaining shows "7/10".
-        int unlockedBlueprints = blueprintsFromCSV - dealerCar.remainingBlueprints;
-        blueprintsStatsText.text = unlockedBlueprints.ToString() + "/" + blueprintsFromCSV.ToString();
+        int unlockedBlueprints = blueprintsFromXML - dealerCar.remainingBlueprints;
+        blueprintsStatsText.text = unlockedBlueprints.ToString() + "/" + blueprintsFromXML.ToString();
     }
 
     private DealerCar GetDealerCar(string carName)

@@ -120,10 +120,10 @@ public class GetVideoRewardBoxPrizePopup : GenericPopup
             DealerCar dealerCar = GetDealerCar(prizeReceived[i].name);
             if (dealerCar == null)
             {
-                int blueprintsFromCSV = GameStatus.GetCarBlueprintsFromXML(prizeReceived[i].name);
+                int blueprintsFromXML = GameStatus.GetCarBlueprintsFromXML(prizeReceived[i].name);
                 // A new car's remaining count is clamped at 0, and so are decrements of existing
                 // cars.
-                int remainingBlueprints = blueprintsFromCSV - prizeReceived[i].value;
+                int remainingBlueprints = blueprintsFromXML - prizeReceived[i].value;
                 if (remainingBlueprints < 0)
                     remainingBlueprints = 0;
                 localDealerCars.Add(new DealerCar(prizeReceived[i].name, remainingBlueprints, false));
@@ -168,9 +168,9 @@ public class GetVideoRewardBoxPrizePopup : GenericPopup
     private void WriteBlueprintsStats()
     {
         DealerCar dealerCar = GetDealerCar(prizeReceived[0].name);
-        int blueprintsFromCSV = GameStatus.GetCarBlueprintsFromXML(prizeReceived[0].name);
-        int unlockedBlueprints = blueprintsFromCSV - dealerCar.remainingBlueprints;
-        blueprintsStatsText.text = unlockedBlueprints.ToString() + "/" + blueprintsFromCSV.ToString();
+        int blueprintsFromXML = GameStatus.GetCarBlueprintsFromXML(prizeReceived[0].name);
+        int unlockedBlueprints = blueprintsFromXML - dealerCar.remainingBlueprints;
+        blueprintsStatsText.text = unlockedBlueprints.ToString() + "/" + blueprintsFromXML.ToString();
     }
 
     private DealerCar GetDealerCar(string carName)
