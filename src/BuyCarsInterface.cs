@@ -684,18 +684,18 @@ public class BuyCarsInterface : GenericInterfaceController
 	private void TierButtonClicked(string name)	
 	{
 		// Tier button names have the form "Tier_<number>". int.Parse throws on anything else.
-		int aux = int.Parse(name.Split('_')[1]);
+		int tier = int.Parse(name.Split('_')[1]);
 
         // Without a subscription, tapping tier 99 only opens the subscription popup, and the
         // current tier stays selected.
-        if (!GameStatus.UserHaveSubscription && aux == 99)
+        if (!GameStatus.UserHaveSubscription && tier == 99)
         {
             AssetsLoader.Load(PopupNames.SubscriptionPopup.ToString(), AssetsLoader.currentInterface.GetComponent<GenericInterfaceController>());  
         }
 		else
 		{
 			selectTier = true;
-			selectedTier = aux;
+			selectedTier = tier;
             currentCar = 0;
 
     		RefreshCars();
@@ -736,19 +736,19 @@ public class BuyCarsInterface : GenericInterfaceController
 	/// Returns the cars in the tier, in data order, that the player does not own yet. The result
 	/// can be empty.
 	/// </summary>
-	private List<CarsXMLColumns> GetSelectedTierCars(int _tier)
+	private List<CarsXMLColumns> GetSelectedTierCars(int tier)
 	{
-		List<CarsXMLColumns> toReturn = allcars.Where(cond => cond.Tier == _tier).ToList();
-		List<CarsXMLColumns> toReturnCpy = new List<CarsXMLColumns>();
+		List<CarsXMLColumns> tierCars = allcars.Where(cond => cond.Tier == tier).ToList();
+		List<CarsXMLColumns> notOwnedCars = new List<CarsXMLColumns>();
 
-		for (int i = 0; i < toReturn.Count; i++)
+		for (int i = 0; i < tierCars.Count; i++)
 		{
-			if (!GameStatus.IHaveThisCar(toReturn[i].CarName))
+			if (!GameStatus.IHaveThisCar(tierCars[i].CarName))
 			{
-				toReturnCpy.Add(toReturn[i]);
+				notOwnedCars.Add(tierCars[i]);
 			}
 		}
-		return toReturnCpy;
+		return notOwnedCars;
 	}   
 
     public override void ListenForInterfaceWasLoadedEvent()

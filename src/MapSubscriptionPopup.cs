@@ -187,8 +187,8 @@ public class MapSubscriptionPopup : GenericPopup
 		{
 			// If the player already owns a car of the needed tier they go to their garage,
 			// otherwise to the shop, which is told the tier.
-			MyCar isAvalaible = GameStatus.MyCars.FirstOrDefault(cond => cond.tier == selectedTier);
-			if(isAvalaible != null)
+			MyCar ownedCarOfTier = GameStatus.MyCars.FirstOrDefault(cond => cond.tier == selectedTier);
+			if(ownedCarOfTier != null)
 			{
 				GameStatus.currentMenuInterface = MenuInterface.MyCarsInterface;
 			}

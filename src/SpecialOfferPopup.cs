@@ -118,19 +118,19 @@ public class SpecialOfferPopup : GenericPopup
 
         // The garage switches to the bought car so its current colors and wheel can be read back
         // as the saved look.
-        CarSettings selectedCarTransform = AssetsLoader.currentInterface.GetComponent<TopBar>().garageManager.ChangeCar(GameStatus.SpecialOfferInfo.tier, selectedCar.CarName);
+        CarSettings selectedCarSettings = AssetsLoader.currentInterface.GetComponent<TopBar>().garageManager.ChangeCar(GameStatus.SpecialOfferInfo.tier, selectedCar.CarName);
 
-        Color bodyColor = selectedCarTransform.carVisual.bodyRenderer.material.GetColor("_Color");
+        Color bodyColor = selectedCarSettings.carVisual.bodyRenderer.material.GetColor("_Color");
         // Rims and clips take their color from the first renderer only; the car needs at least one
         // of each.
-        Color rimsColor = selectedCarTransform.carVisual.rimsRenderer[0].material.GetColor("_Color");
-        Color clipsColor = selectedCarTransform.carVisual.clipsRenderer[0].material.GetColor("_Color");
+        Color rimsColor = selectedCarSettings.carVisual.rimsRenderer[0].material.GetColor("_Color");
+        Color clipsColor = selectedCarSettings.carVisual.clipsRenderer[0].material.GetColor("_Color");
 
         UpgradeVisual upgradeVisual = new UpgradeVisual(
             new CustomColor(bodyColor.r, bodyColor.g, bodyColor.b, bodyColor.a),
             new CustomColor(rimsColor.r, rimsColor.g, rimsColor.b, rimsColor.a),
             new CustomColor(clipsColor.r, clipsColor.g, clipsColor.b, clipsColor.a),
-            selectedCarTransform.axis[0].left.GetChild(0).gameObject.name);
+            selectedCarSettings.axis[0].left.GetChild(0).gameObject.name);
 
         MyCar carToAdd = new MyCar(selectedCar.CarName, selectedCar.Tier, upgradeVisual, selectedCar.manual);
         if (carToAdd.manualGearbox)
