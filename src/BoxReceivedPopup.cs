@@ -77,7 +77,7 @@ public class BoxReceivedPopup : GenericPopup
 
 		for(int i=0; i<boxContent.Length; i++)
 		{
-			GameObject pref = (GameObject)Instantiate(possiblePrizePrefab);
+			GameObject pref = Instantiate(possiblePrizePrefab);
 			pref.transform.SetParent(possiblePrizeHolder, false);
 
 			PossibleReward possibleRewardActualPrize = pref.GetComponent<PossibleReward>();

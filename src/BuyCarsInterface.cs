@@ -131,7 +131,7 @@ public class BuyCarsInterface : GenericInterfaceController
         
         for (int i = 0; i < tiers.Count; i++)
         {
-            var tierBtn = (GameObject)Instantiate(tierButton.gameObject);
+            var tierBtn = Instantiate(tierButton.gameObject);
 			tierListObj.Add(tierBtn);
             tierBtn.transform.SetParent(tierButton.transform.parent, false);
             tierBtn.GetComponent<TierButtonMyCars>().Initialize(tiers[i]);
@@ -516,7 +516,7 @@ public class BuyCarsInterface : GenericInterfaceController
 
 		for (int i = 0; i < selectedTierCars.Count; i++)
 		{
-			GameObject newCarObject = (GameObject)Instantiate(carButton.gameObject);
+			GameObject newCarObject = Instantiate(carButton.gameObject);
 			carListObj.Add(newCarObject);
 			newCarObject.transform.SetParent(carsButtonHolder, false);
 			CarButtonMyCars newScript = newCarObject.GetComponent<CarButtonMyCars>();

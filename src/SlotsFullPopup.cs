@@ -105,7 +105,7 @@ public class SlotsFullPopup : GenericPopup
         //Setup the possible prizes holder
         for (int i = 0; i < boxContent.Length; i++)
         {
-            GameObject prefabInstance = Instantiate(possiblePrizePrefab) as GameObject;
+            GameObject prefabInstance = Instantiate(possiblePrizePrefab);
             prefabInstance.transform.SetParent(possiblePrizeHolder, false);
 
             PossibleReward possiblePrize = prefabInstance.GetComponent<PossibleReward>();

@@ -80,7 +80,7 @@ public class SpecialOfferPopup : GenericPopup
             GameStatus.SaveGameStatus();
 
             //Success analytics
-            Singleton<GameManager>.Instance.Analytics.NewDesignEvent("Special Offer:" + specialOfferProperties.content.carName + ":Success:Tier", (float)GameStatus.SpecialOfferInfo.tier);
+            Singleton<GameManager>.Instance.Analytics.NewDesignEvent("Special Offer:" + specialOfferProperties.content.carName + ":Success:Tier", GameStatus.SpecialOfferInfo.tier);
 
             // The buy-car popup opens over the current interface, which must carry a
             // GenericInterfaceController.
