@@ -40,8 +40,7 @@ public class BuyCarPopup : GenericPopup
         carImageBG.color = blueprintsColor.First(cond => cond.type == selectedCar.Type).color;
 
         // The sprite path is the car name; a missing resource makes Instantiate fail.
-        Sprite sp = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + GameStatus.SelectedCar));
-        carImage.sprite = sp;
+        carImage.sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + GameStatus.SelectedCar));
     }
 
 

@@ -525,8 +525,7 @@ public class BuyCarsInterface : GenericInterfaceController
 			newScript.carBgImage.color = blueprintsColorText.First(cond => cond.type == selectedTierCars[i].Type).color;
 			// The sprite is loaded from Resources under "CarBlueprints/" plus the car name, so
 			// every car needs a sprite there with that exact name.
-			Sprite img = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + selectedTierCars[i].CarName));
-			newScript.carImage.sprite = img;
+			newScript.carImage.sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + selectedTierCars[i].CarName));
 			newCarObject.SetActive(true);
 		}
 

@@ -271,8 +271,7 @@ public class GetBoxPrizePopup : GenericPopup
             EnableDisableObjects(prizeCashObjects, false);
             prizeBlueprintBG.color = blueprintsColor.First((BlueprintsColor cond) => cond.type == prizeReceived[0].type).color;
             // Blueprint art is loaded from Resources at "CarBlueprints/<car name>".
-            Sprite sprite = Object.Instantiate((Sprite)Resources.Load("CarBlueprints/" + prizeReceived[0].name, typeof(Sprite)));
-            prizeBlueprintImage.sprite = sprite;
+            prizeBlueprintImage.sprite = Object.Instantiate((Sprite)Resources.Load("CarBlueprints/" + prizeReceived[0].name, typeof(Sprite)));
             DealerCar dealerCar = GameStatus.GetDealerCar(prizeReceived[0].name);
             // A count of zero means this crate completed the car's blueprints. The count already
             // includes every prize in the crate, because SavePrize ran in Start.

@@ -210,8 +210,7 @@ public class GetDailyRewardPrizePopup : GenericPopup
             prizeBlueprintBG.color = blueprintsColor.First(cond => cond.type == prizeReceived[0].type).color;
             // The sprite is loaded by car name from Resources/CarBlueprints, so every car name
             // that can be awarded needs a sprite there.
-            Sprite sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + prizeReceived[0].name));
-            prizeBlueprintImage.sprite = sprite;
+            prizeBlueprintImage.sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + prizeReceived[0].name));
             DealerCar dealerCar = GameStatus.GetDealerCar(prizeReceived[0].name);
             // SavePrize has already run, so a remaining count of 0 means this prize completed the
             // car. That unlocks the achievement for its rarity.

@@ -146,8 +146,7 @@ public class GetVideoRewardBoxPrizePopup : GenericPopup
         WriteBlueprintsStats();
         ColorBluprintsLine(prizeReceived[0].type);
         prizeBlueprintBG.color = blueprintsColor.First(cond => cond.type == prizeReceived[0].type).color;
-        Sprite sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + prizeReceived[0].name));
-        prizeBlueprintImage.sprite = sprite;
+        prizeBlueprintImage.sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + prizeReceived[0].name));
         prizeValue.text = "x" + prizeReceived[0].value.ToString();
         prizeReceived.RemoveAt(0);
         // Example: for 2 prizes, the first tap shows "1/2".

@@ -45,8 +45,7 @@ public class SpecialOfferPopup : GenericPopup
     {
         // The blueprint sprite is looked up by the car's name under Resources, so the asset name
         // must match the offer's car name exactly.
-        Sprite carBlueprint = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + specialOfferProperties.content.carName));
-        carImage.sprite = carBlueprint;
+        carImage.sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + specialOfferProperties.content.carName));
         dollarsValueText.text = specialOfferProperties.content.dollars.ToString("N0");
         coinsPriceText.text = specialOfferProperties.price.ToString("N0");
         saleText.text = specialOfferProperties.sale + "%\nOFF";
