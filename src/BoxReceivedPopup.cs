@@ -106,7 +106,7 @@ public class BoxReceivedPopup : GenericPopup
 
 			// Type 0 and the weekly and monthly crates open immediately and are not stored.
 			// ReceivedBox is not reset on this path.
-			if (GameStatus.ReceivedBox == 0 || GameStatus.ReceivedBox == (int)BoxType.WeeklySubscription || GameStatus.ReceivedBox == (int)BoxType.MonthlySubscription) 
+			if (GameStatus.ReceivedBox == (int)BoxType.Instant || GameStatus.ReceivedBox == (int)BoxType.WeeklySubscription || GameStatus.ReceivedBox == (int)BoxType.MonthlySubscription) 
 			{
 				AssetsLoader.Load (PopupNames.GetBoxPrizePopup.ToString(), (GenericInterfaceController)null);
 			}

@@ -122,7 +122,7 @@ public class GetBoxPrizePopup : GenericPopup
         else
         {
             BoxTextures boxInfo = garageHomeInterface.GetBoxInfo((BoxType)GameStatus.ReceivedBox);
-            if (GameStatus.ReceivedBox == 12 || GameStatus.ReceivedBox == 11)
+            if (GameStatus.ReceivedBox == (int)BoxType.MonthlySubscription || GameStatus.ReceivedBox == (int)BoxType.WeeklySubscription)
             {
                 boxTitle.text = string.Empty;
                 boxTierText.text = string.Empty;
