@@ -62,7 +62,7 @@ public class DollarsShopPopup : GenericPopup
     public override void Start()
     {
         base.Start();
-        onCanWatchRewardedVideoInDollarsShop += new CanWatchRewardedVideoInDollarsShop(DollarsShopPopup_onCanWatchRewardedVideoInDollarsShop);
+        onCanWatchRewardedVideoInDollarsShop += DollarsShopPopup_onCanWatchRewardedVideoInDollarsShop;
         prizeText.text = reward.ToString("N0");
         CheckTimeForRewardedVideo();
         GameManager.Instance.Analytics.NewDesignEvent("Shop Dollars:Initiate");
@@ -226,7 +226,7 @@ public class DollarsShopPopup : GenericPopup
     public override void OnDestroy()
     {
         base.OnDestroy();
-        onCanWatchRewardedVideoInDollarsShop -= new CanWatchRewardedVideoInDollarsShop(DollarsShopPopup_onCanWatchRewardedVideoInDollarsShop);
+        onCanWatchRewardedVideoInDollarsShop -= DollarsShopPopup_onCanWatchRewardedVideoInDollarsShop;
         GameStatus.SaveGameStatus();
     }
 }

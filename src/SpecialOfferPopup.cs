@@ -63,7 +63,7 @@ public class SpecialOfferPopup : GenericPopup
         {
             // First throws if no car in CarInfo matches the offer's car name, before any coins are
             // taken.
-            selectedCar = System.Linq.Enumerable.First(GameStatus.CarInfo, cond => cond.CarName == specialOfferProperties.content.carName);
+            selectedCar = GameStatus.CarInfo.First(cond => cond.CarName == specialOfferProperties.content.carName);
 
             // Coins and dollars change before the car is added and saved in one go below.
             GameStatus.TotalCoins -= specialOfferProperties.price;
