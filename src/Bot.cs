@@ -33,22 +33,22 @@ public class Bot : GenericCar {
 	}
 
 	List<UpgradeMechanic> RandomUpgrades(List<UpgradeMechanic> upgrade, int nrOfUpgrades) {
-		int tempIndex = 0;
+		int typeIndex = 0;
 		if(nrOfUpgrades > 0) {
 			for(; nrOfUpgrades > 0; nrOfUpgrades --){
-				upgrade[tempIndex].upgradeNumber ++;
-				tempIndex ++;
-				if(tempIndex >= GameManager.Instance.GameStatus.NumberOfUpgradesTypes) {
-					tempIndex = 0;
+				upgrade[typeIndex].upgradeNumber ++;
+				typeIndex ++;
+				if(typeIndex >= GameManager.Instance.GameStatus.NumberOfUpgradesTypes) {
+					typeIndex = 0;
 				}
 			}
 		}
 		else {
 			for(; nrOfUpgrades < 0; nrOfUpgrades ++){
-				upgrade[tempIndex].upgradeNumber --;
-				tempIndex ++;
-				if(tempIndex >= GameManager.Instance.GameStatus.NumberOfUpgradesTypes) {
-					tempIndex = 0;
+				upgrade[typeIndex].upgradeNumber --;
+				typeIndex ++;
+				if(typeIndex >= GameManager.Instance.GameStatus.NumberOfUpgradesTypes) {
+					typeIndex = 0;
 				}
 			}
 		}

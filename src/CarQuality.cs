@@ -9,7 +9,7 @@ public class CarQuality : MonoBehaviour {
 	/// <summary>
 	/// Per-frame face masks; 63 in the other calls covers all six faces.
 	/// </summary>
-	int[] nr = {1,2,16,32};
+	int[] faceMasks = {1,2,16,32};
 
 	Camera cam;
 	RenderTexture rtex;
@@ -32,7 +32,7 @@ public class CarQuality : MonoBehaviour {
 	    if(oneFacePerFrame)
         {
 	        // Cycles the four masks, one per frame over four frames, to spread rendering cost.
-	        int faceToRender = nr[Time.frameCount%4];
+	        int faceToRender = faceMasks[Time.frameCount%4];
 	        UpdateCubemap(faceToRender);
 	    }
         else

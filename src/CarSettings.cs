@@ -68,8 +68,8 @@ public class CarSettings : MonoBehaviour {
         // a mid grey of 0.5 gives 0.375.
         Color c = carVisual.bodyRenderer.material.GetColor("_Color");
         float colorAvg = (c.r + c.g + c.b) / 3;
-        float str = 0.5f - colorAvg * 0.25f;
-        carVisual.bodyRenderer.material.SetFloat("_ReflectionStrength", str);
+        float strength = 0.5f - colorAvg * 0.25f;
+        carVisual.bodyRenderer.material.SetFloat("_ReflectionStrength", strength);
     }
 
     /// <summary>
@@ -108,14 +108,14 @@ public class CarSettings : MonoBehaviour {
         {
             Color c = carVisual.bodyRenderer.material.GetColor("_Color");
             float colorAvg = (c.r + c.g + c.b) / 3;
-            float str = 0.5019608f - colorAvg * 0.30588236f;
-            carVisual.bodyRenderer.material.SetColor("_ReflectColor", new Color(str, str, str, 1f));
+            float strength = 0.5019608f - colorAvg * 0.30588236f;
+            carVisual.bodyRenderer.material.SetColor("_ReflectColor", new Color(strength, strength, strength, 1f));
         } else
         {
             Color c = carVisual.bodyRenderer.material.GetColor("_Color");
             float colorAvg = (c.r + c.g + c.b) / 3;
-            float str = 0.5f - colorAvg * 0.25f;
-            carVisual.bodyRenderer.material.SetFloat("_ReflectionStrength", str);
+            float strength = 0.5f - colorAvg * 0.25f;
+            carVisual.bodyRenderer.material.SetFloat("_ReflectionStrength", strength);
         }
     }
 

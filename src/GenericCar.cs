@@ -150,7 +150,7 @@ public class GenericCar : MonoBehaviour {
 		carEngine.StartEngine ();
 	}
 
-    private float abc;
+    private float startMoveSpeed;
 	/// <summary>
 	/// Drives the car toward its start mark, ramping speed from 0 toward moveSpeedAtStart, and
 	/// stops once it is within 0.1 units.
@@ -158,8 +158,8 @@ public class GenericCar : MonoBehaviour {
 	public virtual void Update () {
 		if (goToStart) 
 		{
-            abc = Mathf.Lerp(abc, moveSpeedAtStart, Time.deltaTime);
-			transform.position = Vector3.MoveTowards (transform.position, target.position, Time.deltaTime * (abc));
+            startMoveSpeed = Mathf.Lerp(startMoveSpeed, moveSpeedAtStart, Time.deltaTime);
+			transform.position = Vector3.MoveTowards (transform.position, target.position, Time.deltaTime * (startMoveSpeed));
 			UpdateWheelsForStart ();
 			if (Vector3.Distance(target.position, transform.position) < 0.1f) 
 			{
@@ -283,8 +283,8 @@ public class GenericCar : MonoBehaviour {
     {
         for (int i = 0; i < axis.Length; i++)
         {
-            axis[i].left.transform.Rotate(abc * 3 * Time.deltaTime * Mathf.Rad2Deg, 0, 0, Space.Self);
-            axis[i].right.transform.Rotate(abc * 3 * Time.deltaTime * Mathf.Rad2Deg, 0, 0, Space.Self);
+            axis[i].left.transform.Rotate(startMoveSpeed * 3 * Time.deltaTime * Mathf.Rad2Deg, 0, 0, Space.Self);
+            axis[i].right.transform.Rotate(startMoveSpeed * 3 * Time.deltaTime * Mathf.Rad2Deg, 0, 0, Space.Self);
         }
     }
 

@@ -97,16 +97,16 @@ public class IKDriver : MonoBehaviour {
 		ikActive = false;
 		animator.SetLayerWeight (0, 1);
 		animator.SetLayerWeight (1, 0);
-		int numOfAnim = UnityEngine.Random.Range (0, GetNumberOfAnimations (anim));
+		int variant = UnityEngine.Random.Range (0, GetNumberOfAnimations (anim));
 		// Variants 0 and 1 play the stretching sound and any higher variant plays the wheel tap,
 		// so the sound pairing depends on variant order in the animator.
-		if (numOfAnim <= 1) {
+		if (variant <= 1) {
 			Singleton<GameManager>.Instance.SoundLoader.AddFxSound (SoundNames.PilotStretching);
 		}
 		else {
 			Singleton<GameManager>.Instance.SoundLoader.AddFxSound (SoundNames.PilotTapWheel);
 		}
-		animator.SetFloat ("value", numOfAnim);
+		animator.SetFloat ("value", variant);
 		animator.SetTrigger (anim.ToString());
 	}
 	#endregion

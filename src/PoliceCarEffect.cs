@@ -11,7 +11,7 @@ public class PoliceCarEffect : MonoBehaviour {
     [SerializeField] private GameObject sirensAnimator;
     private Transform playerCarTransform;
 
-    private bool activate = false;
+    private bool sirensActive = false;
     [SerializeField]private Transform sirenSoundTransform;
     [SerializeField] private AudioSource audioSourceSirens;
 
@@ -58,11 +58,11 @@ public class PoliceCarEffect : MonoBehaviour {
 
     private void ActivateSirens() {
         sirensAnimator.SetActive(true);
-        activate = true;
+        sirensActive = true;
     }
 
     private void Update() {
-        if (activate) {
+        if (sirensActive) {
             // Only z follows, set to the gap between the cars, so the sound moves along with the
             // distance while its x and y stay fixed.
             sirenSoundTransform.position = new Vector3(sirenSoundTransform.position.x, sirenSoundTransform.position.y, transform.position.z - playerCarTransform.position.z);
