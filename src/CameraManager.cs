@@ -7,13 +7,13 @@ public class CameraManager : MonoBehaviour {
 
 	bool useNitro =false;
 
-	public void InitializeCameraManager(CarSettings settings, GameObject interiorCamera, GameObject exteriorcamera, GameObject finishCamera,LevelCameras defaultCamera, QualityLevel qualityLevel)
+	public void InitializeCameraManager(CarSettings settings, GameObject interiorCamera, GameObject exteriorCamera, GameObject finishCamera,LevelCameras defaultCamera, QualityLevel qualityLevel)
     {
         // Slot indices must match the LevelCameras values cast to int; slot 2 is the finish camera
         // and stays null when none is given.
         allCameras = new GenericCameraScript[3];
         allCameras[0] = interiorCamera.GetComponent<GenericCameraScript>();
-        allCameras[1] = exteriorcamera.GetComponent<GenericCameraScript>();
+        allCameras[1] = exteriorCamera.GetComponent<GenericCameraScript>();
         if (finishCamera)
         {
             allCameras[2] = finishCamera.GetComponent<GenericCameraScript>();
@@ -96,12 +96,12 @@ public class CameraManager : MonoBehaviour {
 	}
 
 
-	public void SetDistanceAndVelocity(float distance, float velo){
-		activeCamera.SetDistanceAndVelocity(distance, velo);
+	public void SetDistanceAndVelocity(float distance, float velocity){
+		activeCamera.SetDistanceAndVelocity(distance, velocity);
 	}
 
-	public void ChangeTarget(Transform tar){
-		activeCamera.SetTarget(tar);
+	public void ChangeTarget(Transform target){
+		activeCamera.SetTarget(target);
 	}
 
 	public Transform GetActiveCamera(){

@@ -112,7 +112,7 @@ public class ExteriorCamera : GenericCameraScript{
     /// </summary>
     private CamStructure RotateCameraWithDistance(float distance)
     {
-        CamStructure aux;
+        CamStructure pose;
 
         Vector3 posStep;
         Vector3 rotStep;
@@ -155,9 +155,9 @@ public class ExteriorCamera : GenericCameraScript{
 
         }
 
-        aux.position = new Vector3(tempPos.x, tempPos.y, tempPos.z);
-        aux.rotation = new Vector3(tempRot.x, tempRot.y, tempRot.z);
-        return aux;
+        pose.position = new Vector3(tempPos.x, tempPos.y, tempPos.z);
+        pose.rotation = new Vector3(tempRot.x, tempRot.y, tempRot.z);
+        return pose;
     }
 
     private void LerpRotateCameraWithDistance(CamStructure value)
@@ -182,24 +182,24 @@ public class ExteriorCamera : GenericCameraScript{
     {
         base.StartNitroEffect();
         // Nudges the rig by up to 0.01 on x and y once per call; the offset is kept, not undone.
-        float a = Random.Range(-0.01f, 0.01f);
-        float b = Random.Range(-0.01f, 0.01f);
+        float offsetX = Random.Range(-0.01f, 0.01f);
+        float offsetY = Random.Range(-0.01f, 0.01f);
 
-        transform.parent.position += new Vector3(a, b);
+        transform.parent.position += new Vector3(offsetX, offsetY);
     }
 
     /// <summary>
     /// Snaps straight to the computed pose with no easing, so the next Follow starts from the right
     /// place.
     /// </summary>
-    public override void SetDistanceAndVelocity(float distance, float velo)
+    public override void SetDistanceAndVelocity(float distance, float velocity)
     {
-        base.SetDistanceAndVelocity(distance, velo);
-        CamStructure aux = RotateCameraWithDistance(distance);
+        base.SetDistanceAndVelocity(distance, velocity);
+        CamStructure pose = RotateCameraWithDistance(distance);
 
         transform.parent.position = target.position;
-        myCamera.transform.localPosition = new Vector3(aux.position.x, aux.position.y, aux.position.z);
-        myCamera.transform.localEulerAngles = new Vector3(aux.rotation.x, aux.rotation.y, aux.rotation.z);
+        myCamera.transform.localPosition = new Vector3(pose.position.x, pose.position.y, pose.position.z);
+        myCamera.transform.localEulerAngles = new Vector3(pose.rotation.x, pose.rotation.y, pose.rotation.z);
     }
     #endregion
 }

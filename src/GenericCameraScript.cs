@@ -22,29 +22,29 @@ public abstract class GenericCameraScript : MonoBehaviour {
     {
         // Builds a culling mask: the Low layers are always drawn, Medium is added above Low
         // quality and High is added above Medium.
-        int layer = 0;
+        int cullingMask = 0;
 
         // NameToLayer returns -1 for an unknown layer name, and a shift by -1 sets bit 31 instead
         // of failing.
-        layer |= 1 << LayerMask.NameToLayer("Car");
-        layer |= 1 << LayerMask.NameToLayer("Low_Lit");
-        layer |= 1 << LayerMask.NameToLayer("Low_Baked");
-        layer |= 1 << LayerMask.NameToLayer("CarInterior");
+        cullingMask |= 1 << LayerMask.NameToLayer("Car");
+        cullingMask |= 1 << LayerMask.NameToLayer("Low_Lit");
+        cullingMask |= 1 << LayerMask.NameToLayer("Low_Baked");
+        cullingMask |= 1 << LayerMask.NameToLayer("CarInterior");
 
         if (qualityLevel > QualityLevel.Low)
         {
-            layer |= 1 << LayerMask.NameToLayer("Medium_Baked");
-            layer |= 1 << LayerMask.NameToLayer("Medium_Lit");
+            cullingMask |= 1 << LayerMask.NameToLayer("Medium_Baked");
+            cullingMask |= 1 << LayerMask.NameToLayer("Medium_Lit");
         }
 
         if(qualityLevel > QualityLevel.Medium)
         {
-            layer |= 1 << LayerMask.NameToLayer("High_Baked");
-            layer |= 1 << LayerMask.NameToLayer("High_Lit");
+            cullingMask |= 1 << LayerMask.NameToLayer("High_Baked");
+            cullingMask |= 1 << LayerMask.NameToLayer("High_Lit");
         }
 
 
-        myCamera.cullingMask = layer;
+        myCamera.cullingMask = cullingMask;
     }
 
     public virtual void SetTarget(Transform target)
@@ -68,5 +68,5 @@ public abstract class GenericCameraScript : MonoBehaviour {
 	public virtual void WatchAtTheOpponent(){}
 	public virtual void WatchAtTheOpponentIfIsClose(){}
 
-    public virtual void SetDistanceAndVelocity(float distance, float velo){}
+    public virtual void SetDistanceAndVelocity(float distance, float velocity){}
 }
