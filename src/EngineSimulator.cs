@@ -21,7 +21,7 @@ public class EngineSimulator
     public static Stats SimulateEngine(CarProperties properties, List<UpgradeMechanic> upgrades, FineTuning fineTuning)
     {
         Stats stats = new Stats();
-        float[] times = new float[] { 100, 160 }; // km/h
+        float[] speeds = new float[] { 100, 160 }; // km/h
         float[] distances = new float[] { 402, 804 }; //0.25miles, 0.5miles,
         CarEngine simEngine = new CarEngine(properties);
         simEngine.ApplyUpgrades(upgrades, fineTuning);
@@ -37,7 +37,7 @@ public class EngineSimulator
         bool foundAll = false;
         float dt = 0.01f;
 
-        int prevShift = 0;
+        int prevGear = 0;
         bool useNitro = false;
         int maxCount = 5000;
         int count = 0;
@@ -57,9 +57,9 @@ public class EngineSimulator
                 simEngine.ShiftGear(1, false);
             }
 
-            if (prevShift != simEngine.GearNumber)
+            if (prevGear != simEngine.GearNumber)
             {
-                prevShift = simEngine.GearNumber;
+                prevGear = simEngine.GearNumber;
                 // Nitro fires once, on the first tick in gear 3, and lasts for the engine's
                 // NitroTime.
                 if(simEngine.GearNumber == 3)
@@ -80,7 +80,7 @@ public class EngineSimulator
             }
 
             //Stats
-            if (followTime < times.Length && simEngine.VelocityKmh > times[followTime])
+            if (followTime < speeds.Length && simEngine.VelocityKmh > speeds[followTime])
             {
                 stats.times[followTime] = time;
                 followTime++;
@@ -91,7 +91,7 @@ public class EngineSimulator
                 stats.distanceTimes[followDistance] = time;
                 followDistance++;
             }
-            if (followTime == times.Length && followDistance == distances.Length)
+            if (followTime == speeds.Length && followDistance == distances.Length)
             {
                 foundAll = true;
             }
