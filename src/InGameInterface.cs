@@ -45,7 +45,7 @@ public class InGameInterface : GenericInterfaceController
 
     public GameObject nitroButton;
 
-    private int botNr;
+    private int botCount;
 
     public GameObject manualShiftGearbox;
     public Text startLaunchText;
@@ -68,11 +68,11 @@ public class InGameInterface : GenericInterfaceController
     private Sprite launchControlActiveSprite, launchControlInactiveSprite;
 
     private bool raceStart;
-    public static void TriggerChangePadelColorEvent(ShiftPerformance _type)
+    public static void TriggerChangePadelColorEvent(ShiftPerformance performance)
     {
         if (onChangePadelColor != null)
         {
-            onChangePadelColor(_type);
+            onChangePadelColor(performance);
         }
     }
     public override void Start()
@@ -86,7 +86,7 @@ public class InGameInterface : GenericInterfaceController
 
         // Opponent bars beyond the bot count are hidden; with 2 bots and 4 bars, bars 2 and 3 are
         // turned off and bars 0 and 1 reset to zero.
-        botNr = GameStatus.botName.Count;
+        botCount = GameStatus.botName.Count;
 
         countdown.SetActive(false);
 
@@ -103,7 +103,7 @@ public class InGameInterface : GenericInterfaceController
         UpdatePlayerProgressBar(0);
         for (int i = 0; i < opponentProgressBar.Length; i++)
         {
-            if (i >= botNr)
+            if (i >= botCount)
             {
                 opponentProgressBar[i].gameObject.SetActive(false);
             }
@@ -188,7 +188,7 @@ public class InGameInterface : GenericInterfaceController
     {
         // Checked when the delayed call fires, not when it was scheduled, so skipping the intro
         // within the 3 seconds suppresses the hint.
-        if (!startAnimWawSkipped)
+        if (!startAnimWasSkipped)
         {
             tapToStartText.text = TextLoaderManager.GetText(TextIds.TapToStartRace.ToString());
             tapToStartText.gameObject.SetActive(true);
@@ -196,11 +196,11 @@ public class InGameInterface : GenericInterfaceController
        
     }
 
-    private void InGameInterface_onChangePadelColor(ShiftPerformance _type)
+    private void InGameInterface_onChangePadelColor(ShiftPerformance performance)
     {
         // First throws if no padelColor entry matches the performance, so every ShiftPerformance
         // that can be raised needs an entry in the inspector array.
-        shiftUpImage.color = padelColor.First(cond => cond.type == _type).color;
+        shiftUpImage.color = padelColor.First(entry => entry.type == performance).color;
     }
 
     public void DisableNitroButton()
@@ -489,7 +489,7 @@ public class InGameInterface : GenericInterfaceController
         accelerateButton.SetActive(false);
         launchControlButton.SetActive(false);
     }
-    internal void StartCOunting(bool state)
+    internal void StartCounting(bool state)
     {
         countdown.SetActive(state);
     }
@@ -595,7 +595,7 @@ public class InGameInterface : GenericInterfaceController
 
     }
 
-    internal bool startAnimWawSkipped = false;
+    internal bool startAnimWasSkipped = false;
     private bool manualPopupActive;
 
 }

@@ -143,7 +143,7 @@ public class LevelCompletePopup : GenericPopup
 
 		//setting player time
 		currentStats.playerTimeText.text = TextLoaderManager.GetText(TextIds.Player.ToString()) + " " + TextLoaderManager.GetText(TextIds.Time.ToString());
-		string _playerTime = Singleton<LevelManager>.Instance.GetPlayerTime().ToString("F3")+" s";
+		string playerTime = Singleton<LevelManager>.Instance.GetPlayerTime().ToString("F3")+" s";
 
 		if (Singleton<LevelManager>.Instance.PlayerWin()) //player summary if win - set victory stile
 		{
@@ -151,7 +151,7 @@ public class LevelCompletePopup : GenericPopup
 			
 			SoundLoader.AddFxSound(SoundNames.WinSound, false);
 			titleText.text = GeneralFunctions.ColoredText(TextLoaderManager.GetText(TextIds.Winner.ToString()), new Color(0f,1f,65f/255f));
-			currentStats.playerTime.text = GeneralFunctions.ColoredText(_playerTime, new Color(0f,1f,65f/255f));
+			currentStats.playerTime.text = GeneralFunctions.ColoredText(playerTime, new Color(0f,1f,65f/255f));
 
 			// In a time trial, the target time takes the first bot slot in place of bot times. Red
 			// marks the rival's time when the player wins and green when the player loses, the
@@ -187,7 +187,7 @@ public class LevelCompletePopup : GenericPopup
 			
 			SoundLoader.AddFxSound(SoundNames.LooseSound, false);
 			titleText.text = GeneralFunctions.ColoredText(TextLoaderManager.GetText(TextIds.YouLost.ToString()), new Color(255f/255f,0f,47f/255f));
-			currentStats.playerTime.text = GeneralFunctions.ColoredText(_playerTime, new Color(255f/255f,0f,47f/255f));
+			currentStats.playerTime.text = GeneralFunctions.ColoredText(playerTime, new Color(255f/255f,0f,47f/255f));
 
 			if (GameStatus.lastRaceType != RaceTypes.TimeTrial)
 			for (int i = 0; i < GameStatus.botName.Count; i++) 
@@ -245,8 +245,8 @@ public class LevelCompletePopup : GenericPopup
 			allcars = GameStatus.CarInfo;
 			// First throws if no XML car matches carWillReceiveBlueprint, and the lookup at line
 			// 234 throws if bgColor has no entry for that car's type.
-			selectedCarForType = allcars.First (cond => cond.CarName == GameStatus.carWillReceiveBlueprint);//aka single car title || get the carName from "GameStatus" "carWillReceiveBlueprint"
-			blueprintImageBG.color = bgColor.First (cond => cond.type == selectedCarForType.Type).color;
+			selectedCarForType = allcars.First (car => car.CarName == GameStatus.carWillReceiveBlueprint);//aka single car title || get the carName from "GameStatus" "carWillReceiveBlueprint"
+			blueprintImageBG.color = bgColor.First (entry => entry.type == selectedCarForType.Type).color;
 			
 			//set the image (blueprint) of a car, the image is loaded by car name
 			Sprite newBluprintImageSprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + GameStatus.carWillReceiveBlueprint));
@@ -504,9 +504,9 @@ public class LevelCompletePopup : GenericPopup
 			
 			if(totalBlueprintsValue > 0)
 			{
-				DealerCar temp = localDealerCars.FirstOrDefault(cond => cond.carName == GameStatus.carWillReceiveBlueprint); // Get the dealer car if any
+				DealerCar dealerCar = localDealerCars.FirstOrDefault(car => car.carName == GameStatus.carWillReceiveBlueprint); // Get the dealer car if any
 				
-				if (temp == null) // If dealer car == null, this means we never got blueprints from this car, so we need to remove xml blueprints
+				if (dealerCar == null) // If dealer car == null, this means we never got blueprints from this car, so we need to remove xml blueprints
 				{
 					// The first blueprints for a car start from the full count in XML, then this
 					// race's prize is taken off. For example, 30 in XML and 5 won leaves 25
@@ -522,7 +522,7 @@ public class LevelCompletePopup : GenericPopup
 				{
 					// A dealer car that already exists keeps counting down its remaining
 					// blueprints, clamped at 0 as above.
-					SetDealerCarBlueprints(temp.carName, totalBlueprintsValue); // Update dealear car blueprints
+					SetDealerCarBlueprints(dealerCar.carName, totalBlueprintsValue); // Update dealear car blueprints
 				}
 				
 				// localDealerCars holds GameStatus.DealerCars only when the blueprint branch ran
@@ -609,13 +609,13 @@ public class LevelCompletePopup : GenericPopup
 		}
 	}
 
-	private void SetDealerCarBlueprints(string carName, int val)
+	private void SetDealerCarBlueprints(string carName, int blueprints)
 	{
 		for (int i = 0; i < localDealerCars.Count; i++) 
 		{
 			if (string.Compare (localDealerCars [i].carName, carName) == 0) {
 				// Every entry with a matching name is reduced, not only the first one.
-				localDealerCars [i].remainingBlueprints = Mathf.Max(0, localDealerCars [i].remainingBlueprints - val);
+				localDealerCars [i].remainingBlueprints = Mathf.Max(0, localDealerCars [i].remainingBlueprints - blueprints);
 			}
 		}
 	}

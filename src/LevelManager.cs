@@ -149,17 +149,17 @@ public class LevelManager : Singleton<LevelManager>
         }
     }
 
-    private AssetsLoaderManager assetsLoaded;
+    private AssetsLoaderManager assetsLoader;
     AssetsLoaderManager AssetsLoader
     {
         get
         {
-            if (assetsLoaded == null)
+            if (assetsLoader == null)
             {
-                assetsLoaded = GameManager.Instance.AssetsLoader;
+                assetsLoader = GameManager.Instance.AssetsLoader;
             }
             {
-                return assetsLoaded;
+                return assetsLoader;
             }
         }
     }
@@ -613,7 +613,7 @@ public class LevelManager : Singleton<LevelManager>
 
         inGameInterface.gameObject.SetActive(true);
         inGameInterface.GetComponent<Animator>().SetTrigger("Show");
-        inGameInterface.startAnimWawSkipped = true;
+        inGameInterface.startAnimWasSkipped = true;
 
         inGameInterface.tapToStartText.gameObject.SetActive(false);
         SwitchCamera();
@@ -677,26 +677,26 @@ public class LevelManager : Singleton<LevelManager>
     {
         selectedTier = GameStatus.GetCarTierFromXML(selectedCar);
 
-        GameObject tempPlayer = Instantiate(Resources.Load<GameObject>("Cars/Tier" + selectedTier + "/" + selectedCar));
-        tempPlayer.name = selectedCar;
-        tempPlayer.transform.SetParent(startCarPosition, false);
+        GameObject playerCar = Instantiate(Resources.Load<GameObject>("Cars/Tier" + selectedTier + "/" + selectedCar));
+        playerCar.name = selectedCar;
+        playerCar.transform.SetParent(startCarPosition, false);
 
         // The player car is cloned before PlayerCar is added. The clone is the static copy parked
         // in the finish scene, with driver, intro camera, particles and interior turned off; the
         // original is the one that races.
-        GameObject instantiatePlayerCar = Instantiate(tempPlayer);
-        CarSettings car = instantiatePlayerCar.GetComponent<CarSettings>();
+        GameObject parkedCar = Instantiate(playerCar);
+        CarSettings car = parkedCar.GetComponent<CarSettings>();
         car.exteriorDriver.SetActive(false);
         car.cameraIntroAnimator.gameObject.SetActive(false);
         car.nitroParticleHolder.gameObject.SetActive(false);
         car.nitroLightsParticleHolder.gameObject.SetActive(false);
         car.dustParticleHolder.gameObject.SetActive(false);
-        instantiatePlayerCar.transform.SetParent(finishParking.GetComponent<ParkingProperties>().carHolder, false);
+        parkedCar.transform.SetParent(finishParking.GetComponent<ParkingProperties>().carHolder, false);
         car.SetCarForGame(GameStatus.GetMyCarVisualUpgrade(selectedCar));
         car.interior.SetActive(false);
 
-        playerCarScript = tempPlayer.AddComponent<PlayerCar>();
-        playerCarSettings = tempPlayer.GetComponent<CarSettings>();
+        playerCarScript = playerCar.AddComponent<PlayerCar>();
+        playerCarSettings = playerCar.GetComponent<CarSettings>();
 
         exteriorDriver = playerCarSettings.exteriorDriver;
 
@@ -897,7 +897,7 @@ public class LevelManager : Singleton<LevelManager>
     /// after the first three cycles in total the waits grow to 3 to 4 seconds. All timings use bot
     /// 0's sound settings; only the call with sound set plays and stops the rev clip.
     /// </summary>
-    IEnumerator ExhaustNitroAtStartBot(GenericCar botScript, bool sound = false)
+    IEnumerator ExhaustNitroAtStartBot(GenericCar bot, bool sound = false)
     {
         revEngineNumber++;
 
@@ -917,11 +917,11 @@ public class LevelManager : Singleton<LevelManager>
 
         yield return new WaitForSeconds(botsSettings[0].carProperties.carSounds.secondToStartFlames);
         SoundLoader.AddFxSound(botsSettings[0].carProperties.carSounds.blowOffValveSound);
-        botScript.ExhaustNitroAtStart(true);
+        bot.ExhaustNitroAtStart(true);
         // The flames last from secondToStartFlames until secondToHighPartRevSound, so the second
         // value is expected to be the larger one.
         yield return new WaitForSeconds(botsSettings[0].carProperties.carSounds.secondToHighPartRevSound - botsSettings[0].carProperties.carSounds.secondToStartFlames);
-        botScript.ExhaustNitroAtStart(false);
+        bot.ExhaustNitroAtStart(false);
 
         if(sound)
         {
@@ -929,7 +929,7 @@ public class LevelManager : Singleton<LevelManager>
             revEngineSound.StopSound();
         }
 
-        StartCoroutine(ExhaustNitroAtStartBot(botScript, sound));
+        StartCoroutine(ExhaustNitroAtStartBot(bot, sound));
     }
 
     private bool speedometerInitialized;
@@ -944,7 +944,7 @@ public class LevelManager : Singleton<LevelManager>
         {
             maxRPM += 1;
         }
-        speedometer.InitializeSpeedometer(maxRPM, (int)playerCarScript.MaxRPM, playerCarScript.space);
+        speedometer.InitializeSpeedometer(maxRPM, (int)playerCarScript.MaxRPM, playerCarScript.shiftWindow);
     }
 
     void LateUpdate()
@@ -1360,22 +1360,22 @@ public class LevelManager : Singleton<LevelManager>
     IEnumerator Count()
     {
         UserInputManager.onScreenTouch -= AccelerationButtonPressed;
-        inGameInterface.StartCOunting(true);
+        inGameInterface.StartCounting(true);
 
         float startTime = 0;
-        int nr = 0;
+        int beeps = 0;
 
         // One beep is played when each of the seconds 0, 1 and 2 is crossed (three beeps in
-        // total), then "Go" after 3 seconds; nr is capped at 3 so the last frames add no extra
+        // total), then "Go" after 3 seconds; beeps is capped at 3 so the last frames add no extra
         // beep.
         while (startTime < 3)
         {
             startTime += Time.deltaTime;
-            if (startTime > nr)
+            if (startTime > beeps)
             {
-                if (nr < 3)
+                if (beeps < 3)
                 {
-                    nr++;
+                    beeps++;
                     SoundLoader.AddFxSound(SoundNames.CountdownBeep);
                 }
             }
@@ -1406,7 +1406,7 @@ public class LevelManager : Singleton<LevelManager>
         }
 
         yield return new WaitForSeconds(1f);
-        inGameInterface.StartCOunting(false);
+        inGameInterface.StartCounting(false);
         
     }
 
@@ -1597,19 +1597,19 @@ public class LevelManager : Singleton<LevelManager>
 
     IEnumerator StartLoopSoundEngine()
     {
-        float vol1 = 0;
+        float volume = 0;
 
         // Fades the garage engine loop toward 0.7 and stops at 0.65, since the lerp approaches 0.7
         // but never reaches it.
-        while (vol1 < 0.65f)
+        while (volume < 0.65f)
         {
             if(!engineLoopSound.IsPlaying())
             {
                 engineLoopSound.SetVolume(0);
                 engineLoopSound.PlaySound();
             }
-            vol1 = Mathf.Lerp(engineLoopSound.GetVolume(), 0.7f, Time.deltaTime);
-            engineLoopSound.SetVolume(vol1);
+            volume = Mathf.Lerp(engineLoopSound.GetVolume(), 0.7f, Time.deltaTime);
+            engineLoopSound.SetVolume(volume);
             yield return null;
         }
     }
@@ -1689,7 +1689,7 @@ public class LevelManager : Singleton<LevelManager>
         return this.playerTime;
     }
 
-    public float GetBotTime(int val)
+    public float GetBotTime(int index)
     {
         // botTimeMultiplayer starts at -1, which marks "no time received from the other client";
         // any other value is returned for every index.
@@ -1703,8 +1703,8 @@ public class LevelManager : Singleton<LevelManager>
             // per-frame accumulation in CalculateTimes keeps adding to whatever value now sits at
             // each slot. With times {5.1, 4.8}, GetBotTime(0) returns 4.8 and leaves the array as
             // {4.8, 5.1}.
-            botTime = botTime.OrderBy(cond => cond).ToArray();
-            return botTime[val];
+            botTime = botTime.OrderBy(time => time).ToArray();
+            return botTime[index];
         }
         
     }

@@ -42,7 +42,7 @@ public class PlayerCar : GenericCar {
 	/// Allowed RPM below the optimum shift point: rows are tiers, columns are gears. With optimum
 	/// 6000 and value 1000, 5000–5499 rates Good and 5500–6000 Perfect.
 	/// </summary>
-	internal int[,] space = {
+	internal int[,] shiftWindow = {
 		{2000,1500,1300,1300, 1200,1000,800,600, 500,500,500},
 		{1500,1400,1200,1000, 800,650,500,500, 350,50,50},
 		{1300,1200,1000,800, 650,650,500,500, 350,50,50},
@@ -334,14 +334,14 @@ public class PlayerCar : GenericCar {
 		if (rpmNeedle) {
 			// Maps 0 to max RPM onto 0–210 degrees. The needle eases toward that angle; since
 			// Euler angles read back in 0–360, targets stay within that range.
-			float rpm = Mathf.Lerp (rpmNeedle.localEulerAngles.z, carEngine.EngineRPM * 210 / carEngine.MaxRPM, 5 * Time.deltaTime);
-			rpmNeedle.localEulerAngles = new Vector3 (0, 0, rpm);
+			float angle = Mathf.Lerp (rpmNeedle.localEulerAngles.z, carEngine.EngineRPM * 210 / carEngine.MaxRPM, 5 * Time.deltaTime);
+			rpmNeedle.localEulerAngles = new Vector3 (0, 0, angle);
 		}
 		if (speedNeedle) {
 			// Maps 0–240 km/h onto 0–180 degrees with no clamp, so faster speeds turn past the
 			// scale.
-			float rpm = 180*carEngine.VelocityKmh/240;
-			speedNeedle.localEulerAngles = new Vector3 (0, 0, rpm);
+			float angle = 180*carEngine.VelocityKmh/240;
+			speedNeedle.localEulerAngles = new Vector3 (0, 0, angle);
 		}
 		if (digitalSpeedText != null) {
 			digitalSpeedText.text = VelocityKMH.ToString();
@@ -375,19 +375,19 @@ public class PlayerCar : GenericCar {
 			turboLoopSound.PlaySound();
 
 		}
-		float rmpPerecent = carEngine.EngineRPM / carEngine.MaxRPM;
+		float rpmPercent = carEngine.EngineRPM / carEngine.MaxRPM;
 		// The low loop fades as RPM rises and goes silent from 3500 RPM; e.g. at 1750 RPM with
 		// minVolumeLow 0.6 its volume is 0.3.
 		engineLowLoopSound.SetVolume(Mathf.Clamp01(minVolumeLow * (1-(carEngine.EngineRPM/3500f)) ));
-		engineLowLoopSound.SetPitch((0.5f + maxPitchLow * rmpPerecent));
+		engineLowLoopSound.SetPitch((0.5f + maxPitchLow * rpmPercent));
 		// The high loop grows with throttle and RPM; at full throttle and max RPM it reaches 1.2 ×
 		// minVolumeHigh before the clamp to 1.
-		engineHighLoopSound.SetVolume(Mathf.Clamp01(accelerationPercent * minVolumeHigh * rmpPerecent + minVolumeHigh*0.2f*rmpPerecent));
-		engineHighLoopSound.SetPitch((0.5f + maxPitchHigh * rmpPerecent));
+		engineHighLoopSound.SetVolume(Mathf.Clamp01(accelerationPercent * minVolumeHigh * rpmPercent + minVolumeHigh*0.2f*rpmPercent));
+		engineHighLoopSound.SetPitch((0.5f + maxPitchHigh * rpmPercent));
 
 		if (turboInstalled) {
-			turboLoopSound.SetVolume(Mathf.Clamp01(accelerationPercent * minVolumeHigh * rmpPerecent + minVolumeHigh*0.2f*rmpPerecent));
-			turboLoopSound.SetPitch((0.5f + maxPitchHigh * rmpPerecent));
+			turboLoopSound.SetVolume(Mathf.Clamp01(accelerationPercent * minVolumeHigh * rpmPercent + minVolumeHigh*0.2f*rpmPercent));
+			turboLoopSound.SetPitch((0.5f + maxPitchHigh * rpmPercent));
 		}
 
 		// The start sound fades out gradually once loops begin.
@@ -480,7 +480,7 @@ public class PlayerCar : GenericCar {
     /// Online, the gear-change RPC goes out even when the engine rejects the shift. gearWasChanged
     /// is cleared either way, so automatic mode waits for the engine's event.
     /// </summary>
-    public void ShiftGear(int nr, bool manual = false)
+    public void ShiftGear(int shiftDirection, bool manual = false)
     {
 		if (PhotonNetwork.connected)
 		{
@@ -488,7 +488,7 @@ public class PlayerCar : GenericCar {
 			view.RPC("ChangeGear", PhotonTargets.Others);
 		}
 
-		if (carEngine.ShiftGear(nr, manual))
+		if (carEngine.ShiftGear(shiftDirection, manual))
         {
 			ikDriverScript.shift = true;
 			if (turboInstalled) {
@@ -522,18 +522,18 @@ public class PlayerCar : GenericCar {
 		int line = 0;
 		if (	 GameStatus.TutorialWasSeen(TutorialTypes.TutorialAccPedalPopup)) {
 			line = GameStatus.CurrentTier;
-			if (line >= space.GetLength (0)) {
-				line = space.GetLength (0) - 1;
+			if (line >= shiftWindow.GetLength (0)) {
+				line = shiftWindow.GetLength (0) - 1;
 			}
 		}
 
 		if (carEngine.EngineRPM > carEngine.OptimumGearShift [carEngine.GearNumber]) {
 			SoundLoader.AddFxSound(gearShiftLate);
 			return ShiftPerformance.Late;
-		} else if (carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - space [line, carEngine.GearNumber]) {
+		} else if (carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - shiftWindow [line, carEngine.GearNumber]) {
 			SoundLoader.AddFxSound(gearShiftLate);
 			return ShiftPerformance.Early;
-		} else if (carEngine.EngineRPM >= carEngine.OptimumGearShift [carEngine.GearNumber] - space [line, carEngine.GearNumber] && carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - space [line, carEngine.GearNumber] / 2) {
+		} else if (carEngine.EngineRPM >= carEngine.OptimumGearShift [carEngine.GearNumber] - shiftWindow [line, carEngine.GearNumber] && carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - shiftWindow [line, carEngine.GearNumber] / 2) {
 			SoundLoader.AddFxSound(gearShiftPerfect);
 			return ShiftPerformance.Good;
 		} else {
@@ -549,16 +549,16 @@ public class PlayerCar : GenericCar {
 		int line = 0;
 		if (GameStatus.TutorialWasSeen(TutorialTypes.TutorialAccPedalPopup)) {
 			line = GameStatus.CurrentTier;
-			if (line >= space.GetLength (0)) {
-				line = space.GetLength (0) - 1;
+			if (line >= shiftWindow.GetLength (0)) {
+				line = shiftWindow.GetLength (0) - 1;
 			}
 		}
 
 		if (carEngine.EngineRPM > carEngine.OptimumGearShift [0]) {
 			return ShiftPerformance.Late;
-		} else if (carEngine.EngineRPM < carEngine.OptimumGearShift [0] - space [line,0]) {
+		} else if (carEngine.EngineRPM < carEngine.OptimumGearShift [0] - shiftWindow [line,0]) {
 			return ShiftPerformance.Early;
-		} else if (carEngine.EngineRPM >= carEngine.OptimumGearShift [0] - space [line,0] && carEngine.EngineRPM < carEngine.OptimumGearShift [0] - space [line,0] / 2) {
+		} else if (carEngine.EngineRPM >= carEngine.OptimumGearShift [0] - shiftWindow [line,0] && carEngine.EngineRPM < carEngine.OptimumGearShift [0] - shiftWindow [line,0] / 2) {
 			return ShiftPerformance.Good;
 		} else {
 			return ShiftPerformance.Perfect;
@@ -569,8 +569,8 @@ public class PlayerCar : GenericCar {
 		int line = 0;
 		if (GameStatus.TutorialWasSeen(TutorialTypes.TutorialAccPedalPopup)) {
 			line = GameStatus.CurrentTier;
-			if (line >= space.GetLength (0)) {
-				line = space.GetLength (0) - 1;
+			if (line >= shiftWindow.GetLength (0)) {
+				line = shiftWindow.GetLength (0) - 1;
 			}
 		}
 
@@ -578,9 +578,9 @@ public class PlayerCar : GenericCar {
 		// of the window, so Perfect is narrower.
 		if (carEngine.EngineRPM > carEngine.OptimumGearShift [carEngine.GearNumber]-100) {
 			return ShiftPerformance.Late;
-		} else if (carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - space [line, carEngine.GearNumber]) {
+		} else if (carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - shiftWindow [line, carEngine.GearNumber]) {
 			return ShiftPerformance.Early;
-		} else if (carEngine.EngineRPM >= carEngine.OptimumGearShift [carEngine.GearNumber] - space [line, carEngine.GearNumber] && carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - space [line, carEngine.GearNumber] / 5f) {
+		} else if (carEngine.EngineRPM >= carEngine.OptimumGearShift [carEngine.GearNumber] - shiftWindow [line, carEngine.GearNumber] && carEngine.EngineRPM < carEngine.OptimumGearShift [carEngine.GearNumber] - shiftWindow [line, carEngine.GearNumber] / 5f) {
 			return ShiftPerformance.Good;
 		} else {
 			return ShiftPerformance.Perfect;

@@ -30,15 +30,15 @@ public class Speedometer : MonoBehaviour {
 	/// </summary>
 	private float minRotation = -90;
 	private float maxRotation = -270;
-	private float angleValue;
+	private float degreesPerRPM;
 	private float maxFillAmount = 1;
-	private float fillValue;
+	private float fillPerRPM;
 	private int maxRPM;
-	private bool change = false;
+	private bool inShiftWindow = false;
 	/// <summary>
 	/// Shift window width per tier row and gear column, in RPM.
 	/// </summary>
-	private int[,] space;
+	private int[,] shiftWindow;
 
 	public Color32 earlyColor;
 	public Color32 goodColor;
@@ -49,7 +49,7 @@ public class Speedometer : MonoBehaviour {
     private float oldAngle = 0;
 	private float engineRPM;
 
-	private string[] gearSufix = {"", "st","nd","rd","th","th","th","th","th","th","th"};
+	private string[] gearSuffix = {"", "st","nd","rd","th","th","th","th","th","th","th"};
 
     public GameStatusTracker GameStatus {
         get {
@@ -65,11 +65,11 @@ public class Speedometer : MonoBehaviour {
     /// Builds one numbered line per thousand RPM (nrOfLines + 1 of them), each with small lines
     /// after it, and sets the per-RPM angle and fill step.
     /// </summary>
-    public void InitializeSpeedometer(int nrOfLines, int maxRPM, int[,] space){
-		this.space = space;
+    public void InitializeSpeedometer(int nrOfLines, int maxRPM, int[,] shiftWindow){
+		this.shiftWindow = shiftWindow;
 		// Degrees per RPM; e.g. 8 lines give -180 / 8000 = -0.0225.
-		angleValue = (maxRotation - minRotation) / (nrOfLines * 1000);
-		fillValue = maxFillAmount / (nrOfLines * 1000);
+		degreesPerRPM = (maxRotation - minRotation) / (nrOfLines * 1000);
+		fillPerRPM = maxFillAmount / (nrOfLines * 1000);
 		float partition = (maxRotation - minRotation) / nrOfLines;
 		this.maxRPM = maxRPM;
 
@@ -108,7 +108,7 @@ public class Speedometer : MonoBehaviour {
 
 		engineRPM = RPM;
 
-		float angle = minRotation + RPM * angleValue;
+		float angle = minRotation + RPM * degreesPerRPM;
 
 		// Eases towards the target angle to smooth the needle, so its speed depends on the frame
 		// rate.
@@ -135,27 +135,27 @@ public class Speedometer : MonoBehaviour {
 	/// Late above the shift RPM, early below the window, good in its lower half, perfect in its
 	/// upper half.
 	/// </summary>
-	private void ColorSpeedText(int gear, int RPM){
+	private void ColorSpeedText(int gear, int shiftRPM){
         
-        int index = 0;
+        int tierRow = 0;
 
         if (GameStatus.TutorialWasSeen(TutorialTypes.TutorialAccPedalPopup)) {
             // Until the pedal tutorial is seen, tier row 0 is used; higher tiers are capped at the
             // last row.
-            index = GameStatus.CurrentTier;
+            tierRow = GameStatus.CurrentTier;
 
-            if (index >= space.GetLength(0)) {
-                index = space.GetLength(0) - 1;
+            if (tierRow >= shiftWindow.GetLength(0)) {
+                tierRow = shiftWindow.GetLength(0) - 1;
             }
         }
 
-        if (engineRPM > RPM) {
+        if (engineRPM > shiftRPM) {
 			speedText.color = lateColor;
             InGameInterface.TriggerChangePadelColorEvent(ShiftPerformance.Late);
-		} else if (engineRPM < RPM - space[index, gear]) {
+		} else if (engineRPM < shiftRPM - shiftWindow[tierRow, gear]) {
 			speedText.color = earlyColor;
             InGameInterface.TriggerChangePadelColorEvent(ShiftPerformance.Early);
-		} else if (engineRPM >= RPM - space[index, gear] && engineRPM < RPM - space[index, gear] / 2) {
+		} else if (engineRPM >= shiftRPM - shiftWindow[tierRow, gear] && engineRPM < shiftRPM - shiftWindow[tierRow, gear] / 2) {
 			speedText.color = goodColor;
             InGameInterface.TriggerChangePadelColorEvent(ShiftPerformance.Good);
 		} else {
@@ -170,15 +170,15 @@ public class Speedometer : MonoBehaviour {
 	/// Called every frame with the shift RPM for this gear; updates the band fills, background and
 	/// text colour.
 	/// </summary>
-	public void SetOptimumRPM(int gear, int RPM){
+	public void SetOptimumRPM(int gear, int shiftRPM){
 
-        int index = 0;
+        int tierRow = 0;
 
         if (GameStatus.TutorialWasSeen(TutorialTypes.TutorialAccPedalPopup)) {
-            index = GameStatus.CurrentTier;
+            tierRow = GameStatus.CurrentTier;
 
-            if (index >= space.GetLength(0)) {
-                index = space.GetLength(0) - 1;
+            if (tierRow >= shiftWindow.GetLength(0)) {
+                tierRow = shiftWindow.GetLength(0) - 1;
             }
         }
 
@@ -188,35 +188,35 @@ public class Speedometer : MonoBehaviour {
 
 		// Inside the window, good is true in its lower half and false in its upper half, the
 		// reverse of what the name suggests.
-		if(engineRPM > RPM - space[index, gear] && engineRPM < RPM){
-			change = true;
-			if (engineRPM > RPM - space[index, gear] / 2) {
+		if(engineRPM > shiftRPM - shiftWindow[tierRow, gear] && engineRPM < shiftRPM){
+			inShiftWindow = true;
+			if (engineRPM > shiftRPM - shiftWindow[tierRow, gear] / 2) {
 				good = false;
 			} else {
 
 				good = true;
 			}
 		} else {
-			change = false;
+			inShiftWindow = false;
 		}
 
-		if (RPM != 0) {
+		if (shiftRPM != 0) {
 			// Fills run from the top down, so each band starts at its RPM; e.g. with 8000 scale
 			// and RPM 6000, red fill is 0.25.
-			blue.fillAmount = 1 - (RPM - space[index, gear])* fillValue;
-			green.fillAmount = 1 - (RPM - space[index, gear] / 2) * fillValue;
-			red.fillAmount = 1 - RPM * fillValue;
+			blue.fillAmount = 1 - (shiftRPM - shiftWindow[tierRow, gear])* fillPerRPM;
+			green.fillAmount = 1 - (shiftRPM - shiftWindow[tierRow, gear] / 2) * fillPerRPM;
+			red.fillAmount = 1 - shiftRPM * fillPerRPM;
 		} else {
 			// An RPM of 0 means no shift point: blue and green are hidden, red starts at maxRPM,
 			// and the text is then scored against maxRPM.
-			RPM = maxRPM;
-			red.fillAmount = 1 - RPM * fillValue;
+			shiftRPM = maxRPM;
+			red.fillAmount = 1 - shiftRPM * fillPerRPM;
 			green.fillAmount = 0;
 			blue.fillAmount = 0;
 		}
 
 		ChangeTexture ();
-		ColorSpeedText (gear, RPM);
+		ColorSpeedText (gear, shiftRPM);
 	}
 
 	private void ChangeTexture(){
@@ -225,7 +225,7 @@ public class Speedometer : MonoBehaviour {
             return;
         }
 
-		if(change){
+		if(inShiftWindow){
 
 			if(good){
 				if(black.sprite != blueBg){
@@ -249,7 +249,7 @@ public class Speedometer : MonoBehaviour {
 
 	public void SetNumberOfGear(int value){
 		// Gear indexes the suffix table, so only 0 to 10 are valid; e.g. 2 shows "2nd".
-		gearNumberText.text = value.ToString() + gearSufix[value];
+		gearNumberText.text = value.ToString() + gearSuffix[value];
 	}
 
     /// <summary>
