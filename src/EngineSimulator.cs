@@ -26,7 +26,7 @@ public class EngineSimulator
         CarEngine simEngine = new CarEngine(properties);
         simEngine.ApplyUpgrades(upgrades, fineTuning);
         // gears[0] is used as the start RPM and idle RPM.
-        float startRPM = (float)properties.gears[0];
+        float startRPM = properties.gears[0];
         simEngine.AccelerationPercent = startRPM / simEngine.MaxRPM;
         simEngine.SetIdleRPM(properties.gears[0]);
 

@@ -24,7 +24,7 @@ public class HUDFPS : MonoBehaviour
         ++frames;
 
         // Interval ended - update GUI text and start new interval
-        if ((double)timeleft <= 0.0)
+        if (timeleft <= 0.0)
         {
             // display two fractional digits (f2 format)
             float fps = accum / frames;

@@ -469,7 +469,7 @@ public class LevelCompletePopup : GenericPopup
 		{
 			if(GameStatus.TimeRecord12Mile == 0 || GameStatus.TimeRecord12Mile > newTime)
 			{
-				GameStatus.TimeRecord12Mile = (float)newTime;
+				GameStatus.TimeRecord12Mile = newTime;
 				
 				Singleton<GameManager>.Instance.LeaderboardManager.SubmitScore((long.Parse(timeString.Replace(".",string.Empty))), "LEADERBOARD_ID_HALF_MILE");
 			}

@@ -101,18 +101,18 @@ public class PlayerCar : GenericCar {
 
 		// Base setup must run before the driver, cameras and sounds, which need its objects.
 		base.InitializeCar (settings,carUpgrade,fineTuning,upgradeVisual);
-		GameObject driverPlayer = Instantiate (Resources.Load<GameObject> ("CarParts/Driver")) as GameObject;
+		GameObject driverPlayer = Instantiate (Resources.Load<GameObject> ("CarParts/Driver"));
 		driverPlayer.transform.SetParent (settings.driverPosition,false);
 		driverPlayer.transform.localPosition = Vector3.zero;
 		ikDriverScript = driverPlayer.transform.GetChild(0).GetComponent<IKDriver> ();
 		ikDriverScript.SetupPoints (settings.wheelPositionsForDriver);
 
-		interiorCamera = (Instantiate (Resources.Load<GameObject> ("Cameras/CameraHolderInterior")) as GameObject).transform.GetChild(0).gameObject;
+		interiorCamera = Instantiate (Resources.Load<GameObject> ("Cameras/CameraHolderInterior")).transform.GetChild(0).gameObject;
 		interiorCamera.transform.parent.SetParent (settings.interiorCameraHolder,false);
 		interiorCamera.GetComponent<Camera> ().fieldOfView = settings.fov;
 
 		if (Singleton<GameManager> .Instance.SettingsManager.Mirror) {
-			GameObject rearCam = Instantiate (Resources.Load<GameObject> ("Cameras/MirrorCamera")) as GameObject;
+			GameObject rearCam = Instantiate (Resources.Load<GameObject> ("Cameras/MirrorCamera"));
 			rearCam.transform.SetParent (settings.mirrorCameraHolder, false);
 		}
 
