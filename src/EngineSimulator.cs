@@ -105,9 +105,7 @@ public class EngineSimulator
     /// </summary>
     public static float TuneBot(CarProperties properties, float targetTime)
     {
-        float currentTime = SimulateEngine(properties, new List<UpgradeMechanic>(), new FineTuning()).distanceTimes[0];
-
-        return currentTime;
+        return SimulateEngine(properties, new List<UpgradeMechanic>(), new FineTuning()).distanceTimes[0];
     }
 }
 

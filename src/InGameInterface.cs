@@ -555,8 +555,7 @@ public class InGameInterface : GenericInterfaceController
             TimeSpan t = TimeSpan.FromSeconds(time);
             // Shows seconds and milliseconds only, so whole minutes drop out: 75.5 seconds reads
             // 15:500.
-            string answer = string.Format("{0:D2}:{1:D3}", t.Seconds, t.Milliseconds);
-            playerTime.text = answer;
+            playerTime.text = string.Format("{0:D2}:{1:D3}", t.Seconds, t.Milliseconds);
         }
         else
         {
@@ -566,8 +565,7 @@ public class InGameInterface : GenericInterfaceController
             if(playerTimeLeft >= 0)
             {
                 TimeSpan t = TimeSpan.FromSeconds(playerTimeLeft);
-                string answer = string.Format("{0:D2}:{1:D3}", t.Seconds, t.Milliseconds);
-                targetTimeText.text = answer;
+                targetTimeText.text = string.Format("{0:D2}:{1:D3}", t.Seconds, t.Milliseconds);
             }
             else
             {

@@ -249,8 +249,7 @@ public class LevelCompletePopup : GenericPopup
 			blueprintImageBG.color = bgColor.First (entry => entry.type == selectedCarForType.Type).color;
 			
 			//set the image (blueprint) of a car, the image is loaded by car name
-			Sprite newBluprintImageSprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + GameStatus.carWillReceiveBlueprint));
-			blueprintImage.sprite = newBluprintImageSprite;
+			blueprintImage.sprite = Instantiate(Resources.Load<Sprite>("CarBlueprints/" + GameStatus.carWillReceiveBlueprint));
 			
 			//set the cash prize (totalBlueprintsValue is a new value, with title 'x + "value"')
 			blueprintPrizeText.text = "x" + totalBlueprintsValue;
