@@ -21,7 +21,7 @@ public class Bot : GenericCar {
 			for(int i = 0; i < GameManager.Instance.GameStatus.NumberOfUpgradesTypes; i++) {
 				// Index 4 is the part that ApplyUpgrades reads for nitro; mirror challenge bots
 				// always get it at level 3.
-				if(i == 4) {
+				if(i == (int)UpgradeType.Nitro) {
 					carUpgrade[i].UpgradeNumber = 3;
 				}
 			}

@@ -12,11 +12,11 @@ public class CameraManager : MonoBehaviour {
         // Slot indices must match the LevelCameras values cast to int; slot 2 is the finish camera
         // and stays null when none is given.
         allCameras = new GenericCameraScript[3];
-        allCameras[0] = interiorCamera.GetComponent<GenericCameraScript>();
-        allCameras[1] = exteriorCamera.GetComponent<GenericCameraScript>();
+        allCameras[(int)LevelCameras.Interior] = interiorCamera.GetComponent<GenericCameraScript>();
+        allCameras[(int)LevelCameras.Exterior] = exteriorCamera.GetComponent<GenericCameraScript>();
         if (finishCamera)
         {
-            allCameras[2] = finishCamera.GetComponent<GenericCameraScript>();
+            allCameras[(int)LevelCameras.Finish] = finishCamera.GetComponent<GenericCameraScript>();
         }
 
         // Chosen before initialization; a default pointing at an empty slot leaves activeCamera
@@ -27,7 +27,7 @@ public class CameraManager : MonoBehaviour {
 			{
 				allCameras[i].InitializeCamera(settings, qualityLevel);
 				// The finish camera starts disabled until a switch turns it on.
-				if (i == 2)
+				if (i == (int)LevelCameras.Finish)
 					allCameras[i].EnableCamera(false);
 			}
         }

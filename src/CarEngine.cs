@@ -132,22 +132,22 @@ public class CarEngine {
 	}
 
 	public void ApplyUpgrades(List<UpgradeMechanic> upgrade, FineTuning fineTuning) {
-		if(upgrade[4].UpgradeNumber != 0) {
+		if(upgrade[(int)UpgradeType.Nitro].UpgradeNumber != 0) {
 			// Nitro is set from base torque before engine upgrades raise it; level 2 at 10 % per
 			// level gives 40 % of base torque.
-			nitroPower = maxTorque * (20 + upgrade[4].UpgradeNumber * nitroUpgradePercent) / 100;
+			nitroPower = maxTorque * (20 + upgrade[(int)UpgradeType.Nitro].UpgradeNumber * nitroUpgradePercent) / 100;
 		}
 		maxTorque = maxTorque
-			+ maxTorque * upgrade[0].UpgradeNumber * engineUpgradePercent / 100
-			+ maxTorque * upgrade[3].UpgradeNumber * turboUpgradePercent / 100
-			+ maxTorque * upgrade[6].UpgradeNumber * exhaustUpgradePercent / 100;
+			+ maxTorque * upgrade[(int)UpgradeType.Engine].UpgradeNumber * engineUpgradePercent / 100
+			+ maxTorque * upgrade[(int)UpgradeType.Turbo].UpgradeNumber * turboUpgradePercent / 100
+			+ maxTorque * upgrade[(int)UpgradeType.Exhaust].UpgradeNumber * exhaustUpgradePercent / 100;
 		mass = mass
-			- mass * upgrade[5].UpgradeNumber * bodyUpgradePercent / 100
-			- mass * upgrade[1].UpgradeNumber * transmissionUpgradePercent / 100;
+			- mass * upgrade[(int)UpgradeType.Body].UpgradeNumber * bodyUpgradePercent / 100
+			- mass * upgrade[(int)UpgradeType.Transmission].UpgradeNumber * transmissionUpgradePercent / 100;
 		// Divided by 10, not 100, so each transmission level cuts shift time ten times more than
 		// it cuts mass.
-		shiftTime = shiftTime - shiftTime * upgrade[1].UpgradeNumber * transmissionUpgradePercent / 10;
-		frictionCoefficient = frictionCoefficient + frictionCoefficient * upgrade[2].UpgradeNumber * tireUpgradePercent / 100;
+		shiftTime = shiftTime - shiftTime * upgrade[(int)UpgradeType.Transmission].UpgradeNumber * transmissionUpgradePercent / 10;
+		frictionCoefficient = frictionCoefficient + frictionCoefficient * upgrade[(int)UpgradeType.Tire].UpgradeNumber * tireUpgradePercent / 100;
 
 		finalDriveRatio = finalDriveRatio * fineTuning.gearboxTuning;
 		nitroTime = 0.5f + fineTuning.nitroTuning;

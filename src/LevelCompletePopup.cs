@@ -126,7 +126,7 @@ public class LevelCompletePopup : GenericPopup
 
 		// A Metric value of 0 uses km/h and the 0-100 label. Any other value uses mph and the 0-60
 		// label.
-		if(Singleton<GameManager>.Instance.SettingsManager.Metric == 0)//SPEED STATS
+		if(Singleton<GameManager>.Instance.SettingsManager.Metric == Metrics.Metric)//SPEED STATS
 		{
 			//setting the value of speed stats, if its km/s or mil/s - just text
 			currentStats.speedTimeText.text = "0-100 " + TextLoaderManager.GetText(TextIds.Time.ToString());

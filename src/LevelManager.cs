@@ -748,7 +748,7 @@ public class LevelManager : Singleton<LevelManager>
 
         // Index 4 of the player's upgrade list is the one checked for nitro. With no such upgrade
         // the nitro button is hidden, except in the mirror challenge.
-        if (GameStatus.GetMyCarUpgrades(selectedCar, true)[4].UpgradeNumber <= 0 && GameStatus.lastRaceType != RaceTypes.MirrorChallenge)
+        if (GameStatus.GetMyCarUpgrades(selectedCar, true)[(int)UpgradeType.Nitro].UpgradeNumber <= 0 && GameStatus.lastRaceType != RaceTypes.MirrorChallenge)
         {
             inGameInterface.DisableNitroButton();
         }
