@@ -243,8 +243,8 @@ public class LevelCompletePopup : GenericPopup
 			
 			//set specific background color for the prize
 			allcars = GameStatus.CarInfo;
-			// First throws if no XML car matches carWillReceiveBlueprint, and the lookup at line
-			// 234 throws if bgColor has no entry for that car's type.
+			// First throws if no XML car matches carWillReceiveBlueprint, and the lookup on the
+			// next line throws if bgColor has no entry for that car's type.
 			selectedCarForType = allcars.First (car => car.CarName == GameStatus.carWillReceiveBlueprint);//aka single car title || get the carName from "GameStatus" "carWillReceiveBlueprint"
 			blueprintImageBG.color = bgColor.First (entry => entry.type == selectedCarForType.Type).color;
 			
@@ -271,7 +271,7 @@ public class LevelCompletePopup : GenericPopup
 				levelPrize.text = GameStatus.levelPrize.ToString("N0");
 			else {
 				
-				// The level prize is zeroed in GameStatus so that line 264 adds nothing to the
+				// The level prize is zeroed in GameStatus so that the sum below adds nothing to the
 				// total when the player loses.
 				GameStatus.levelPrize = 0;											
 				levelPrize.text = GameStatus.levelPrize.ToString("N0");
