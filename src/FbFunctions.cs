@@ -37,7 +37,7 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
     UnityEngine.Events.UnityAction<List<FbUser>> CompleteMethodUserFriendsInfo;
     UnityEngine.Events.UnityAction<bool, string> CompleteMethodSubmitScore;
 
-    #region Load All Records Timer
+    #region Errors
 
     private void ErrorOccured(string message)
     {
@@ -294,7 +294,7 @@ public class FbFunctions : MonoBehaviour, ICustomFacebook
 
             // Fills the shared userInfo and hands it to the caller's CompleteMethodUserInfo.
             userInfo.name = dict["name"].ToString();
-            userInfo.id = dict["id"].ToString(); ;
+            userInfo.id = dict["id"].ToString();
             if (CompleteMethodUserInfo != null)
                 CompleteMethodUserInfo(userInfo);
         }

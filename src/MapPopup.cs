@@ -699,7 +699,7 @@ public class MapPopup : GenericPopup
 
         // Throws if no car in the catalog has this tier.
         CarsXMLColumns botCar = allCars[UnityEngine.Random.Range(0, allCars.Count())];
-		GameStatus.botName = new List<string>(); ;
+		GameStatus.botName = new List<string>();
 		GameStatus.botName.Add(botCar.CarName);
 
 		// Random.Range with ints excludes the upper bound, so 6 to 9 upgrades are removed; the
@@ -762,7 +762,7 @@ public class MapPopup : GenericPopup
 
         CarsXMLColumns botCar = allCars[UnityEngine.Random.Range(0, allCars.Count())];
 		
-		GameStatus.botName = new List<string>(); ;
+		GameStatus.botName = new List<string>();
 		GameStatus.botName.Add(botCar.CarName);
 
 		// Player and bot drive the same car, which makes this race a mirror.
