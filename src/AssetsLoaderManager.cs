@@ -190,7 +190,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
 		
 			if(parent){
 				currentPopup = Instantiate(Resources.Load ("Popups/" + popupName)) as GameObject;
-				currentPopup.name = popupName.ToString();
+				currentPopup.name = popupName;
 				currentPopup.transform.SetParent(PopupCanvas, false);
 				currentPopup.GetComponent<Animator>().enabled = false;
 				// Spawned off-screen at y 1000 with its Animator and input disabled; the popup's
@@ -245,7 +245,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
                 currentPopup.GetComponent<Animator>().enabled = false;
                 currentPopup.transform.localPosition = new Vector3(0, 1000, 0);
                 currentPopup.transform.localRotation = Quaternion.identity;
-                currentPopup.name = popupName.ToString();
+                currentPopup.name = popupName;
                 currentPopup.GetComponent<CanvasGroup>().interactable = false;
             }
             TriggerPopupWasOpenedEvent(currentPopup.name);
@@ -266,7 +266,7 @@ public class AssetsLoaderManager : Singleton<AssetsLoaderManager> {
         try
         {
             currentPopup = Instantiate(Resources.Load("Popups/" + popupName)) as GameObject;
-            currentPopup.name = popupName.ToString();
+            currentPopup.name = popupName;
             currentPopup.transform.SetParent(PopupCanvas, false);
             currentPopup.GetComponent<Animator>().enabled = false;
             currentPopup.transform.localPosition = new Vector3(0, 1000, 0);

@@ -136,8 +136,8 @@ public class BoxClickedPopup : GenericPopup
 				unavailableToOpenBoxText.gameObject.SetActive (true);
 			}
 		
-			openCostText.text = (Converter.ConvertMinutesToCoins((Single)openTime.TotalMinutes).ToString ("N0"));
-			priceInCoins = Converter.ConvertMinutesToCoins((Single)openTime.TotalMinutes);
+			openCostText.text = (Converter.ConvertMinutesToCoins((float)openTime.TotalMinutes).ToString ("N0"));
+			priceInCoins = Converter.ConvertMinutesToCoins((float)openTime.TotalMinutes);
 		}
 		else if(currentPopupSkin.state == SlotState.InProgress)
 		{
@@ -179,7 +179,7 @@ public class BoxClickedPopup : GenericPopup
 	{
 		timeText.text = boxTimeManager.GetRemainingTime();
 
-		int priceInCoinsCalculated = (Converter.ConvertMinutesToCoins((Single)boxTimeManager.GetRemainingMinutes()));
+		int priceInCoinsCalculated = (Converter.ConvertMinutesToCoins((float)boxTimeManager.GetRemainingMinutes()));
 
 		// The price never drops below 1 coin, even when little or no time remains.
 		if (priceInCoinsCalculated < 1) 

@@ -117,7 +117,7 @@ public static class GeneralFunctions {
 
         // Each side subtracts 2 * radius until the index falls inside one. With radius 1, index 3
         // ends on the second side at (1, 0).
-        for (int i = radius * 2; 1 == 1;) {
+        for (int i = radius * 2; ;) {
             if (index < i) {
                 newMatrixElement.X += index;
                 break;
