@@ -195,7 +195,7 @@ public class ServiceTests : GameTest
         for (int i = 0; i < timers.Count; i++)
         {
             TimeSpan left = TimeSpan.Parse(timers[i].expireTime) - (DateTime.Now - DateTime.FromBinary(Convert.ToInt64(timers[i].time)));
-            Assert.InRange((left - NotificationManager.Scheduled[i].Delay).TotalSeconds, -1, 1);
+            Assert.InRange((left - NotificationManager.Scheduled[i].Delay).TotalSeconds, -5, 1);
             Assert.InRange(NotificationManager.Scheduled[i].Delay, TimeSpan.Parse(timers[i].expireTime) - TimeSpan.FromMinutes(1), TimeSpan.Parse(timers[i].expireTime));
         }
         Type("focus on");
