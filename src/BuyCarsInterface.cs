@@ -79,7 +79,7 @@ public class BuyCarsInterface : GenericInterfaceController
 	/// The list is taken directly from GameStatus.CarInfo, so filtering must go through
 	/// GetSelectedTierCars and never change this list in place.
 	/// </summary>
-	private List<CarsXMLColumns> allcars;
+	private List<CarsXMLColumns> allCars;
 	private List<int> tiers;
 	private List<CarsXMLColumns> selectedTierCars;
 	/// <summary>
@@ -103,7 +103,7 @@ public class BuyCarsInterface : GenericInterfaceController
     private int currentCar;
     private int val;
     private ScrollRect scrollRect;
-    private float carsButtonHolderDimmension;
+    private float carsButtonHolderWidth;
     /// <summary>
     /// Set only when a tier change is accepted, so a tier tap that opens the subscription popup
     /// leaves the highlighted tier button unchanged.
@@ -123,8 +123,8 @@ public class BuyCarsInterface : GenericInterfaceController
 
         base.Start();
 
-        allcars = GameStatus.CarInfo;
-		// Needs allcars to be assigned first, because GetDistinctTiers reads it.
+        allCars = GameStatus.CarInfo;
+		// Needs allCars to be assigned first, because GetDistinctTiers reads it.
 		tiers = GetDistinctTiers();   
 		carsButtonHolder = carButton.transform.parent;
         scrollRect = carsButtonHolder.transform.parent.GetComponent<ScrollRect>();
@@ -420,7 +420,7 @@ public class BuyCarsInterface : GenericInterfaceController
 	{
 		// The car name is the part after the first underscore in "TopCar_<name>". A car name that
 		// itself contains '_' would be cut short, and First would then throw.
-		selectedCar = allcars.First(cond => cond.CarName == name.Split('_')[1]);
+		selectedCar = allCars.First(cond => cond.CarName == name.Split('_')[1]);
    	    currentCar = selectedTierCars.IndexOf(selectedCar);
 
 		DealerCar dealerCar = GameStatus.GetDealerCar(selectedCar.CarName);
@@ -444,8 +444,8 @@ public class BuyCarsInterface : GenericInterfaceController
 
 		// The content width is set to hold every button plus the gaps between them. For example, 3
 		// buttons 200 wide with spacing 20 give 3*200 + 2*20 = 640.
-		carsButtonHolderDimmension = carButtonWidth * selectedTierCars.Count + horizontalLayoutSpacing * (selectedTierCars.Count - 1);
-		carsButtonHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(carsButtonHolderDimmension, carsButtonHolder.GetComponent<RectTransform>().sizeDelta.y);
+		carsButtonHolderWidth = carButtonWidth * selectedTierCars.Count + horizontalLayoutSpacing * (selectedTierCars.Count - 1);
+		carsButtonHolder.GetComponent<RectTransform>().sizeDelta = new Vector2(carsButtonHolderWidth, carsButtonHolder.GetComponent<RectTransform>().sizeDelta.y);
 
 		carListObj = new List<GameObject>();
 		// Destroy only takes effect at the end of the frame, so the child count stays stable
@@ -710,20 +710,20 @@ public class BuyCarsInterface : GenericInterfaceController
 	{
 		List<int> toReturn = new List<int>();
 
-		for (int i = 0; i < allcars.Count; i++)
+		for (int i = 0; i < allCars.Count; i++)
 		{
-			if (!toReturn.Contains(allcars[i].Tier))
+			if (!toReturn.Contains(allCars[i].Tier))
 			{
                 if (!GameStatus.showSubscription)
                 {
-                    if (allcars[i].Tier != 99)
+                    if (allCars[i].Tier != 99)
                     {
-                        toReturn.Add(allcars[i].Tier);
+                        toReturn.Add(allCars[i].Tier);
                     }
                 }
                 else
                 {
-                    toReturn.Add(allcars[i].Tier);
+                    toReturn.Add(allCars[i].Tier);
                 }
 			}
 		}
@@ -737,7 +737,7 @@ public class BuyCarsInterface : GenericInterfaceController
 	/// </summary>
 	private List<CarsXMLColumns> GetSelectedTierCars(int tier)
 	{
-		List<CarsXMLColumns> tierCars = allcars.Where(cond => cond.Tier == tier).ToList();
+		List<CarsXMLColumns> tierCars = allCars.Where(cond => cond.Tier == tier).ToList();
 		List<CarsXMLColumns> notOwnedCars = new List<CarsXMLColumns>();
 
 		for (int i = 0; i < tierCars.Count; i++)

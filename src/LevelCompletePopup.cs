@@ -93,7 +93,7 @@ public class LevelCompletePopup : GenericPopup
 	//subscription of private variables
 	StatisticsProperties currentStats; // the statistics of current race - Player time , Opponent or Oponents Time's and etc (is p part of statsOneOpponent/statsMultiOpponent)
 
-	List<CarsXMLColumns> allcars;//list of ALL cars contains in XML
+	List<CarsXMLColumns> allCars;//list of ALL cars contains in XML
 	List<DealerCar> localDealerCars = new List<DealerCar>();
 	CarsXMLColumns selectedCarForType;
 
@@ -242,10 +242,10 @@ public class LevelCompletePopup : GenericPopup
 			} 
 			
 			//set specific background color for the prize
-			allcars = GameStatus.CarInfo;
+			allCars = GameStatus.CarInfo;
 			// First throws if no XML car matches carWillReceiveBlueprint, and the lookup on the
 			// next line throws if bgColor has no entry for that car's type.
-			selectedCarForType = allcars.First (car => car.CarName == GameStatus.carWillReceiveBlueprint);//aka single car title || get the carName from "GameStatus" "carWillReceiveBlueprint"
+			selectedCarForType = allCars.First (car => car.CarName == GameStatus.carWillReceiveBlueprint);//aka single car title || get the carName from "GameStatus" "carWillReceiveBlueprint"
 			blueprintImageBG.color = bgColor.First (entry => entry.type == selectedCarForType.Type).color;
 			
 			//set the image (blueprint) of a car, the image is loaded by car name
